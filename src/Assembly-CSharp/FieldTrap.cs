@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FieldTrap : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using SimpleJson;
+
+public class TestPlayer : MonoBehaviour {
+
+	#region Member Variables
+
+
+
+	#endregion
+	
+	#region SELF
+
+	#endregion
+}

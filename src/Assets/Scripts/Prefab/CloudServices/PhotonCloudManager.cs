@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
+{
+    static PhotonCloudManager self;
+    
+
+    [System.Serializable]
+    public class PlayerInfo
+    {
+        
+    }
+    
+
+    Dictionary<int, PlayerBase> playerList = new Dictionary<int, PlayerBase>();
+
+    
+    // ######################## method ########################
+    
+    void Awake ()
+    {
+        self = this;
+        DontDestroyOnLoad (self);
+        PhotonNetwork.PrefabPool = this;
+    }
+
+    public void Destroy (GameObject gameObject)
+    {
+        gameObject.DetachComponent<PlayerView>();
+        gameObject.DetachComponent<PhotonView>();
+        
+        ObjectPool.Release(gameObject);
+    }
+
+    public GameObject Instantiate (string prefabId, Vector3 position, Quaternion rotation)
+    {
+        return null;
+    }
+
+    public override void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
+    {
+        base.OnPhotonPlayerDisconnected (otherPlayer);
+    }
+
+    public override void OnPhotonPlayerConnected (PhotonPlayer newPlayer)
+    {
+        base.OnPhotonPlayerConnected (newPlayer);
+    }
+
+    public override void OnJoinedRoom ()
+    {
+        base.OnJoinedRoom ();
+        
+        createPlayer ();
+    }
+
+    void createPlayer ()
+    {
+        var createPlayer = new Packet.CreatePlayer();
+        createPlayer.Class = (int) Unit.Class.GUNNER;
+        createPlayer.Species = (int) Unit.Species.ORC;
+        createPlayer.Weapon = 105;
+        createPlayer.Pet = 0;
+        createPlayer.Level = 1;
+        
+        int viewId = PhotonNetwork.AllocateViewID();
+        photonView.RPC ("CreatePlayer", PhotonTargets.AllBuffered, new object[]{viewId, PhotonNetwork.player, createPlayer});
+    }
+
+    [PunRPC] void CreatePlayer (int id, PhotonPlayer np, Packet.CreatePlayer createPlayer)
+    {
+        var localPlayer = GameMap.Player;
+        var newPlayer = ObjectPool.Obtain("Gunner").GetComponent<PlayerBase>();
+        playerList.Add(id, newPlayer);
+
+        newPlayer.transform.position = Vector3.zero;
+                
+        var photonView = newPlayer.AttachComponent<PhotonView>();
+        if(photonView.ObservedComponents == null) 
+            photonView.ObservedComponents = new List<Component>();
+        photonView.ObservedComponents.Add(photonView.gameObject.AttachComponent<PlayerView>());
+        photonView.synchronization = ViewSynchronization.Unreliable;
+        
+        var pcs = newPlayer.GetComponentsInChildren<PhotonView>();
+        pcs[0].viewID = id;
+        pcs[0].instantiationId = id;
+        
+        var skin = newPlayer.GetComponent<PlayerSkin>();
+        skin.Species = (Unit.Species) createPlayer.Species;
+        skin.Class = (Unit.Class) createPlayer.Class;
+        skin.Weapon = (Item.Code) createPlayer.Weapon;
+
+
+        if(np.isLocal == false)
+        {
+            GameMap.OtherPlayer = newPlayer;
+            GameMap.Player = localPlayer;
+        }
+
+        var characterData = new CharacterData();
+        characterData.Class = createPlayer.Class;
+        characterData.Species = createPlayer.Species;
+        characterData.HP = 1f;
+        var wS = new ItemSlot();
+        wS.Code = createPlayer.Weapon;
+        wS.Durability = (int) ((Item.Code) createPlayer.Weapon).GetData()[1, Option.Bullets];
+        characterData.equip(1, wS);
+        newPlayer.linkData(characterData, true);
+
+
+        GameMapNetwork.Regist(newPlayer, id);
+    }
+}

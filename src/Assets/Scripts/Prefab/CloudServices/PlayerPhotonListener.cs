@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PlayerPhotonListener : MonoBehaviour, IPunObservable {
+    public void OnPhotonSerializeView( PhotonStream stream, PhotonMessageInfo info ) {}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public static class SkillInfo
+{
+
+    public static void Init()
+    {
+        Skill.Init();
+
+    }
+
+}

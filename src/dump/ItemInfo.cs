@@ -1,0 +1,9 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
+public static class ItemInfo
+{
+  public static void Init() {
+    Item.Init();
+  }
+}

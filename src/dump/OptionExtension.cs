@@ -1,0 +1,7 @@
+using UnityEngine;
+public static class OptionExtension
+{
+  public static bool IsPercent(this Option o) {
+    return (int) o >= 1000;
+  }
+}
