@@ -1,0 +1,86 @@
+// Stand-in for UnityEngine (Unity is not here): 3D Physics raycasts for UI hit tests, Ray, RaycastHit, Collider, BoxCollider (axis-aligned boxes, world position and scale).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			this.direction = Physics.Unit(direction);
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider;
+		public Vector3 point;
+		public float distance;
+
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+
+		public Collider() { Physics.colliders.Add(this); }
+
+		internal virtual Vector3 Size { get { return new Vector3(1, 1, 1); } }
+		internal virtual Vector3 Center { get { return Vector3.zero; } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = new Vector3(1, 1, 1), center;
+
+		internal override Vector3 Size { get { return size; } }
+		internal override Vector3 Center { get { return center; } }
+	}
+
+	public static class Physics
+	{
+		internal static readonly List<Collider> colliders = new List<Collider>();
+
+		static Physics() { Engine.OnReset += colliders.Clear; }
+
+		internal static Vector3 Unit(Vector3 v)
+		{
+			float len = (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
+			return len > 0 ? new Vector3(v.x / len, v.y / len, v.z / len) : Vector3.zero;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = RaycastAll(ray.origin, ray.direction, maxDistance, layerMask).FirstOrDefault();
+			return hitInfo.collider != null;
+		}
+
+		public static bool Raycast(Ray ray, float maxDistance, int layerMask)
+		{
+			return Raycast(ray, out _, maxDistance, layerMask);
+		}
+
+		// Each collider is its box (size x world scale) around its world centre; a ray starting inside is hit at 0. Nearest first.
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1)
+		{
+			var d = Unit(direction);
+			var hits = new List<RaycastHit>();
+			foreach (var c in colliders.FindAll(c => (Object)c != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & 1 << c.gameObject.layer) != 0))
+			{
+				Vector3 s = Collider2D.Scale(c.transform), p = c.transform.TransformPoint(c.Center), size = c.Size;
+				float tin = 0, tout = float.PositiveInfinity;
+				if (Physics2D.Slab(origin.x - p.x, d.x, size.x * s.x / 2, ref tin, ref tout) && Physics2D.Slab(origin.y - p.y, d.y, size.y * s.y / 2, ref tin, ref tout)
+					&& Physics2D.Slab(origin.z - p.z, d.z, size.z * s.z / 2, ref tin, ref tout) && tin <= maxDistance)
+					hits.Add(new RaycastHit { collider = c, distance = tin, point = new Vector3(origin.x + d.x * tin, origin.y + d.y * tin, origin.z + d.z * tin) });
+			}
+			colliders.RemoveAll(c => (Object)c == null);
+			return hits.OrderBy(h => h.distance).ToArray();
+		}
+	}
+}
