@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine (Unity is not here): MonoBehaviour (coroutines, print); its messages are run by Engine.
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, onEnabled, started;
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
+		public Coroutine StartCoroutine(string methodName)
+		{
+			var e = Messages.Invoke(this, methodName) as IEnumerator;
+			return e == null ? null : Coroutines.Start(this, e, methodName);
+		}
+		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.byName == methodName); }
+		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.stack.Count > 0 && c.stack.ToArray()[c.stack.Count - 1] == routine); }
+		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
+		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+}
