@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity is not here): Collider2D, BoxCollider2D, CircleCollider2D; each registers with Physics2D when created.
+// Stand-in for UnityEngine (Unity is not here): Collider2D, BoxCollider2D, CircleCollider2D, shaped by the transform's world position and scale (rotation ignored).
 using System;
 
 namespace UnityEngine
@@ -8,24 +8,17 @@ namespace UnityEngine
 		public Vector2 offset;
 		public bool isTrigger;
 
-		public Collider2D() { Physics2D.colliders.Add(this); }
+		static Collider2D() { Physics2D.Hook(); }
 
-		// World shape: an axis-aligned box of half size h around c, grown by radius r (a box has r = 0, a circle h = 0).
-		internal virtual void Shape(out Vector2 c, out Vector2 h, out float r) { Box(new Vector2(1, 1), out c, out h, out r); }
+		// World shape: an axis-aligned box of half size h around c, grown by radius r (a box has r = 0, a circle h = 0). A bare Collider2D is a 1 x 1 box.
+		internal virtual void Shape(out Vector2 c, out Vector2 h, out float r) { Box(Vector2.one, out c, out h, out r); }
 
 		protected void Box(Vector2 size, out Vector2 c, out Vector2 h, out float r)
 		{
-			Vector2 s = Scale(transform);
+			Vector3 s = transform.lossyScale;
 			c = transform.TransformPoint(offset);
-			h = new Vector2(size.x * s.x / 2, size.y * s.y / 2);
+			h = new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2);
 			r = 0;
-		}
-
-		internal static Vector3 Scale(Transform t)
-		{
-			float x = 1, y = 1, z = 1;
-			for (; t != null; t = t.parent) { x *= t.localScale.x; y *= t.localScale.y; z *= t.localScale.z; }
-			return new Vector3(Math.Abs(x), Math.Abs(y), Math.Abs(z));
 		}
 
 		internal Rigidbody2D body { get { return GetComponentInParent<Rigidbody2D>(); } }
@@ -33,7 +26,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = new Vector2(1, 1);
+		public Vector2 size = Vector2.one;
 
 		internal override void Shape(out Vector2 c, out Vector2 h, out float r) { Box(size, out c, out h, out r); }
 	}
@@ -44,10 +37,10 @@ namespace UnityEngine
 
 		internal override void Shape(out Vector2 c, out Vector2 h, out float r)
 		{
-			Vector2 s = Scale(transform);
+			Vector3 s = transform.lossyScale;
 			c = transform.TransformPoint(offset);
 			h = Vector2.zero;
-			r = radius * Math.Max(s.x, s.y);
+			r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
 		}
 	}
 }

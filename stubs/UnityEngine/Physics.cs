@@ -29,15 +29,13 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 
-		public Collider() { Physics.colliders.Add(this); }
-
-		internal virtual Vector3 Size { get { return new Vector3(1, 1, 1); } }
+		internal virtual Vector3 Size { get { return Vector3.one; } }
 		internal virtual Vector3 Center { get { return Vector3.zero; } }
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 size = new Vector3(1, 1, 1), center;
+		public Vector3 size = Vector3.one, center;
 
 		internal override Vector3 Size { get { return size; } }
 		internal override Vector3 Center { get { return center; } }
@@ -45,10 +43,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		internal static readonly List<Collider> colliders = new List<Collider>();
-
-		static Physics() { Engine.OnReset += colliders.Clear; }
-
 		internal static Vector3 Unit(Vector3 v)
 		{
 			float len = (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
@@ -71,15 +65,15 @@ namespace UnityEngine
 		{
 			var d = Unit(direction);
 			var hits = new List<RaycastHit>();
-			foreach (var c in colliders.FindAll(c => (Object)c != null && c.enabled && c.gameObject.activeInHierarchy && (layerMask & 1 << c.gameObject.layer) != 0))
+			foreach (var c in Physics2D.Live<Collider>())
 			{
-				Vector3 s = Collider2D.Scale(c.transform), p = c.transform.TransformPoint(c.Center), size = c.Size;
+				if ((layerMask & 1 << c.gameObject.layer) == 0) continue;
+				Vector3 s = c.transform.lossyScale, p = c.transform.TransformPoint(c.Center), size = c.Size;
 				float tin = 0, tout = float.PositiveInfinity;
-				if (Physics2D.Slab(origin.x - p.x, d.x, size.x * s.x / 2, ref tin, ref tout) && Physics2D.Slab(origin.y - p.y, d.y, size.y * s.y / 2, ref tin, ref tout)
-					&& Physics2D.Slab(origin.z - p.z, d.z, size.z * s.z / 2, ref tin, ref tout) && tin <= maxDistance)
+				if (Physics2D.Slab(origin.x - p.x, d.x, Math.Abs(size.x * s.x) / 2, ref tin, ref tout) && Physics2D.Slab(origin.y - p.y, d.y, Math.Abs(size.y * s.y) / 2, ref tin, ref tout)
+					&& Physics2D.Slab(origin.z - p.z, d.z, Math.Abs(size.z * s.z) / 2, ref tin, ref tout) && tin <= maxDistance)
 					hits.Add(new RaycastHit { collider = c, distance = tin, point = new Vector3(origin.x + d.x * tin, origin.y + d.y * tin, origin.z + d.z * tin) });
 			}
-			colliders.RemoveAll(c => (Object)c == null);
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 	}

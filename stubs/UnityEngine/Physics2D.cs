@@ -20,33 +20,38 @@ namespace UnityEngine
 	{
 		static readonly Vector2 earth = new Vector2(0, -9.81f);
 		public static Vector2 gravity = earth;
-		internal static readonly List<Collider2D> colliders = new List<Collider2D>();
-		internal static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
 		static List<(Collider2D, Collider2D)> contacts = new List<(Collider2D, Collider2D)>();
 
 		static Physics2D()
 		{
 			Engine.OnFixedStep += Step;
-			Engine.OnReset += () => { colliders.Clear(); bodies.Clear(); contacts.Clear(); gravity = earth; };
+			Engine.OnReset += () => { contacts.Clear(); gravity = earth; };
 		}
 
-		// Live components of active objects (enabled, for colliders), in the order they were made.
-		internal static List<T> Live<T>(List<T> list) where T : Component
+		// Colliders and bodies register by being made: the first one runs the static constructor above.
+		internal static void Hook() { }
+
+		// Components of the scene's active objects (enabled ones, for colliders and 3D colliders), in the order the objects were made.
+		internal static List<T> Live<T>() where T : Component
 		{
-			list.RemoveAll(c => (Object)c == null);
-			return list.FindAll(c => c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled));
+			var l = new List<T>();
+			foreach (var g in Engine.objects)
+				if (!g.destroyed && g.activeInHierarchy)
+					foreach (var c in g.comps)
+						if (c is T t && !c.destroyed && !(c is Behaviour b && !b.enabled) && !(c is Collider d && !d.enabled)) l.Add(t);
+			return l;
 		}
 
 		static void Step()
 		{
 			float dt = Time.fixedDeltaTime;
-			foreach (var b in Live(bodies))
+			foreach (var b in Live<Rigidbody2D>())
 			{
 				if (!b.isKinematic)
 					b.velocity = new Vector2(b.velocity.x + gravity.x * b.gravityScale * dt, b.velocity.y + gravity.y * b.gravityScale * dt);
 				b.position = new Vector2(b.position.x + b.velocity.x * dt, b.position.y + b.velocity.y * dt);
 			}
-			var live = Live(colliders);
+			var live = Live<Collider2D>();
 			var now = new List<(Collider2D, Collider2D)>();
 			for (int i = 0; i < live.Count; i++)
 				for (int j = i + 1; j < live.Count; j++)
@@ -118,7 +123,7 @@ namespace UnityEngine
 		// Lowest z first, as Unity picks.
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1)
 		{
-			return Live(colliders).Where(c => InMask(c, layerMask) && Touch(c, point, Vector2.zero, radius)).OrderBy(c => c.transform.position.z).ToArray();
+			return Live<Collider2D>().Where(c => InMask(c, layerMask) && Touch(c, point, Vector2.zero, radius)).OrderBy(c => c.transform.position.z).ToArray();
 		}
 
 		// Sweeps a circle (a ray when radius is 0); a shape that already holds the start is hit at distance 0. Nearest first.
@@ -127,7 +132,7 @@ namespace UnityEngine
 			float len = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y);
 			var d = len > 0 ? new Vector2(direction.x / len, direction.y / len) : Vector2.zero;
 			var hits = new List<RaycastHit2D>();
-			foreach (var c in Live(colliders))
+			foreach (var c in Live<Collider2D>())
 			{
 				if (!InMask(c, mask)) continue;
 				c.Shape(out var cc, out var h, out var r);

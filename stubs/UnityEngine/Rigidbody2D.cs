@@ -10,7 +10,7 @@ namespace UnityEngine
 		public bool isKinematic, fixedAngle;
 		public CollisionDetectionMode2D collisionDetectionMode;
 
-		public Rigidbody2D() { Physics2D.bodies.Add(this); }
+		static Rigidbody2D() { Physics2D.Hook(); }
 
 		public Vector2 position
 		{
