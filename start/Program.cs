@@ -1,18 +1,16 @@
 using System;
 
-// The start program: the Unity player's part.
+// The start program: the Unity player's part. Builds the first scene, then runs typed commands from standard input until quit.
 public static class Program
 {
 	public static void Main(string[] args)
 	{
+		Game.Start();
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!Game.Quit && (line = Console.ReadLine()) != null)
 		{
-			line = line.Trim();
-			if (line == "quit")
-				break;
-			if (line == "screen")
-				Console.WriteLine("(Title is empty)");
+			var output = Game.Run(line);
+			if (output != null) Console.WriteLine(output);
 		}
 	}
 }

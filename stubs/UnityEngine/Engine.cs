@@ -26,6 +26,19 @@ namespace UnityEngine
 		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		public static void LoadScene(string name) { scenes[name](); }
 
+		// A live copy of the prefab of that path or name, named as the prefab (no "(Clone)"); when the data has none but a component
+		// type of that name exists, an object carrying that component (with placeholders for its unset fields). Null when neither.
+		public static GameObject Instantiate(string name, Transform parent = null)
+		{
+			var prefab = Prefabs.Load(name) ?? Prefabs.Blank(name);
+			if (prefab == null) return null;
+			var go = (GameObject)Prefabs.Clone(prefab, parent, null, null);
+			go.objName = prefab.objName;
+			return go;
+		}
+
+		public static Type FindType(string name) { return Prefabs.FindType(name); }
+
 		public static void Run(float seconds)
 		{
 			for (int n = (int)Math.Round(seconds * 60.0), i = 0; i < n && !Application.quitting; i++) Frame();

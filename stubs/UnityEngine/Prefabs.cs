@@ -60,6 +60,23 @@ namespace UnityEngine
 			return assets[path] = go;
 		}
 
+		// a prefab of one object carrying the component type of that name, or null
+		internal static GameObject Blank(string typeName)
+		{
+			if (assets.TryGetValue("?" + typeName, out var go)) return go;
+			var type = FindType(typeName);
+			if (type == null || type.IsAbstract) return null;
+			Engine.buildingAsset++;
+			try
+			{
+				go = new GameObject(typeName);
+				go.AddComponent(type);
+				Fill(go, 0, new HashSet<Type>());
+			}
+			finally { Engine.buildingAsset--; }
+			return assets["?" + typeName] = go;
+		}
+
 		// pass 1: objects and components
 		static GameObject Build(JsonElement n, Transform parent)
 		{
@@ -181,6 +198,7 @@ namespace UnityEngine
 			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				t = a.GetType(name);
+				if (t != null && !typeof(Component).IsAssignableFrom(t)) t = null;
 				if (t == null) foreach (var x in SafeTypes(a)) if (x.Name == name && typeof(Component).IsAssignableFrom(x)) { t = x; break; }
 				if (t != null) break;
 			}
