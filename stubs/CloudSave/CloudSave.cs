@@ -24,7 +24,6 @@ public static class CloudSave
 
 	public static void Write(long playTime, string data, Action<GameService.Result> callback)
 	{
-		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllText(Slot, playTime + "\n" + data);
 		callback(GameService.Result.Success);
 	}

@@ -53,22 +53,22 @@ public static class PhotonNetwork
 		return inRoom && PrefabPool != null ? PrefabPool.Instantiate(prefabName, position, rotation) : null;
 	}
 
-	// Calls the parameterless method of that name on every MonoBehaviour of the active objects.
+	// a callback: a message to every MonoBehaviour of the active objects
 	static void Send(string method)
 	{
-		foreach (var b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-			Invoke(b, method, new object[0], null);
+		foreach (var b in Engine.behaviours.ToArray())
+			if (b.awoken && b.gameObject.activeInHierarchy) Messages.Invoke(b, method);
 	}
 
-	// An RPC (view set) calls only [PunRPC] methods and fills a trailing PhotonMessageInfo.
-	internal static void Invoke(Component target, string name, object[] args, PhotonView view)
+	// an RPC: the [PunRPC] method of that name, with a trailing PhotonMessageInfo filled when it takes one
+	internal static void RPC(Component target, string name, object[] args, PhotonView view)
 	{
 		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (m.Name != name || view != null && !m.IsDefined(typeof(PunRPC), true)) continue;
+				if (m.Name != name || !m.IsDefined(typeof(PunRPC), true)) continue;
 				var ps = m.GetParameters();
-				if (view != null && ps.Length == args.Length + 1 && ps[args.Length].ParameterType == typeof(PhotonMessageInfo))
+				if (ps.Length == args.Length + 1 && ps[args.Length].ParameterType == typeof(PhotonMessageInfo))
 					args = [.. args, new PhotonMessageInfo(player, view)];
 				if (ps.Length != args.Length) continue;
 				m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);

@@ -17,6 +17,6 @@ public class PhotonView : MonoBehaviour
 	{
 		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
 		foreach (var c in GetComponents<MonoBehaviour>())
-			PhotonNetwork.Invoke(c, methodName, parameters, this);
+			PhotonNetwork.RPC(c, methodName, parameters, this);
 	}
 }
