@@ -1,7 +1,6 @@
 // Stand-in for Photon PUN classic (no Photon server here): PhotonNetwork, an offline room.
 // Connecting and joining succeed at once; their callbacks (OnConnectedToMaster, OnJoinedLobby, OnJoinedRoom) reach every
 // MonoBehaviour that declares them a frame later, as PUN sends them by message. This client is the only player and the master.
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -10,7 +9,6 @@ public static class PhotonNetwork
 {
 	public static IPunPrefabPool PrefabPool;
 	public static readonly PhotonPlayer player = new PhotonPlayer(1, true);
-	public static bool offlineMode;
 	public static bool connected { get; private set; }
 	public static bool inRoom { get; private set; }
 	public static bool isMasterClient { get { return true; } }
@@ -19,7 +17,7 @@ public static class PhotonNetwork
 
 	static PhotonNetwork()
 	{
-		Engine.OnReset += () => { PrefabPool = null; offlineMode = connected = inRoom = false; lastViewID = 0; queued.Clear(); due.Clear(); };
+		Engine.OnReset += () => { PrefabPool = null; connected = inRoom = false; lastViewID = 0; queued.Clear(); due.Clear(); };
 		Engine.OnEndFrame += () => { due.AddRange(queued); queued.Clear(); };
 		Engine.OnUpdate += () => { var now = due.ToArray(); due.Clear(); foreach (var m in now) Send(m); };
 	}
