@@ -16,8 +16,9 @@ namespace UnityEngine
 		static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static readonly HashSet<string> building = new HashSet<string>();
+		static readonly HashSet<(object, string)> nulls = new HashSet<(object, string)>();
 
-		internal static void Reset() { data = null; assets.Clear(); }
+		internal static void Reset() { data = null; assets.Clear(); nulls.Clear(); }
 
 		static Dictionary<string, JsonElement> Data
 		{
@@ -131,6 +132,7 @@ namespace UnityEngine
 			foreach (var p in values.EnumerateObject())
 			{
 				var f = FieldOf(type, p.Name);
+				if (p.Value.ValueKind == JsonValueKind.Null) nulls.Add((target, p.Name));
 				if (f != null) { f.SetValue(target, Value(p.Value, f.FieldType, root, target)); continue; }
 				var pr = type.GetProperty(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (pr != null && pr.CanWrite) pr.SetValue(target, Value(p.Value, pr.PropertyType, root, target));
@@ -243,8 +245,9 @@ namespace UnityEngine
 		// placeholders for unset GameObject/Component fields, down the tree
 		static void Fill(GameObject go, int depth, HashSet<Type> chain)
 		{
+			var children = go.transform.children.ToArray();
 			foreach (var c in go.comps.ToArray()) Fill(c, depth, chain);
-			foreach (var t in go.transform.children.ToArray()) Fill(t.gameObject, depth, chain);
+			foreach (var t in children) Fill(t.gameObject, depth, chain);
 		}
 		static void Fill(Component c, int depth, HashSet<Type> chain)
 		{
@@ -253,8 +256,8 @@ namespace UnityEngine
 			foreach (var f in Serialized(c.GetType()))
 			{
 				var ft = f.FieldType;
-				if (!typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) || (Object)f.GetValue(c) != null) continue;
-				if (ft.IsAbstract || chain.Contains(ft) || depth >= 3 || !(ft.GetConstructor(Type.EmptyTypes) != null || ft == typeof(GameObject))) continue;
+				if (!typeof(Component).IsAssignableFrom(ft) && ft != typeof(GameObject) || (Object)f.GetValue(c) != null || nulls.Contains((c, f.Name))) continue;
+				if (ft.IsAbstract || chain.Contains(ft) || depth >= 3 || !(ft.GetConstructor(Type.EmptyTypes) != null || ft == typeof(GameObject)) || Above(c.transform, ft)) continue;
 				var g = new GameObject(f.Name);
 				g.transform.SetParent(c.transform, false);
 				if (ft == typeof(GameObject)) { f.SetValue(c, g); continue; }
@@ -262,6 +265,12 @@ namespace UnityEngine
 				Fill(g, depth + 1, chain);
 			}
 			chain.Remove(c.GetType());
+		}
+
+		static bool Above(Transform t, Type type)
+		{
+			for (; t != null; t = t.parent) if (type != typeof(GameObject) && type != typeof(Transform) && t.gameObject.GetComponent(type) != null) return true;
+			return false;
 		}
 
 		// Instantiate: a deep copy, references inside the copy remapped

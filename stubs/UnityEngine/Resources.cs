@@ -18,8 +18,9 @@
 //   a GameObject or Component reference as a path from the prefab's root ("" = the root, "Body/Head" = a child)
 //   or "@Name" / "@Folder/Name" = another prefab (its root, or the component of the field's type on it); null = leave it null.
 // A serialized GameObject/Component field the data leaves unset gets a blank child placeholder named after the field, carrying a component
-// of the field's type (not for a type already above it in that chain, nor deeper than 3); unset arrays/lists are empty and unset
-// [Serializable] class fields get an instance, as Unity does.
+// of the field's type (none when the object or one above it already carries that type, when that type is already in the chain of
+// placeholders, or deeper than 3; write "field": "" to link the root instead); unset arrays/lists are empty and unset [Serializable]
+// class fields get an instance, as Unity does.
 //
 // README row: | stubs/UnityEngine | Unity's engine: objects, components, transforms, the MonoBehaviour lifecycle and coroutines, Time, math, PlayerPrefs, Application, Resources and the prefab data; plus Engine, the frame loop the start program drives |
 using System;
