@@ -13,13 +13,12 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-		static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
+		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static readonly List<AsyncOperation> loading = new List<AsyncOperation>();
 		internal static int buildingAsset, suspended, frameCount;
 
 		public static bool QuitRequested { get { return Application.quitting; } }
-		public static int FrameCount { get { return frameCount; } }
 		public static IEnumerable<GameObject> Objects { get { foreach (var g in objects.ToArray()) if (!g.destroyed) yield return g; } }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -32,9 +31,7 @@ namespace UnityEngine
 		{
 			var prefab = Prefabs.Load(name) ?? Prefabs.Blank(name);
 			if (prefab == null) return null;
-			var go = (GameObject)Prefabs.Clone(prefab, parent, null, null);
-			go.objName = prefab.objName;
-			return go;
+			return (GameObject)Prefabs.Clone(prefab, parent, prefab.objName);
 		}
 
 		public static Type FindType(string name) { return Prefabs.FindType(name); }
@@ -68,8 +65,12 @@ namespace UnityEngine
 			Coroutines.Run(0);
 			Each("LateUpdate");
 			Coroutines.Run(2);
-			foreach (var d in doomed.ToArray())
-				if (d.at <= Time.now + 1e-6) { doomed.Remove(d); DestroyNow(d.obj); }
+			while (doomed.Count > 0)
+			{
+				var d = doomed[0];
+				doomed.RemoveAt(0);
+				DestroyNow(d);
+			}
 			OnEndFrame?.Invoke();
 			KeysDown.Clear();
 			KeysUp.Clear();
@@ -122,7 +123,7 @@ namespace UnityEngine
 			foreach (var t in go.transform.children.ToArray()) if (t.go.active) Deactivate(t.go);
 		}
 
-		internal static void QueueDestroy(Object obj, float t) { if (obj is not null && !obj.destroyed) doomed.Add((obj, Time.now + t)); }
+		internal static void QueueDestroy(Object obj) { if (obj is not null && !obj.destroyed) doomed.Add(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{

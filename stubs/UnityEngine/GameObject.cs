@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal bool active = true;
 		internal bool asset;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)

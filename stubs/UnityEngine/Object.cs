@@ -27,15 +27,11 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
-		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+		public static void Destroy(Object obj) { Engine.QueueDestroy(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object Instantiate(Object original) { return Prefabs.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Prefabs.Clone(original, null, null, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Prefabs.Clone(original, parent, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Prefabs.Clone(original, null, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Prefabs.Clone(original, parent, position, rotation); }
+		public static Object Instantiate(Object original) { return Prefabs.Clone(original, null); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Prefabs.Clone(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Prefabs.Clone(original, parent); }
 	}
 }

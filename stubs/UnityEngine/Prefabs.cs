@@ -85,7 +85,7 @@ namespace UnityEngine
 			if (n.TryGetProperty("prefab", out var pf))
 			{
 				var src = Load(pf.GetString());
-				go = src == null ? new GameObject(pf.GetString()) : (GameObject)Clone(src, null, null, null);
+				go = src == null ? new GameObject(pf.GetString()) : (GameObject)Clone(src, null);
 				go.objName = src == null ? go.objName : src.objName;
 			}
 			else go = new GameObject();
@@ -274,7 +274,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: a deep copy, references inside the copy remapped
-		internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent, string name = null)
 		{
 			var srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcGo == null) throw new ArgumentException("Instantiate of " + original);
@@ -287,10 +287,8 @@ namespace UnityEngine
 				foreach (var kv in map)
 					if (kv.Key is Component sc && !(sc is Transform))
 						foreach (var f in Serialized(sc.GetType())) f.SetValue(kv.Value, CopyValue(f.GetValue(sc), map));
-				copy.objName = srcGo.objName + "(Clone)";
+				copy.objName = name ?? srcGo.objName + "(Clone)";
 				if (parent != null) copy.transform.SetParent(parent, false);
-				if (position.HasValue) copy.transform.position = position.Value;
-				if (rotation.HasValue) copy.transform.rotation = rotation.Value;
 			}
 			finally { Engine.suspended--; }
 			if (copy.Runs) Engine.Activate(copy);
@@ -299,7 +297,7 @@ namespace UnityEngine
 
 		static GameObject Copy(GameObject src, Dictionary<Object, Object> map)
 		{
-			var g = new GameObject(src.objName) { active = src.active, layer = src.layer, tag = src.tag };
+			var g = new GameObject(src.objName) { active = src.active, layer = src.layer };
 			map[src] = g;
 			var s = src.transform; var t = g.transform;
 			t.localPosition = s.localPosition; t.localRotation = s.localRotation; t.localEulerAngles = s.localEulerAngles; t.localScale = s.localScale;
