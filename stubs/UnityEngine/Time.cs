@@ -10,6 +10,7 @@ namespace UnityEngine
 
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedDelta : delta; } }
+		public static float unscaledDeltaTime { get { return frame; } }
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
 
