@@ -153,6 +153,7 @@ namespace UnityEngine
 		static object Value(JsonElement v, Type type, GameObject root, object owner)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) return Resources.Load(v.GetString().TrimStart('@'), type);
 			if (typeof(Object).IsAssignableFrom(type))
 			{
 				var s = v.GetString();

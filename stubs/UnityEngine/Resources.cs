@@ -16,7 +16,8 @@
 //   numbers and bools; strings; enums by name ("A, B" for flags) or number; vectors/colors as [x,y(,z(,w))] (Quaternion: euler [x,y,z]);
 //   arrays and lists as JSON arrays; a [Serializable] class as a JSON object of its fields;
 //   a GameObject or Component reference as a path from the prefab's root ("" = the root, "Body/Head" = a child)
-//   or "@Name" / "@Folder/Name" = another prefab (its root, or the component of the field's type on it); null = leave it null.
+//   or "@Name" / "@Folder/Name" = another prefab (its root, or the component of the field's type on it); null = leave it null;
+//   a ScriptableObject field (e.g. a SkeletonDataAsset) takes the name Resources.Load gives it by.
 // A serialized GameObject/Component field the data leaves unset gets a blank child placeholder named after the field, carrying a component
 // of the field's type (none when the object or one above it already carries that type, when that type is already in the chain of
 // placeholders, or deeper than 3; write "field": "" to link the root instead); unset arrays/lists are empty and unset [Serializable]
@@ -34,6 +35,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, string> texts;
 		static readonly Dictionary<string, TextAsset> loadedTexts = new Dictionary<string, TextAsset>();
+		static readonly Dictionary<(string, Type), Object> loadedData = new Dictionary<(string, Type), Object>();
 
 		internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -61,10 +63,21 @@ namespace UnityEngine
 			return loadedTexts[path] = new TextAsset { objName = Path.GetFileName(path), text = File.ReadAllText(file) };
 		}
 
+		static Object Data(string path, Type type)
+		{
+			if (!loadedData.TryGetValue((path, type), out var o))
+			{
+				o = loadedData[(path, type)] = (Object)Activator.CreateInstance(type, true);
+				o.objName = Path.GetFileName(path);
+			}
+			return o;
+		}
+
 		public static Object Load(string path) { return (Object)Prefabs.Load(path) ?? Text(path); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (systemTypeInstance == typeof(TextAsset)) return Text(path);
+			if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance)) return Data(path, systemTypeInstance);
 			var go = Prefabs.Load(path);
 			if (go == null || systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object)) return go;
 			return go.GetComponent(systemTypeInstance);
@@ -89,6 +102,6 @@ namespace UnityEngine
 			return l.ToArray();
 		}
 
-		internal static void Reset() { texts = null; loadedTexts.Clear(); Prefabs.Reset(); }
+		internal static void Reset() { texts = null; loadedTexts.Clear(); loadedData.Clear(); Prefabs.Reset(); }
 	}
 }
