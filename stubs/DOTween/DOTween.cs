@@ -22,7 +22,7 @@ namespace DG.Tweening
 		internal Func<Action<float>> begin;
 		Action<float> apply;
 
-		internal bool Matches(object o) { return !killed && (Equals(id, o) || Equals(target, o)); }
+		internal bool Matches(object o) { return !killed && o != null && (Equals(id, o) || Equals(target, o)); }
 		static bool Dead(object o) { return o is UnityEngine.Object u && u == null; }
 
 		internal void Step(float dt)
