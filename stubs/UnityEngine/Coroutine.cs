@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity is not here): coroutines and what they yield (null, WaitForSeconds, WaitForFixedUpdate, WaitForEndOfFrame, a nested coroutine, an AsyncOperation).
+// Stand-in for UnityEngine (Unity is not here): coroutines and what they yield (null, WaitForSeconds, WaitForFixedUpdate, a nested coroutine, an AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -89,18 +88,17 @@ namespace UnityEngine
 			}
 		}
 
-		// phase: 0 = after Update, 1 = after a fixed step, 2 = end of frame
-		public static void Run(int phase)
+		// after Update, or (fixed) after a fixed step
+		public static void Run(bool fixedStep)
 		{
 			foreach (var c in all.ToArray())
 			{
 				if (c.done) continue;
 				var w = c.wait;
-				bool go = phase == 1 ? w is WaitForFixedUpdate
-					: phase == 2 ? w is WaitForEndOfFrame
+				bool go = fixedStep ? w is WaitForFixedUpdate
 					: w is WaitForSeconds ? Time.now >= c.until - 1e-5 && c.frame != Engine.frameCount
 					: w is AsyncOperation a ? a.isDone && c.frame != Engine.frameCount
-					: !(w is Coroutine || w is WaitForFixedUpdate || w is WaitForEndOfFrame) && c.frame != Engine.frameCount;
+					: !(w is Coroutine || w is WaitForFixedUpdate) && c.frame != Engine.frameCount;
 				if (go) Step(c);
 			}
 		}

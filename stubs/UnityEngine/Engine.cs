@@ -56,15 +56,14 @@ namespace UnityEngine
 				Time.fixedNow += Time.fixedDelta;
 				Each("FixedUpdate");
 				OnFixedStep?.Invoke();
-				Coroutines.Run(1);
+				Coroutines.Run(true);
 			}
 			Time.inFixed = false;
 			Starts();
 			Each("Update");
 			OnUpdate?.Invoke();
-			Coroutines.Run(0);
+			Coroutines.Run(false);
 			Each("LateUpdate");
-			Coroutines.Run(2);
 			while (doomed.Count > 0)
 			{
 				var d = doomed[0];
