@@ -28,6 +28,7 @@ public static class Game
 
 	public static void Start()
 	{
+		System.Reflection.Assembly.Load("Game");
 		Engine.Reset();
 		Scenes.Clear();
 		Engine.RegisterScene("Title", () => { Scenes.Add("Title"); Engine.Instantiate("Splash"); });
