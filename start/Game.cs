@@ -16,12 +16,19 @@ public static class Game
 		["key"] = a => { var k = Key(a[0]); Engine.KeysDown.Add(k); Engine.KeysHeld.Add(k); Engine.Frame(); Engine.KeysHeld.Remove(k); Engine.KeysUp.Add(k); return null; },
 		["hold"] = a => { var k = Key(a[0]); Engine.KeysDown.Add(k); Engine.KeysHeld.Add(k); return null; },
 		["release"] = a => { var k = Key(a[0]); Engine.KeysHeld.Remove(k); Engine.KeysUp.Add(k); return null; },
+		["tap"] = a => Fingers.Tap(a[0]),
+		["mouse"] = a => Fingers.Mouse(a[0], a[1], a[2]),
+		["drag"] = a => Fingers.Drag(a[0], a[1]),
 		["screen"] = a => Screen(),
 		["quit"] = a => { Application.Quit(); return null; },
 	};
 
 	// The text screen's parts: notes on each active object inside an active window (label text, sprite, button...), and whole sections (toasts, sounds, units).
-	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>();
+	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>
+	{
+		// labels' text: the TextMeshPro part's describer goes here
+		Fingers.Describe,
+	};
 	public static readonly List<Func<IEnumerable<string>>> ScreenParts = new List<Func<IEnumerable<string>>>();
 
 	public static readonly List<string> Scenes = new List<string>();
@@ -85,17 +92,13 @@ public static class Game
 
 	static void Describe(Transform t, string path, StringBuilder sb)
 	{
-		foreach (Transform c in t)
+		foreach (var d in Describers)
 		{
-			if (!c.gameObject.activeSelf) continue;
-			var p = path + "/" + c.name;
-			foreach (var d in Describers)
-			{
-				var note = d(c.gameObject);
-				if (note != null) sb.AppendLine("    " + p + ": " + note);
-			}
-			Describe(c, p, sb);
+			var note = d(t.gameObject);
+			if (note != null) sb.AppendLine("    " + path + ": " + note);
 		}
+		foreach (Transform c in t)
+			if (c.gameObject.activeSelf) Describe(c, path + "/" + c.name, sb);
 	}
 
 	static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }

@@ -1,12 +1,8 @@
 // Stand-in for UnityEngine (Unity is not here): Camera, orthographic, looking along +z at the fixed screen.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		static readonly List<Camera> all = new List<Camera>();
-
 		// Half the screen's height in world units (720 px at 100 px a meter).
 		public float orthographicSize = 3.6f;
 
@@ -16,18 +12,14 @@ namespace UnityEngine
 			get
 			{
 				Camera first = null;
-				foreach (var cam in all)
+				foreach (var cam in Physics2D.Live<Camera>())
 				{
-					if (!cam.isActiveAndEnabled) continue;
 					if (cam.name == "Main Camera") return cam;
 					if (first == null) first = cam;
 				}
 				return first;
 			}
 		}
-
-		void Awake() { all.Add(this); }
-		void OnDestroy() { all.Remove(this); }
 
 		float UnitsPerPixel { get { return orthographicSize * 2 / Screen.height; } }
 

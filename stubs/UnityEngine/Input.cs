@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine (Unity is not here): Input, Touch, TouchPhase; fed by the start program (stand-in-only press/hold/release/setMouse), one-frame states cleared at the end of each frame.
-using System.Collections.Generic;
+// Stand-in for UnityEngine (Unity is not here): Input, Touch, TouchPhase. Keys come from Engine's key sets; the mouse (one finger) from the stand-in-only Input.setMouse; one-frame states last one frame.
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -15,58 +14,39 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), downs = new HashSet<KeyCode>(), ups = new HashSet<KeyCode>(), taps = new HashSet<KeyCode>();
-		static bool mouseHeld, mouseDown, mouseUp;
-		static Vector3 lastMouse;
+		static bool held, down, up;
+		static Vector3 last;
 
 		public static Vector3 mousePosition { get; private set; }
 
-		public static bool GetKeyDown(KeyCode key) { return downs.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return ups.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
+		public static bool GetKeyDown(KeyCode key) { return Engine.KeysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return Engine.KeysUp.Contains(key); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 
 		// The mouse is one finger: a touch while the button is down and on the frame it goes up.
-		public static int touchCount { get { return mouseHeld || mouseUp ? 1 : 0; } }
+		public static int touchCount { get { return held || up ? 1 : 0; } }
 
 		public static Touch GetTouch(int index)
 		{
-			var phase = mouseDown ? TouchPhase.Began : mouseUp ? TouchPhase.Ended : mousePosition != lastMouse ? TouchPhase.Moved : TouchPhase.Stationary;
+			var phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : mousePosition != last ? TouchPhase.Moved : TouchPhase.Stationary;
 			return new Touch { position = mousePosition, phase = phase, fingerId = 0 };
 		}
 
-		// Stand-in only: a key down for one frame (up the next), a key kept down, a key let go.
-		public static void press(KeyCode key) { hold(key); taps.Add(key); }
-		public static void hold(KeyCode key) { if (held.Add(key)) downs.Add(key); }
-		public static void release(KeyCode key) { if (held.Remove(key)) ups.Add(key); }
-
-		// Stand-in only: the mouse at a screen point, its button down or up.
-		public static void setMouse(Vector3 screen, bool down)
+		// Stand-in only: the mouse moves to a screen point with its button down or up; pressing or letting go counts for the next frame.
+		public static void setMouse(Vector3 screen, bool buttonDown)
 		{
 			mousePosition = screen;
-			if (down && !mouseHeld) mouseDown = true;
-			if (!down && mouseHeld) mouseUp = true;
-			mouseHeld = down;
+			if (buttonDown && !held) down = true;
+			if (!buttonDown && held) up = true;
+			held = buttonDown;
 		}
 
 		[ModuleInitializer]
 		internal static void Hook()
 		{
-			Engine.OnEndFrame += () =>
-			{
-				downs.Clear();
-				ups.Clear();
-				foreach (var key in taps) release(key);
-				taps.Clear();
-				mouseDown = mouseUp = false;
-				lastMouse = mousePosition;
-			};
-			Engine.OnReset += () =>
-			{
-				held.Clear(); downs.Clear(); ups.Clear(); taps.Clear();
-				mouseHeld = mouseDown = mouseUp = false;
-				mousePosition = lastMouse = Vector3.zero;
-			};
+			Engine.OnEndFrame += () => { down = up = false; last = mousePosition; };
+			Engine.OnReset += () => { held = down = up = false; mousePosition = last = Vector3.zero; };
 		}
 	}
 }

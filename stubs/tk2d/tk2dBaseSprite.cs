@@ -16,10 +16,10 @@ public class tk2dBaseSprite : MonoBehaviour
 	public int SortingOrder { get { return Renderer.sortingOrder; } set { Renderer.sortingOrder = value; } }
 	public tk2dSpriteDefinition CurrentSprite
 	{
-		get { return new tk2dSpriteDefinition { name = Collection.NameOf(spriteId), boundsData = new[] { Vector3.zero, PixelSize / tk2dCamera.PixelsPerMeter } }; }
+		get { return new tk2dSpriteDefinition { name = Collection.NameOf(spriteId), texelSize = Vector2.one / tk2dCamera.PixelsPerMeter }; }
 	}
 
-	protected virtual void Awake()
+	void Awake()
 	{
 		if (!string.IsNullOrEmpty(_spriteName)) SetSprite(_spriteName); else Resize();
 	}
@@ -31,9 +31,8 @@ public class tk2dBaseSprite : MonoBehaviour
 	// The sprite's own size in pixels, before scale.
 	protected virtual Vector3 PixelSize { get { return new Vector3(tk2dSpriteCollectionData.Size, tk2dSpriteCollectionData.Size, 0); } }
 
-	public Bounds GetBounds() { return new Bounds(Vector3.zero, Vector3.Scale(PixelSize / tk2dCamera.PixelsPerMeter, _scale)); }
-
 	Renderer Renderer { get { return GetComponent<Renderer>() ?? gameObject.AddComponent<MeshRenderer>(); } }
 
-	protected void Resize() { Renderer.localBounds = GetBounds(); }
+	// The renderer's bounds follow the sprite: its size in pixels at the camera's pixels per meter, times scale.
+	protected void Resize() { Renderer.localBounds = new Bounds(Vector3.zero, Vector3.Scale(PixelSize / tk2dCamera.PixelsPerMeter, _scale)); }
 }

@@ -13,7 +13,7 @@ public class tk2dCamera : MonoBehaviour
 	public Settings CameraSettings = new Settings();
 
 	// The main camera's pixels per meter, 100 when it has no tk2dCamera.
-	public static float PixelsPerMeter
+	internal static float PixelsPerMeter
 	{
 		get
 		{

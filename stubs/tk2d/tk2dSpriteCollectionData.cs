@@ -23,8 +23,11 @@ public class tk2dSpriteCollectionData
 	public string NameOf(int id) { return id >= First && id - First < names.Count ? names[id - First] : id.ToString(); }
 }
 
+// A blank sprite's definition: its name, its size in world units (untrimmed bounds) and the world size of one of its pixels.
 public class tk2dSpriteDefinition
 {
 	public string name;
-	public Vector3[] boundsData;
+	public Vector2 texelSize;
+
+	public Bounds GetUntrimmedBounds() { return new Bounds(Vector3.zero, new Vector3(tk2dSpriteCollectionData.Size * texelSize.x, tk2dSpriteCollectionData.Size * texelSize.y, 0)); }
 }

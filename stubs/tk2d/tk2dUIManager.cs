@@ -33,7 +33,7 @@ public class tk2dUIManager
 	{
 		var cam = Camera.main;
 		RaycastHit hit;
-		if (cam == null || !Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity)) return null;
+		if (cam == null || !Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.PositiveInfinity, -1)) return null;
 		var item = hit.collider.GetComponent<tk2dUIItem>();
 		return item != null && item.enabled ? item : null;
 	}

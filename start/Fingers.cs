@@ -1,0 +1,80 @@
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+// The player's finger: tap, mouse and drag commands through Input (the mouse is one touch) and tk2d's buttons; and the screen's note of sprites and buttons.
+public static class Fingers
+{
+	const int DragFrames = 10;
+
+	// "UI/UIMain/Create": object names joined by "/".
+	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	// The active object whose path ends with path, one with a button first.
+	static GameObject Find(string path)
+	{
+		var found = Engine.Objects.Where(g => g.activeInHierarchy && (g.name == path && g.transform.parent == null || PathOf(g.transform).EndsWith("/" + path))).ToList();
+		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
+	}
+
+	static Vector3 ScreenPoint(Vector3 world)
+	{
+		var cam = Camera.main;
+		return cam != null ? cam.WorldToScreenPoint(world) : world;
+	}
+
+	// The mouse goes to the object; its button gets down, then up and click (an object without one is pressed where it is).
+	public static string Tap(string path)
+	{
+		var go = Find(path);
+		if (go == null) return "nothing to tap: " + path;
+		var at = ScreenPoint(go.transform.position);
+		var item = go.GetComponent<tk2dUIItem>();
+		Input.setMouse(at, true);
+		if (item != null) item.down();
+		Engine.Frame();
+		Input.setMouse(at, false);
+		if (item != null) { item.up(); item.click(); }
+		Engine.Frame();
+		return null;
+	}
+
+	public static string Mouse(string x, string y, string state)
+	{
+		if (state != "down" && state != "up") return "mouse X Y down|up";
+		Input.setMouse(ScreenPoint(new Vector3(float.Parse(x, CultureInfo.InvariantCulture), float.Parse(y, CultureInfo.InvariantCulture), 0)), state == "down");
+		Engine.Frame();
+		return null;
+	}
+
+	// Down on the first object, over some frames to the second, up there.
+	public static string Drag(string from, string to)
+	{
+		GameObject a = Find(from), b = Find(to);
+		if (a == null || b == null) return "nothing to drag: " + (a == null ? from : to);
+		Vector3 s = ScreenPoint(a.transform.position), e = ScreenPoint(b.transform.position);
+		var item = a.GetComponent<tk2dUIItem>();
+		Input.setMouse(s, true);
+		if (item != null) item.down();
+		Engine.Frame();
+		for (int i = 1; i <= DragFrames; i++)
+		{
+			Input.setMouse(s + (e - s) * ((float)i / DragFrames), true);
+			Engine.Frame();
+		}
+		Input.setMouse(e, false);
+		Engine.Frame();
+		return null;
+	}
+
+	// The screen's note on an object: its sprites' names, and "button" when it can be tapped.
+	public static string Describe(GameObject go)
+	{
+		var sb = new StringBuilder();
+		foreach (var s in go.GetComponents<tk2dBaseSprite>()) sb.Append("sprite " + s.CurrentSprite.name + " ");
+		var item = go.GetComponent<tk2dUIItem>();
+		if (item != null && item.enabled) sb.Append("button");
+		return sb.Length > 0 ? sb.ToString().TrimEnd() : null;
+	}
+}
