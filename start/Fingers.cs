@@ -18,6 +18,12 @@ public static class Fingers
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
+	static tk2dUIItem Button(GameObject go)
+	{
+		var item = go.GetComponent<tk2dUIItem>();
+		return item != null && item.enabled ? item : null;
+	}
+
 	static Vector3 ScreenPoint(Vector3 world)
 	{
 		var cam = Camera.main;
@@ -30,7 +36,7 @@ public static class Fingers
 		var go = Find(path);
 		if (go == null) return "nothing to tap: " + path;
 		var at = ScreenPoint(go.transform.position);
-		var item = go.GetComponent<tk2dUIItem>();
+		var item = Button(go);
 		Input.setMouse(at, true);
 		if (item != null) item.down();
 		Engine.Frame();
@@ -54,7 +60,7 @@ public static class Fingers
 		GameObject a = Find(from), b = Find(to);
 		if (a == null || b == null) return "nothing to drag: " + (a == null ? from : to);
 		Vector3 s = ScreenPoint(a.transform.position), e = ScreenPoint(b.transform.position);
-		var item = a.GetComponent<tk2dUIItem>();
+		var item = Button(a);
 		Input.setMouse(s, true);
 		if (item != null) item.down();
 		Engine.Frame();
@@ -73,8 +79,7 @@ public static class Fingers
 	{
 		var sb = new StringBuilder();
 		foreach (var s in go.GetComponents<tk2dBaseSprite>()) sb.Append("sprite " + s.CurrentSprite.name + " ");
-		var item = go.GetComponent<tk2dUIItem>();
-		if (item != null && item.enabled) sb.Append("button");
+		if (Button(go) != null) sb.Append("button");
 		return sb.Length > 0 ? sb.ToString().TrimEnd() : null;
 	}
 }

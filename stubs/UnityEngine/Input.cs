@@ -36,7 +36,7 @@ namespace UnityEngine
 		// Stand-in only: the mouse moves to a screen point with its button down or up; pressing or letting go counts for the next frame.
 		public static void setMouse(Vector3 screen, bool buttonDown)
 		{
-			mousePosition = screen;
+			mousePosition = new Vector3(screen.x, screen.y, 0);
 			if (buttonDown && !held) down = true;
 			if (!buttonDown && held) up = true;
 			held = buttonDown;
