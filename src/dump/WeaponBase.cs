@@ -23,7 +23,7 @@ public class WeaponBase : ItemBase
         rayCastLocalPosition = Vector2.zero;
       }
       else {
-        if(GameMap.mode == GameMap.Mode.Multiplay)
+        if(GameMap.mode == GameMode.Multiplay)
           monsterID = (UnitExtension.GetUnitComponent(hit2D.collider) as Monster).view.Packet.ID;
         else
           monsterID = 0;
@@ -37,7 +37,7 @@ public class WeaponBase : ItemBase
         rayCastLocalPosition = Vector2.zero;
       }
       else {
-        if(GameMap.mode == GameMap.Mode.Multiplay)
+        if(GameMap.mode == GameMode.Multiplay)
           monsterID = (UnitExtension.GetUnitComponent(hits2D[0].collider) as Monster).view.Packet.ID;
         else
           monsterID = 0;
@@ -197,7 +197,7 @@ public struct MonsterHit
     this.damage.collider = hit2D.collider;
     point = hit2D.point;
     this.damage.networkDamage = false;
-    if(GameMap.mode == GameMap.Mode.Multiplay && attacker is PlayerBase) {
+    if(GameMap.mode == GameMode.Multiplay && attacker is PlayerBase) {
       PlayerBase plyAttacker = (PlayerBase) attacker;
       this.damage.networkDamage = !(GameMapNetwork.GetPlayerID(plyAttacker) == GameMapNetwork.GetPlayerID(GameMap.Player));
     }

@@ -34,7 +34,7 @@ public class Character {
 			slot.Count = 1;
 			slot.Level = 1;
 			slot.UniqueID = Inventory.CreateUniqueID();
-			data.equip(EquipmentSlot.WEAPON, slot);
+			data.equip((int)Item.Slot.Weapon, slot);
 		}
 
 		_characters.Add(data);

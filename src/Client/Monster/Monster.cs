@@ -256,7 +256,7 @@ public class Monster : Unit
 
 
         // Add exp to player.
-        if (GameMap.mode == GameMap.Type.STORY)
+        if (GameMap.mode == GameMode.Rpg)
         {
             if (0 < damage.attacker.HP)
             {
@@ -316,7 +316,7 @@ public class Monster : Unit
 
     protected void dropGold(int value)
     {
-        if (GameMap.mode == GameMap.Type.STORY)
+        if (GameMap.mode == GameMode.Rpg)
             value = Mathf.RoundToInt(value * (1f + ((PlayerBase)LastTakeDamage.attacker).BonusGold));
         else
             value = Mathf.RoundToInt(value * (1f + GameMap.Player.BonusGold));
@@ -447,7 +447,7 @@ public class Monster : Unit
     {
         get
         {
-            if (GameMap.mode == GameMap.Type.STORY)
+            if (GameMap.mode == GameMode.Rpg)
                 return GameMap.Player;
 
             var player = GameMapNetwork.GetPlayer(view.Packet.TargetPlayerID);

@@ -1,0 +1,10 @@
+// The element of a weapon, a monster or a hit; read from JSON by name.
+public enum Element
+{
+	None,
+	Physics,
+	Fire,
+	Ice,
+	Lightning,
+	Poison,
+}

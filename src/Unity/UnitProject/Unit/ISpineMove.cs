@@ -1,0 +1,4 @@
+// A role of Unit; nothing calls through it.
+public interface ISpineMove
+{
+}
