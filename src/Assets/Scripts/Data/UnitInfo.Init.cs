@@ -31,7 +31,7 @@ public static partial class UnitInfo {
                 Unit.Stat info = new Unit.Stat();
                 info.Code = it.Key.TryParse<Unit.Code>();
                 info.Level = value.Get<int>(Key.Level);
-                info.HP = value.Get<float>(Key.HP);
+                info.HP = info.MaxHP = value.Get<float>(Key.HP);
                 info.MP = value.Get<float>(Key.MP);
                 info.STR = value.Get<int>(Key.STR);
                 info.INT = value.Get<int>(Key.INT);

@@ -353,7 +353,7 @@ public class Item : MonoBehaviour
           data.Rarity = dropInfo.rarity = 20.0f;
         if (data.Grade == Grade.Epic)
           data.Rarity = dropInfo.rarity = 10.0f;
-        dropInfo.unitElement.fill<Unit.Type>();
+        dropInfo.unitElement.fill<Element>();
         var tokenType = json.GetArray<string>( Key.DropType );
         if (tokenType.Length == 0)
           dropInfo.unitType.fill<Unit.Type>();
@@ -485,7 +485,7 @@ public class Item : MonoBehaviour
 
           if (property.Length <= level || string.IsNullOrEmpty(property[level].Str))
           {
-            value = _datas[ key ][ level - 1 ][ option ];
+            value = _datas[ key ][ level ][ option ];
           }
           else if (_datas[key].options.ContainsKey(0))
           {
