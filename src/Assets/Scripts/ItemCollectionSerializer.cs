@@ -1,0 +1,4 @@
+// The serializer of the item collection record.
+public class ItemCollectionSerializer : Serializer
+{
+}
