@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Lays out its active children in rows of `column` (0: one row), `spacing` apart, centred on it.
+public class UIGrid : MonoBehaviour
+{
+	public Vector2 spacing = new Vector2(1, 1);
+	public int column;
+	public List<UIGroup> itemList = new List<UIGroup>();
+
+	public void add(UIGroup item)
+	{
+		itemList.Add(item);
+	}
+
+	public void updateGridArea()
+	{
+		itemList.RemoveAll(item => item == null || item.transform.parent != transform);
+	}
+
+	public void updateGrid()
+	{
+		var children = new List<Transform>();
+		foreach (Transform child in transform)
+			if (child.gameObject.activeSelf)
+				children.Add(child);
+
+		int columns = column <= 0 ? Mathf.Max(children.Count, 1) : column;
+		int rows = (children.Count + columns - 1) / columns;
+		for (int i = 0; i < children.Count; ++i)
+		{
+			int inRow = Mathf.Min(columns, children.Count - i / columns * columns);
+			children[i].localPosition = new Vector3((i % columns - (inRow - 1) / 2f) * spacing.x, ((rows - 1) / 2f - i / columns) * spacing.y, children[i].localPosition.z);
+		}
+	}
+}
