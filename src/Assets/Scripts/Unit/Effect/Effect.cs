@@ -1,0 +1,87 @@
+using UnityEngine;
+
+// A pooled visual effect: shown at a point or following a transform; released when its particle stops.
+public class Effect : MonoBehaviour, IPoolItem
+{
+	protected ParticleSystem particle;
+	protected Transform _follow;
+	bool followRotation;
+	bool shown;
+
+	public bool IsAutoRelease = true;
+
+	protected virtual void Awake()
+	{
+		particle = GetComponentInChildren<ParticleSystem>(true);
+	}
+
+	protected virtual void Update()
+	{
+		if (_follow != null)
+		{
+			transform.position = _follow.position;
+			if (followRotation)
+				transform.rotation = _follow.rotation;
+		}
+
+		if (shown && IsAutoRelease && (particle == null || !particle.isPlaying))
+			release();
+	}
+
+	public virtual void AwakePoolItem()
+	{
+	}
+
+	public virtual void OnReleasePoolItem()
+	{
+		_follow = null;
+		shown = false;
+	}
+
+	public Effect setFollow(Transform follow, bool followRotation = false)
+	{
+		_follow = follow;
+		this.followRotation = followRotation;
+		return this;
+	}
+
+	public Effect show(Vector3 position)
+	{
+		transform.position = position;
+		return show();
+	}
+
+	public Effect show()
+	{
+		shown = true;
+		if (particle != null)
+			particle.Play();
+		onShow();
+		return this;
+	}
+
+	protected virtual void onShow()
+	{
+	}
+
+	public virtual void reset()
+	{
+		if (particle != null)
+			particle.Stop();
+	}
+
+	public void release()
+	{
+		ObjectPool.Release(gameObject);
+	}
+
+	public Effect setParams(params object[] objects)
+	{
+		onParams(objects);
+		return this;
+	}
+
+	protected virtual void onParams(params object[] objects)
+	{
+	}
+}
