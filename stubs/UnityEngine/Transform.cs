@@ -42,6 +42,7 @@ namespace UnityEngine
 			p = _localPosition + _localRotation * Vector3.Scale(localScale, p);
 			return _parent == null ? p : _parent.TransformPoint(p);
 		}
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (_parent != null) p = _parent.InverseTransformPoint(p);

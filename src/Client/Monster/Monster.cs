@@ -611,7 +611,7 @@ public class Monster : Unit
     {
     }
     
-    protected virtual void OnStartMoveAnimation()
+    protected virtual void OnStartMoveAnimation(Event e)
     {
         cancelKnockBack();
 
@@ -619,7 +619,7 @@ public class Monster : Unit
         FollowPlayer = false;
     }
 
-    protected virtual void OnCompleteMoveAnimation()
+    protected virtual void OnCompleteMoveAnimation(Event e)
     {
         stopMove();
 

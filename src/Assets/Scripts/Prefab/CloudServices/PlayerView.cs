@@ -116,10 +116,10 @@ public class PlayerView : MonoBehaviour {
 
     void onDoSkill (int skillCode)
     {
-        view.RPC ("onDoSkillRPC", PhotonTargets.Others, new object[]{skillCode, GameMap.Player.skill[(Skill.Code)skillCode].Level});
+        view.RPC ("onDoSkillRPC", PhotonTargets.Others, new object[]{skillCode, player.skill[(Skill.Code)skillCode].Level});
     }
     [PunRPC] void onDoSkillRPC (int skillCode, int skillLevel)
     {
-        GameMap.Player.doSkill ((Skill.Code) skillCode);
+        player.doSkill ((Skill.Code) skillCode);
     }
 }

@@ -16,9 +16,9 @@ public class BuffSlow : BuffBase {
 
     protected override void onUpdate() {
         if (target.rigidbody2D.velocity.x < 0f) {
-            target.rigidbody2D.velocity = new UnityEngine.Vector2(-(UnityEngine.Mathf.Abs(originSpeed) * (1f - (float)value)), target.rigidbody2D.velocity.y);
+            target.rigidbody2D.velocity = new UnityEngine.Vector2(-(UnityEngine.Mathf.Abs(originSpeed) * (1f - this[Option.Slow])), target.rigidbody2D.velocity.y);
         } else {
-            target.rigidbody2D.velocity = new UnityEngine.Vector2(UnityEngine.Mathf.Abs(originSpeed) * (1f - (float)value), target.rigidbody2D.velocity.y);
+            target.rigidbody2D.velocity = new UnityEngine.Vector2(UnityEngine.Mathf.Abs(originSpeed) * (1f - this[Option.Slow]), target.rigidbody2D.velocity.y);
         }
     }
 }

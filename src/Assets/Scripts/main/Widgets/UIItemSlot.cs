@@ -76,7 +76,7 @@ public class UIItemSlot : UIDraggableSlot {
 
 			sprite.SetSprite(ItemExtension.GetSpriteID(sprite, (Item.Code)temp.Code), 60);
 
-			if(temp.Level <= 1 && (data.Grade == Item.Grade.Common || data.Grade == Item.Grade.Null))	
+			if(temp.Level <= 1 && (data.Grade == Item.Grade.Common || data.Grade == Item.Grade.None))	
 			{
 				level.Disable();
 			}
@@ -84,7 +84,7 @@ public class UIItemSlot : UIDraggableSlot {
 			{
 				level.Enable();
 				
-				if(temp.Level <= 1 && data.Grade != Item.Grade.Common && data.Grade != Item.Grade.Null)
+				if(temp.Level <= 1 && data.Grade != Item.Grade.Common && data.Grade != Item.Grade.None)
 				{
 					level.SetText(data.Grade.ToString()[0]);
 				}

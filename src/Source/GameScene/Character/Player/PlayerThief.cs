@@ -259,7 +259,7 @@ public class PlayerThief : PlayerBase {
 			Audio.Play("Haste");
 			break;
 		case Skill.Code.Invisible:
-			buff.add (Buff.Invisible, skill [Skill.Code.Haste] [Option.Duration]);
+			buff.add (Buff.Invisible, skill [Skill.Code.Invisible] [Option.Duration]);
 			break;
 		}
 	}

@@ -27,7 +27,7 @@ public class UISkillOption : UIItemOption
 
 		if(isPercent)
 		{
-			value.text = string.Format(optionFormat, ((nextValue == 0 ? currentValue.ToString("P0") : currentValue.ToString("P1")).Replace("%", string.Empty)));
+			value.text = string.Format(optionFormat, ((underPointValue == 0 ? currentValue.ToString("P0") : currentValue.ToString("P1")).Replace("%", string.Empty)));
 		}
 		else
 		{

@@ -13,7 +13,7 @@ public class UIChest : MonoBehaviour {
     public void close() {
         itemParent.SetActive(false);
         opened.SetActive(false);
-        closed.SetActive(false);
+        closed.SetActive(true);
     }
 
     public void open(Item.Code code, int number = 1) {

@@ -411,7 +411,7 @@ public class UIItemDetailOld : UIWindow
                 }
 
                 var lastWeapon = Character.Current.dequip(index);
-                var subweaponIndex = (int) Item.Slot.Subweapon;
+                var subweaponIndex = (int) Item.Slot.SecondWeapon;
                 if (Character.Current.isEquip(subweaponIndex))
                 {
                     var subWeapon = Character.Current.dequip(subweaponIndex);
@@ -424,7 +424,7 @@ public class UIItemDetailOld : UIWindow
             else if (slot == Item.Slot.Ring)
             {
                 {
-                    var index = (int) Item.Slot.Ring0;
+                    var index = (int) Item.Slot.RightRing;
                     if (!Character.Current.isEquip(index))
                     {
                         Character.Current.equip(index, newItem);
@@ -433,7 +433,7 @@ public class UIItemDetailOld : UIWindow
                     }
                 }
                 {
-                    var index = (int) Item.Slot.Ring1;
+                    var index = (int) Item.Slot.LeftRing;
                     if (!Character.Current.isEquip(index))
                     {
                         Character.Current.equip(index, newItem);

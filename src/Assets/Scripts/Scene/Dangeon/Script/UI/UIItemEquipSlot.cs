@@ -40,17 +40,17 @@ public class UIItemEquipSlot : UIItemSlot
             if(slot == Item.Slot.Weapon)
             {
                 var weapon = Character.Current.getSlot((int)Item.Slot.Weapon);
-                var subWeapon = Character.Current.equip((int)Item.Slot.Subweapon, weapon);
+                var subWeapon = Character.Current.equip((int)Item.Slot.SecondWeapon, weapon);
                 Character.Current.equip((int)Item.Slot.Weapon, subWeapon);
             }
             else if (slot == Item.Slot.Ring)
             {
-                var ring0 = Character.Current.dequip((int)Item.Slot.Ring0);
-                var ring1 = Character.Current.dequip((int)Item.Slot.Ring1);
+                var ring0 = Character.Current.dequip((int)Item.Slot.RightRing);
+                var ring1 = Character.Current.dequip((int)Item.Slot.LeftRing);
                 if(ring0 != null)
-                    Character.Current.equip((int)Item.Slot.Ring1, ring0);
+                    Character.Current.equip((int)Item.Slot.LeftRing, ring0);
                 if(ring1 != null)
-                    Character.Current.equip((int)Item.Slot.Ring0, ring1);
+                    Character.Current.equip((int)Item.Slot.RightRing, ring1);
             }
         }
         else if (button is UIItemSlot)
@@ -63,8 +63,8 @@ public class UIItemEquipSlot : UIItemSlot
             if (sourceitem != null)
             {
                 var sameSlot = sourceitem.Slot == equipableType;
-                var canEquipClass = sourceitem.canEquip(Character.Current.Class);
-                var canEquipSpecies = sourceitem.canEquip(Character.Current.Species);
+                var canEquipClass = sourceitem.canEquip((Unit.Class)Character.Current.Class);
+                var canEquipSpecies = sourceitem.canEquip((Unit.Species)Character.Current.Species);
                 var canEquipLevel = sourceitem.RequireLevel <= Character.Current.Level;
 
                 if (!sameSlot)
@@ -104,8 +104,8 @@ public class UIItemEquipSlot : UIItemSlot
     protected override void onReceiveStartDrag(UIDraggableSlot item)
     {
         var itemCode = (Item.Code)item.userData[0];
-        var classCheck = itemCode.GetData().canEquip(Character.Current.Class);
-        var specieCheck = itemCode.GetData().canEquip(Character.Current.Species);
+        var classCheck = itemCode.GetData().canEquip((Unit.Class)Character.Current.Class);
+        var specieCheck = itemCode.GetData().canEquip((Unit.Species)Character.Current.Species);
         if (item == this || classCheck && specieCheck && equipableType == ItemExtension.GetData(itemCode).Slot)
         {
             EnableSlot = true;

@@ -160,7 +160,7 @@ public class PlayerGunner : PlayerBase {
 					
 					secondWeapon.Durability = (int)code.GetData()[secondWeapon.Level, Option.Bullets];
 					
-					autoReloadingPercent = 0f;
+					autoReloadingTime = 0f;
 					break;
 				}
 			}
@@ -255,8 +255,8 @@ public class PlayerGunner : PlayerBase {
 
 	public override bool trySwapWeapon ()
 	{
-		int main = (int)Character.Slot.MainWeapon;
-		int second = (int)Character.Slot.SecondWeapon;
+		int main = (int)Item.Slot.Weapon;
+		int second = (int)Item.Slot.SecondWeapon;
 		
 		if(Character.Current.getSlot(second).Code != (int)Item.Code.None) {
 			var backup = Character.Current.dequip(second);
@@ -283,13 +283,13 @@ public class PlayerGunner : PlayerBase {
 		}
 
 		if(reset) {
-			var secondWeapon = data.getSlot((int)Character.Slot.SecondWeapon);
+			var secondWeapon = data.getSlot((int)Item.Slot.SecondWeapon);
 			if(secondWeapon != null && secondWeapon.Code != (int)Item.Code.None) {
 				secondWeapon.Durability = (int)((Item.Code)secondWeapon.Code).GetData()[secondWeapon.Level, Option.Bullets];
 			}
 		}
 
-		int currentWeaponCode = data.getSlot((int)Character.Slot.MainWeapon).Code;
+		int currentWeaponCode = data.getSlot((int)Item.Slot.Weapon).Code;
 		if(GameMap.IsPlaying && currentWeaponCode != (int)Item.Code.None && currentWeaponCode != (int)Item.Code.Hand) {
 			checkReload();
 		}

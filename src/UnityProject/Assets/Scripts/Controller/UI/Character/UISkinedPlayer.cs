@@ -22,7 +22,7 @@ public class UISkinedPlayer : MonoBehaviour
 			skin = GetComponent<PlayerSkin>();
 		}
 
-		if(data.Class == (int)Unit.Class.Ninja)
+		if(data.Class == (int)Unit.Class.Thief)
 		{
 			Weapon = Item.Code.Shuriken;
 			weaponParent.GetChild(0).gameObject.GetComponent<Shuriken>().setShuriken((Item.Code)data.getSlot(1).Code);

@@ -21,7 +21,7 @@ public class UISkillTree : MonoBehaviour
 		}
 
 		skillTree = ObjectPool.Obtain(characterClass + "PassiveSkill", transform).transform;
-		skillTree.SetSiblingIndex(skillTree.childCount - 1);
+		skillTree.SetSiblingIndex(transform.childCount - 1);
 		originResetButtonPosition = resetButton.transform.position;
 
 		updateUI();
