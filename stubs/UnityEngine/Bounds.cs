@@ -14,6 +14,8 @@ namespace UnityEngine
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }
 		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Bounds b && center.Equals(b.center) && extents.Equals(b.extents); }
+		public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
 		public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
 	}
 }

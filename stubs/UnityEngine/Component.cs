@@ -17,6 +17,13 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public Component GetComponentInParent(Type type) { return go.GetComponentInParent(type); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			var l = new System.Collections.Generic.List<T>();
+			for (var t = transform; t != null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
+			return l.ToArray();
+		}
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }

@@ -7,6 +7,9 @@ namespace UnityEngine
 	{
 		internal string objName = "";
 		internal bool destroyed;
+		static int lastID;
+		int id;
+		public int GetInstanceID() { return id != 0 ? id : id = ++lastID; }
 
 		public string name
 		{
