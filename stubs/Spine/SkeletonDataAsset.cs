@@ -1,4 +1,6 @@
-// Stand-in for spine-unity (not here): SkeletonDataAsset, read from placeholder skeleton data.
+// Stand-in for spine-unity (not here): SkeletonDataAsset, a ScriptableObject read from placeholder skeleton data.
+// Resources.Load<SkeletonDataAsset>("SlimePet") (ObjectPool.GetResource) gives the asset named SlimePet; a prefab links one by name,
+// "skeletonDataAsset": "SlimePet" (format at the top of stubs/UnityEngine/Resources.cs).
 // Placeholder skeleton data: one JSON file a skeleton, src/Assets/Resources/Spine/<asset name>.json:
 //   { "skins": ["Human", "Elf", "Orc"],
 //     "animations": {
@@ -8,7 +10,7 @@
 // Every skeleton has the skin "default". An event's name is the game's SendMessage method (OnHitAnimation, OnEventAnimation, ...);
 // "string" (default "") and "int" (default 0) are what the handlers read. Durations are in seconds.
 // Bones are not listed: a bone is the child transform of that name under the skeleton's object, made there if missing.
-// An asset named after no file has no animations and only the default skin.
+// An asset named after no file has no animations and only the default skin. Reset() parses it again.
 using System.Text.Json;
 using UnityEngine;
 
@@ -28,7 +30,7 @@ namespace Spine.Unity
 			if (data != null)
 				return data;
 			data = new SkeletonData();
-			var text = string.IsNullOrEmpty(name) ? null : Resources.Load<TextAsset>("Spine/" + name);
+			var text = Resources.Load<TextAsset>("Spine/" + name);
 			if (text == null)
 				return data;
 			using (var json = JsonDocument.Parse(text.text))
