@@ -58,8 +58,8 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
     void createPlayer ()
     {
         var createPlayer = new Packet.CreatePlayer();
-        createPlayer.Class = (int) Unit.Class.GUNNER;
-        createPlayer.Species = (int) Unit.Species.ORC;
+        createPlayer.Class = (int) Unit.Class.Gunner;
+        createPlayer.Species = (int) Unit.Species.Orc;
         createPlayer.Weapon = 105;
         createPlayer.Pet = 0;
         createPlayer.Level = 1;
