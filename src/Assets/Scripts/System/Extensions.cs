@@ -275,11 +275,6 @@ public static class Extensions
 		pingPongAlpha(sprite.gameObject, alpha => sprite.SetAlpha(alpha), count, done, interval, minAlpha);
 	}
 
-	public static void PingPongAlpha(this UIGroup group, int count, Action done, float interval, float minAlpha)
-	{
-		pingPongAlpha(group.gameObject, alpha => group.Alpha = alpha, count, done, interval, minAlpha);
-	}
-
 	public static void PingPongAlpha(this Spine.Unity.SkeletonAnimation animation, int count, Action done, float interval, float minAlpha)
 	{
 		pingPongAlpha(animation.gameObject, alpha => animation.Skeleton.A = alpha, count, done, interval, minAlpha);
