@@ -1,19 +1,18 @@
 using System.Collections.Generic;
+using UnityEngine;
 
-// Random helpers; a fixed seed keeps a run the same every time.
+// Random helpers on Unity's Random.
 public static class MathUtil
 {
-	static System.Random _random = new System.Random(1);
-
 	public static float random(float min, float max)
 	{
-		return min + (float)_random.NextDouble() * (max - min);
+		return Random.Range(min, max);
 	}
 
 	// max inclusive
 	public static int random(int min, int max)
 	{
-		return _random.Next(min, max + 1);
+		return Random.Range(min, max + 1);
 	}
 
 	// true with the given chance in percent
