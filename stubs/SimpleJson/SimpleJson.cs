@@ -28,8 +28,10 @@ namespace SimpleJson
 
 		public JSONObject GetObject(string key) { return find(key).Obj; }
 		public string GetString(string key) { return find(key).Str; }
+		public double GetNumber(string key) { return find(key).To<double>(); }
+		public JSONArray GetArray(string key) { return find(key).Array; }
 		public T Get<T>(string key) { return find(key).To<T>(); }
-		public T[] GetArray<T>(string key) { var a = find(key).Array; return Enumerable.Range(0, a.Length).Select(i => a[i].To<T>()).ToArray(); }
+		public T[] GetArray<T>(string key) { var a = GetArray(key); return Enumerable.Range(0, a.Length).Select(i => a[i].To<T>()).ToArray(); }
 		public List<T> GetList<T>(string key) { return new List<T>(GetArray<T>(key)); }
 
 		public IEnumerator<KeyValuePair<string, JSONValue>> GetEnumerator()

@@ -194,6 +194,11 @@ public static class Extensions
 		return component != null ? component : gameObject.AddComponent<T>();
 	}
 
+	public static T AttachComponent<T>(this Component component) where T : Component
+	{
+		return component.gameObject.AttachComponent<T>();
+	}
+
 	public static void DetachComponent<T>(this GameObject gameObject) where T : Component
 	{
 		var component = gameObject.GetComponent<T>();
