@@ -47,8 +47,9 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			foreach (var b in Live<Rigidbody2D>())
 			{
-				if (!b.isKinematic)
-					b.velocity = new Vector2(b.velocity.x + gravity.x * b.gravityScale * dt, b.velocity.y + gravity.y * b.gravityScale * dt);
+				if (b.isKinematic)
+					continue;
+				b.velocity = new Vector2(b.velocity.x + gravity.x * b.gravityScale * dt, b.velocity.y + gravity.y * b.gravityScale * dt);
 				b.position = new Vector2(b.position.x + b.velocity.x * dt, b.position.y + b.velocity.y * dt);
 			}
 			var live = Live<Collider2D>();

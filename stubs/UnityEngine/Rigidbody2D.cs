@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity is not here): Rigidbody2D, moved by Physics2D each fixed step.
+// Stand-in for UnityEngine (Unity is not here): Rigidbody2D, moved by Physics2D each fixed step unless kinematic.
 namespace UnityEngine
 {
 	public enum CollisionDetectionMode2D { None, Continuous }
