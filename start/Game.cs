@@ -26,10 +26,17 @@ public static class Game
 	// The text screen's parts: notes on each active object inside an active window (label text, sprite, button...), and whole sections (toasts, sounds, units).
 	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>
 	{
-		// labels' text: the TextMeshPro part's describer goes here
+		g => g.GetComponent<TMPro.TextMeshPro>() is TMPro.TextMeshPro t && !string.IsNullOrEmpty(t.text) ? "\"" + t.text + "\"" : null,
 		Fingers.Describe,
 	};
-	public static readonly List<Func<IEnumerable<string>>> ScreenParts = new List<Func<IEnumerable<string>>>();
+	public static readonly List<Func<IEnumerable<string>>> ScreenParts = new List<Func<IEnumerable<string>>>
+	{
+		() => UIMessage.History.Skip(Math.Max(0, UIMessage.History.Count - 3)).Select(m => "toast: " + m),
+		() => new[] { "sounds: " + string.Join(", ", DarkTonic.MasterAudio.MasterAudio.Played) },
+		() => Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Unit>() != null).Select(g => g.GetComponent<Unit>()).Select(u =>
+			string.Format(CultureInfo.InvariantCulture, "{0} at ({1:0.0}, {2:0.0}) HP {3:0}/{4:0} {5}", u.name, u.transform.position.x, u.transform.position.y, u.HP, u.MaxHP,
+				u.GetComponentInChildren<SkeletonAnimation>() is SkeletonAnimation a ? a.AnimationName : "")),
+	};
 
 	public static readonly List<string> Scenes = new List<string>();
 
@@ -37,6 +44,7 @@ public static class Game
 	{
 		System.Reflection.Assembly.Load("Game");
 		Engine.Reset();
+		UIMessage.History.Clear();
 		Scenes.Clear();
 		Engine.RegisterScene("Title", () => { Scenes.Add("Title"); Engine.Instantiate("Splash"); });
 		Engine.RegisterScene("Game", BuildGame);
