@@ -13,7 +13,7 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public float duration = 5f, startSpeed = 5f, startLifetime = 5f;
 		public Color startColor = Color.white;
-		bool looping = true;
+		[SerializeField] bool looping = true;
 		float start = -1f;
 
 		// Turning looping off lets the current cycle end.
