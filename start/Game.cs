@@ -43,16 +43,18 @@ public static class Game
 		Engine.LoadScene("Title");
 	}
 
-	// Scene "Game": Init, the camera, GameMap, and the "UI" root holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it).
+	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under
+	// Resources/Windows (the prefab's "active" flag as the scene has it); a button sending to another window ("@UIPet") reaches its copy here.
 	static void BuildGame()
 	{
 		Scenes.Add("Game");
 		Engine.Instantiate("Init");
 		Engine.Instantiate("Camera");
-		Engine.Instantiate("GameMap");
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;
+		foreach (var item in ui.GetComponentsInChildren<tk2dUIItem>(true))
+			if (item.sendMessageTarget != null && item.sendMessageTarget.transform.parent == null) item.sendMessageTarget = ui.transform.Find(item.sendMessageTarget.name).gameObject;
 		var type = Engine.FindType("UI");
 		if (type != null) ui.AddComponent(type);
 		ui.SetActive(true);
