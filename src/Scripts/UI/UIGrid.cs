@@ -10,6 +10,7 @@ public class UIGrid : MonoBehaviour
 
 	public void add(UIGroup item)
 	{
+		item.transform.SetParent(transform, false);
 		itemList.Add(item);
 	}
 
