@@ -8,6 +8,13 @@ public class UI : Singleton<UI>
 {
 	List<UIWindow> stack = new List<UIWindow>();
 
+	protected override void Awake()
+	{
+		base.Awake();
+		foreach (var window in GetComponentsInChildren<UIWindow>())
+			push(window);
+	}
+
 	public void push(UIWindow window)
 	{
 		stack.Remove(window);
