@@ -1,12 +1,12 @@
 using UnityEngine;
 
-// A pooled visual effect: shown at a point or following a transform; released when its particle stops.
+// A pooled visual effect: shown at a point or following a transform; its particle plays when it is taken from the pool (play on awake),
+// and it is released when the particle stops, shown or not.
 public class Effect : MonoBehaviour, IPoolItem
 {
 	protected ParticleSystem particle;
 	protected Transform _follow;
 	bool followRotation;
-	bool shown;
 
 	public bool IsAutoRelease = true;
 
@@ -24,7 +24,7 @@ public class Effect : MonoBehaviour, IPoolItem
 				transform.rotation = _follow.rotation;
 		}
 
-		if (shown && IsAutoRelease && (particle == null || !particle.isPlaying))
+		if (IsAutoRelease && particle != null && !particle.isPlaying)
 			release();
 	}
 
@@ -35,7 +35,6 @@ public class Effect : MonoBehaviour, IPoolItem
 	public virtual void OnReleasePoolItem()
 	{
 		_follow = null;
-		shown = false;
 	}
 
 	public Effect setFollow(Transform follow, bool followRotation = false)
@@ -53,7 +52,6 @@ public class Effect : MonoBehaviour, IPoolItem
 
 	public Effect show()
 	{
-		shown = true;
 		if (particle != null)
 			particle.Play();
 		onShow();

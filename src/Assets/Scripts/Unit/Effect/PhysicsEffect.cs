@@ -33,9 +33,10 @@ public class PhysicsEffect : Effect
 		sprite = GetComponentInChildren<tk2dBaseSprite>(true);
 	}
 
-	protected override void onShow()
+	// Taken from the pool it is ready to fly (Sleep holds it, as the bow and the staff do until they fire); it stops where it sticks.
+	public override void AwakePoolItem()
 	{
-		base.onShow();
+		base.AwakePoolItem();
 		moving = true;
 	}
 
