@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Pools of game objects: instances of the prefabs in Resources, named as the prefab, and clones of live templates.
-// A released object is told (IPoolItem.OnReleasePoolItem), deactivated and put under the pool's root at once.
+// A released object is told (IPoolItem.OnReleasePoolItem), deactivated and put under the pool's root at once; one the game
+// deactivated itself, left at the top of the scene, is taken again too.
 public static class ObjectPool
 {
 	static Dictionary<string, Object> _resources = new Dictionary<string, Object>();
@@ -45,7 +46,7 @@ public static class ObjectPool
 
 	public static GameObject Obtain(string name, Transform parent = null)
 	{
-		var obj = take(name);
+		var obj = take(name) ?? idle(name);
 		if (obj == null)
 		{
 			obj = (GameObject)Object.Instantiate(GetResource<GameObject>(name));
@@ -78,6 +79,15 @@ public static class ObjectPool
 				if (obj != null)
 					return obj;
 			}
+		return null;
+	}
+
+	// an instance the game put away by deactivating it instead of releasing it (UIMain's stand-by player for the stats)
+	static GameObject idle(string key)
+	{
+		foreach (var pair in _keys)
+			if (pair.Value == key && pair.Key != null && !pair.Key.activeSelf && pair.Key.transform.parent == null)
+				return pair.Key;
 		return null;
 	}
 
