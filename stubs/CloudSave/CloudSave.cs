@@ -1,5 +1,5 @@
 // Stand-in for the cloud-save service (no game services here): CloudSave, GameService.Result, PackageManager.
-// Sign-in always succeeds; the cloud slot is the file "cloud.sav" in the data folder (Application.persistentDataPath):
+// Sign-in succeeds (env GAME_CLOUD=AccountError, NetworkError or VersionError makes it fail so, for a test of that branch); the cloud slot is the file "cloud.sav" in the data folder (Application.persistentDataPath):
 // its first line the play time, the rest the data. A missing slot opens as Success with play time 0 and no data.
 using System;
 using System.IO;
@@ -13,6 +13,11 @@ public static class CloudSave
 
 	public static void Open(Action<GameService.Result, long, string> callback)
 	{
+		GameService.Result failure;
+		if (Enum.TryParse(Environment.GetEnvironmentVariable("GAME_CLOUD"), out failure)) {
+			callback(failure, 0, null);
+			return;
+		}
 		if (!File.Exists(Slot)) {
 			callback(GameService.Result.Success, 0, "");
 			return;
