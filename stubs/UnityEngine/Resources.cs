@@ -37,8 +37,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, TextAsset> loadedTexts = new Dictionary<string, TextAsset>();
 		static readonly Dictionary<(string, Type), Object> loadedData = new Dictionary<(string, Type), Object>();
 
-		// Game.csproj copies src/Assets/Resources beside the build as Assets/Resources (its LinkBase applies only to files outside the project)
-		internal static string Root { get { var r = Path.Combine(AppContext.BaseDirectory, "Resources"); return Directory.Exists(r) ? r : Path.Combine(AppContext.BaseDirectory, "Assets", "Resources"); } }
+		internal static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		static Dictionary<string, string> Texts
 		{
