@@ -43,6 +43,9 @@ public static class Game
 	public static void Start()
 	{
 		System.Reflection.Assembly.Load("Game");
+		var culture = (CultureInfo)CultureInfo.InvariantCulture.Clone(); // the phone's locale: prices as "$ 1,200"
+		culture.NumberFormat.CurrencySymbol = "$";
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = culture;
 		Engine.Reset();
 		UIMessage.History.Clear();
 		Scenes.Clear();
@@ -51,8 +54,7 @@ public static class Game
 		Engine.LoadScene("Title");
 	}
 
-	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under
-	// Resources/Windows (the prefab's "active" flag as the scene has it); a button sending to another window ("@UIPet") reaches its copy here.
+	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it).
 	static void BuildGame()
 	{
 		Scenes.Add("Game");
@@ -61,8 +63,6 @@ public static class Game
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;
-		foreach (var item in ui.GetComponentsInChildren<tk2dUIItem>(true))
-			if (item.sendMessageTarget != null && item.sendMessageTarget.transform.parent == null) item.sendMessageTarget = ui.transform.Find(item.sendMessageTarget.name).gameObject;
 		var type = Engine.FindType("UI");
 		if (type != null) ui.AddComponent(type);
 		ui.SetActive(true);

@@ -142,6 +142,11 @@ public class UIMain : UIWindow, UIScrollItemClickListener
 	{
 		UI.Show<UIShop>(true).setShopName("Town").refresh();
 	}
+
+	void onClickPet(tk2dUIItem item)
+	{
+		UI.Show<UIPet>(true);
+	}
 	
 	
 	void onClickRank(tk2dUIItem item)
