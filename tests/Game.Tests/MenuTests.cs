@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests : PlayTest
 {
 	// the first character made: it goes to level "1"; pausing there and leaving the map reaches the room
-	static readonly string[] FirstCharacterToRoom = { "wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "tap UITop/Pause", "tap ExitMap", "wait 1" };
+	static readonly string[] FirstCharacterToRoom = { "wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "tap Status/Pause", "tap ExitMap", "wait 1" };
 
 	static string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 
@@ -47,9 +47,11 @@ public class MenuTests : PlayTest
 	[Fact]
 	public void J3_ChooseACharacterAndEnterTheRoom()
 	{
-		Play(FirstCharacterToRoom);
+		// a pet bought with the video's gold
+		Play(FirstCharacterToRoom.Concat(new[] { "tap Room/Shop", "wait 1", "tap UIADButton/AD", "wait 1", "tap UIShop/Close", "tap Room/PetShop", "wait 1", "tap UIPet/Scroll/Content/Item", "tap UIItemDetail/Buy" }).ToArray());
 		var s = Screens(Play("wait 3", "tap Content/0", "wait 1", "screen", "key Escape", "wait 1", "screen"));
 		Assert.Contains("UIMain/Room/Player/Weapon/USP: sprite USP", s[0]);
+		Assert.Contains("UIMain/Room/Player/Pet: spine SlimePet", s[0]);
 		Assert.Contains("UIMain/Room/Dungeon", s[0]);
 		Assert.DoesNotContain("UIMain/Room", s[1]);
 		Assert.Contains("UIMain/Main/Slots/Content/0", s[1]);
@@ -80,7 +82,7 @@ public class MenuTests : PlayTest
 	public void J6_PlayTimeRisesOutsideTheMainMenuCloudAndOptionWindows()
 	{
 		// 5 s on the main menu, 5 s in character creation, 5 s in level 1, 5 s paused, 5 s in the room and its cloud window
-		Play("wait 8", "tap Create", "wait 5", "tap Human/Button", "tap Gunner/Button", "wait 5", "tap UIChooseJoystick/A", "tap UITop/Pause", "wait 5",
+		Play("wait 8", "tap Create", "wait 5", "tap Human/Button", "tap Gunner/Button", "wait 5", "tap UIChooseJoystick/A", "tap Status/Pause", "wait 5",
 			"tap ExitMap", "wait 5", "tap Room/Save", "wait 5");
 		Assert.InRange(Saved(() => DB.PlayTime), 10, 11);
 	}

@@ -35,4 +35,42 @@ public class StartTests : PlayTest
 		Assert.Equal(100, widths.Last(), 1);
 		Assert.True(widths.Zip(widths.Skip(1), (a, b) => a <= b).All(up => up));
 	}
+
+	[Fact]
+	public void WhatARunSavesComesBackInTheNext()
+	{
+		// run 1: the first character clears level 1 (two stars), takes the video's gold and buys boots twice (worn, then in the bag)
+		Play("wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "mouse 8 -2 down", "wait 25", "mouse 8 -2 up",
+			"tap UIReward/Close", "wait 3", "tap ToTown", "wait 1", "tap UIADButton/AD", "wait 1", "tap Room/Shop", "wait 1", "tap Tabs/Boots", "wait 1",
+			"tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "wait 1");
+		Assert.Equal("", Errors);
+		long playTime = Saved(() => DB.PlayTime);
+
+		// run 2: all of it is there, 5 s more on the world map, then the game is left (which saves everything)
+		var screen = Play("wait 3", "screen", "tap Content/0", "wait 1", "tap Room/Dungeon", "wait 5", "screen", "tap UIWorldMap/Close", "tap Room/Back", "wait 1", "key Escape", "tap ExitAD/Exit");
+		Assert.Contains("Content/0/Player/Weapon/USP", screen);
+		Assert.Contains("UIWorldMap/Scroll/Map/1: sprite 72", screen);
+		Assert.Equal("", Errors);
+		Assert.InRange(Saved(() => DB.PlayTime), playTime + 4, playTime + 6);
+		Assert.InRange(Inventory.Gold, 9600, 10000);
+		Assert.Equal((int)Item.Code.LeatherBoots, Inventory.Get(0).Code);
+		Assert.Equal(2, LevelManager.GetScore(1));
+		var gunner = Character.Get(0);
+		Assert.Equal((int)Unit.Class.Gunner, gunner.Class);
+		Assert.Equal((int)Item.Code.LeatherBoots, gunner.getSlot((int)Item.Slot.Boots).Code);
+		Assert.Equal(1, gunner.getSkillLevel((int)Skill.Code.VerticalMine));
+	}
+
+	// the save in the data folder, read as the game reads it
+	T Saved<T>(Func<T> read)
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		DB.Open();
+		Inventory.Load();
+		LevelManager.Load();
+		while (Character.Count > 0)
+			Character.Remove(0);
+		Character.Load();
+		return read();
+	}
 }
