@@ -21,7 +21,8 @@ public static class Fingers
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled ? item : null;
+		var collider = go.GetComponent<Collider>();
+		return item != null && item.enabled && (collider == null || collider.enabled) ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
@@ -30,7 +31,8 @@ public static class Fingers
 		return cam != null ? cam.WorldToScreenPoint(world) : world;
 	}
 
-	// The mouse goes to the object; its button gets down, then up and click (an object without one is pressed where it is).
+	// The mouse goes to the object; its button gets down, then up, and clicks once the game has seen the release, as tk2d does after the scripts'
+	// Update (an object without a button, or whose collider is off, is pressed where it is).
 	public static string Tap(string path)
 	{
 		var go = Find(path);
@@ -41,7 +43,9 @@ public static class Fingers
 		if (item != null) item.down();
 		Engine.Frame();
 		Input.setMouse(at, false);
-		if (item != null) { item.up(); item.click(); }
+		if (item != null) item.up();
+		Engine.Frame();
+		if (item != null) item.click();
 		Engine.Frame();
 		return null;
 	}

@@ -61,6 +61,7 @@ public static class Game
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;
+		foreach (var t in ui.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = Layer.UI; // the scene's UI layer, which a touch in play skips
 		foreach (var item in ui.GetComponentsInChildren<tk2dUIItem>(true))
 			if (item.sendMessageTarget != null && item.sendMessageTarget.transform.parent == null) item.sendMessageTarget = ui.transform.Find(item.sendMessageTarget.name).gameObject;
 		var type = Engine.FindType("UI");

@@ -120,6 +120,7 @@ public class GameMap : MonoBehaviour
 	{
 		releaseRun();
 		WaveInfo = WorldInfo.Get(LevelName).Clone();
+		Player.RevivalCount = 0;
 		Player.linkData(Character.Current);
 		Current.placePlayer();
 		start(true);
@@ -154,7 +155,12 @@ public class GameMap : MonoBehaviour
 	public static void OnDeadUnit(Unit unit)
 	{
 		if (unit == Player)
+		{
+			// the die tween would release the player to the pool, out of revival()'s reach: it only hides it
+			DOTween.Kill(unit.gameObject);
+			DOVirtual.DelayedCall(3f, () => unit.gameObject.SetActive(false)).SetId(unit.gameObject);
 			UI.Show<UIGameOver>(true);
+		}
 		else
 			monsters.Remove(unit as Monster);
 	}

@@ -27,6 +27,7 @@ public class UIChest : MonoBehaviour {
             itemSprite.gameObject.SetActive(true);
             itemSprite.SetSprite(code.ToString());
         }
+        itemParent.SetActive(true);
         opened.gameObject.SetActive(true);
         closed.gameObject.SetActive(false);
         itemParent.transform.SetLocalY(0.1f);
