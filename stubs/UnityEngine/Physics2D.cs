@@ -67,7 +67,7 @@ namespace UnityEngine
 				}
 			var old = contacts;
 			contacts = now;
-			foreach (var p in now) Send(p, old.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			foreach (var p in now) if (p.Item1.enabled && p.Item2.enabled) Send(p, old.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D"); // none once a message disabled one
 			foreach (var p in old) if (!now.Contains(p)) Send(p, "OnTriggerExit2D");
 		}
 
