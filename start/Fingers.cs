@@ -21,7 +21,8 @@ public static class Fingers
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled ? item : null;
+		var collider = go.GetComponent<Collider>();
+		return item != null && item.enabled && (collider == null || collider.enabled) ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
