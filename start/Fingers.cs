@@ -11,17 +11,21 @@ public static class Fingers
 	// "UI/UIMain/Create": object names joined by "/".
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	// The active object whose path ends with path, one with a button first.
+	// The active object whose path ends with path, one with a button first; "PATH#N": the N-th (from 1) of those, in the screen's order (bag slots share a name).
 	static GameObject Find(string path)
 	{
+		int hash = path.LastIndexOf('#'), n = hash > 0 ? int.Parse(path.Substring(hash + 1)) : 0;
+		if (hash > 0) path = path.Substring(0, hash);
 		var found = Engine.Objects.Where(g => g.activeInHierarchy && (g.name == path && g.transform.parent == null || PathOf(g.transform).EndsWith("/" + path))).ToList();
+		if (n > 0) return Engine.Objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(found.Contains).ElementAtOrDefault(n - 1);
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
+	// A button a finger can press: its collider (when it has one) is on, as a locked skill's or level's is not.
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled ? item : null;
+		return item != null && item.enabled && go.GetComponent<Collider>()?.enabled != false ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)

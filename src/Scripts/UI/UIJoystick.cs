@@ -26,6 +26,23 @@ public class UIJoystick : UIBase
 	public UIJoystick show()
 	{
 		gameObject.SetActive(true);
+		updateSkillSlots();
+		return this;
+	}
+
+	// the quick slots as the character has them: on show, and after the active skill tree changes them
+	void OnEnable()
+	{
+		UIActiveSkillTree.OnCompleteRefresh += updateSkillSlots;
+	}
+
+	void OnDisable()
+	{
+		UIActiveSkillTree.OnCompleteRefresh -= updateSkillSlots;
+	}
+
+	void updateSkillSlots()
+	{
 		foreach (var item in GetComponentsInChildren<tk2dUIItem>(true))
 			if (item.transform.parent.name == "SkillSlot")
 			{
@@ -35,7 +52,6 @@ public class UIJoystick : UIBase
 				if (sprite != null && 0 < code)
 					sprite.SetSprite(code.ToString());
 			}
-		return this;
 	}
 
 	public void hide()
