@@ -21,11 +21,11 @@ public static class Fingers
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
-	// A button a finger can press: its collider (when it has one) is on, as a locked skill's or level's is not.
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled && go.GetComponent<Collider>()?.enabled != false ? item : null;
+		var collider = go.GetComponent<Collider>();
+		return item != null && item.enabled && (collider == null || collider.enabled) ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
