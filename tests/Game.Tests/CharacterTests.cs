@@ -42,9 +42,14 @@ public class CharacterTests : PlayTest
 	[Fact]
 	public void TheDetailShowsStatsWithItemBonusTellsWhatAStatGivesAndSavesOnClose()
 	{
-		Seed(Unit.Species.Elf, Unit.Class.Gunner, c => Inventory.Add((int)Item.Code.PowerAmulet, 1));
+		Seed(Unit.Species.Elf, Unit.Class.Gunner, c =>
+		{
+			c.Exp = 40;
+			Inventory.Add((int)Item.Code.PowerAmulet, 1);
+		});
 		var s = Screens(PlayBag("screen", "drag Content/Slot#1 Equip/Amulet", "tap Stat/DEX", "screen", "tap UICharacterDetail/Close", "wait 1", "screen"));
 		Assert.Contains("Stat/Level: \"3\"", s[0]);
+		Assert.Contains("Stat/EXP/Text: \"40\"", s[0]);
 		Assert.Contains("Stat/HP: \"116\"", s[0]);
 		Assert.Contains("Stat/MP: \"92\"", s[0]);
 		Assert.Contains("Stat/STRValue: \"8\"", s[0]);
