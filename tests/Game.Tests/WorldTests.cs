@@ -106,7 +106,7 @@ public class WorldTests : PlayTest
 	[Fact]
 	public void PauseStopsTheGameSwitchesTheJoystickAndExitsTheMap()
 	{
-		var s = PlayFrom(NewGunner, "tap UIChooseJoystick/A", "wait 4", "tap Status/Pause", "wait 1", "screen", "wait 2", "tap UIOption/B", "screen",
+		var s = PlayFrom(NewGunner, "tap UIChooseJoystick/A", "wait 4", "key Escape", "wait 1", "screen", "wait 2", "tap UIOption/B", "screen",
 			"key Escape", "wait 1", "screen", "tap Status/Pause", "tap Pause/ExitMap", "wait 1", "screen");
 		string Units(string screen) { return screen.Substring(screen.IndexOf("\nGunner at")); }
 		Assert.Contains("UIOption/Title: \"Pause\"", s[0]);

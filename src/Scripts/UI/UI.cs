@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 
 // The UI root: finds its windows and widgets (inactive ones too), shows and hides them,
-// keeps the stack of shown windows whose front one gets the key presses, and shows toasts.
+// keeps the stack of shown windows whose front one gets the key presses (in play, Escape with no window pauses), and shows toasts.
 public class UI : Singleton<UI>
 {
 	List<UIWindow> stack = new List<UIWindow>();
@@ -26,10 +26,15 @@ public class UI : Singleton<UI>
 		stack.Remove(window);
 	}
 
+	// Escape goes to the front window; in play with none, it pauses as the pause button does
 	void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape) && Front != null)
+		if (!Input.GetKeyDown(KeyCode.Escape))
+			return;
+		if (Front != null)
 			Front.onKeyDown(KeyCode.Escape);
+		else if (GameMap.IsPlaying)
+			Find<UITop>().onClickPause(null);
 	}
 
 	public static UIWindow Front
