@@ -84,6 +84,18 @@ public class WorldTests : PlayTest
 		Assert.Equal("", Errors);
 	}
 
+	// past half the perfect time the grade is 2 (GREAT), and the level keeps its best score
+	[Fact]
+	public void ASlowClearGradesGreatAndKeepsTheBestScore()
+	{
+		Seed("1:3");
+		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 3.5", "mouse 10 -2.3 down", "wait 1.5", "mouse 10 -2.3 up",
+			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "tap WaveMessage/Skip", "wait 1", "screen");
+		Assert.Contains("WaveMessage/Wave: \"GREAT\"", s[0]);
+		Assert.Equal("1:3", Db("LevelScore"));
+		Assert.Equal("", Errors);
+	}
+
 	[Fact]
 	public void TheHudShowsStatusAmmoAndTheBossBarAndItsButtonsWork()
 	{
