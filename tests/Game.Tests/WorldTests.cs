@@ -101,7 +101,7 @@ public class WorldTests : PlayTest
 	{
 		Seed("2:1");
 		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/H1", "wait 1", "tap UIDungeonDetail/Start", "wait 1", "tap UIChooseJoystick/A", "wait 3.2", "screen",
-			"mouse 10 -2.3 down", "wait 0.3", "mouse 10 -2.3 up", "screen", "tap Weapons/Reload", "wait 1.2", "screen", "tap LeftAnchor/Inventory", "wait 1", "screen");
+			"mouse 10 -2.3 down", "wait 0.3", "mouse 10 -2.3 up", "screen", "tap Weapons/Reload", "wait 1.2", "screen", "tap Weapons/Swap", "tap LeftAnchor/Inventory", "wait 1", "screen");
 		Assert.Contains("UITop/Status/Level: \"1\"", s[0]);
 		Assert.Contains("UITop/Status/HPText: \"120 / 120\"", s[0]);
 		Assert.Contains("UITop/Status/MPText: \"60 / 60\"", s[0]);
@@ -113,6 +113,7 @@ public class WorldTests : PlayTest
 		Assert.Contains("UITop/Weapons/Durability/Text: \"12 / 12\"", s[2]);
 		Assert.DoesNotContain("Status/HPText: \"120 / 120\"", s[2]);
 		Assert.Contains("UICharacterDetail/Title: \"CHARACTER\"", s[3]);
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
