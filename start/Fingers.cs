@@ -18,10 +18,12 @@ public static class Fingers
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
+	// a button with its collider off can't be hit
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled ? item : null;
+		var hit = go.GetComponent<Collider>();
+		return item != null && item.enabled && (hit == null || hit.enabled) ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
