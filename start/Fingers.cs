@@ -18,12 +18,10 @@ public static class Fingers
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
-	// a button with its collider off can't be hit
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		var hit = go.GetComponent<Collider>();
-		return item != null && item.enabled && (hit == null || hit.enabled) ? item : null;
+		return item != null && item.enabled ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
@@ -76,11 +74,12 @@ public static class Fingers
 		return null;
 	}
 
-	// The screen's note on an object: its sprites' names, and "button" when it can be tapped.
+	// The screen's note on an object: its sprites' and skeletons' names, and "button" when it can be tapped.
 	public static string Describe(GameObject go)
 	{
 		var sb = new StringBuilder();
 		foreach (var s in go.GetComponents<tk2dBaseSprite>()) sb.Append("sprite " + s.CurrentSprite.name + " ");
+		foreach (var s in go.GetComponents<Spine.Unity.SkeletonRenderer>()) if (s.skeletonDataAsset != null) sb.Append("skeleton " + s.skeletonDataAsset.name + " ");
 		if (Button(go) != null) sb.Append("button");
 		return sb.Length > 0 ? sb.ToString().TrimEnd() : null;
 	}

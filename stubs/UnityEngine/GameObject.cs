@@ -84,7 +84,7 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool got = false;
-			if (!destroyed) // inactive objects too: a tk2d button sends `show` to a hidden window (DESIGN.md)
+			if (activeInHierarchy && !destroyed)
 				foreach (var c in comps.ToArray())
 					if (c is MonoBehaviour mb && !mb.destroyed) got |= Messages.Send(mb, methodName, value);
 			if (!got && options == SendMessageOptions.RequireReceiver)

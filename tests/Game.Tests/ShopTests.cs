@@ -1,0 +1,169 @@
+// J7-J13: the shop, the pet shop and the item windows, played from a new Gunner's room (gold from the gold ad, J40).
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ShopTests : PlayTest
+{
+	static readonly string[] Room = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 2",
+		"tap UIChooseJoystick/A", "wait 1", "tap UITop/Pause", "wait 1", "tap ExitMap", "wait 2" };
+	static readonly string[] Gold = { "tap UIADButton/AD", "wait 1" };
+	static readonly string[] Helmet = { "tap Room/Shop", "wait 1", "tap Tabs/Helmet", "wait 1", "tap Content/Item", "wait 1",
+		"tap UIItemDetail/Buy", "wait 1", "tap UIShop/Close", "wait 1", "tap Room/Inventory", "wait 1" };
+
+	string PlayFromRoom(params string[][] steps) { return Play(Room.Concat(steps.SelectMany(s => s)).ToArray()); }
+
+	static string After(string screen, string mark) { return screen.Substring(screen.LastIndexOf(mark)); }
+
+	[Fact]
+	public void TheShopListsTheClassItemsOneTabPerSlot()
+	{
+		var screen = PlayFromRoom(new[] { "tap Room/Shop", "wait 1", "screen", "tap Tabs/Boots", "wait 1", "screen" });
+		var weapons = screen.Substring(0, screen.LastIndexOf("=="));
+		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"USP\"", weapons);
+		Assert.Contains("\"Flame Shot\"", weapons);
+		Assert.DoesNotContain("Wooden Bow", weapons);
+		var boots = After(screen, "==");
+		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"Leather Boots\"", boots);
+		Assert.DoesNotContain("\"USP\"", boots);
+	}
+
+	[Fact]
+	public void BuyingTakesTheGoldEquipsTheItemAndIsSaved()
+	{
+		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "screen" });
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9800\"", screen);
+		Assert.Contains("UIItemDetail/Title: \"Beanie\"", screen);
+		Assert.Contains("sounds: ", screen);
+		screen = Play("wait 3", "tap Content/0", "wait 1", "tap Room/Inventory", "wait 1", "tap Equip/Helmet", "wait 1", "screen");
+		Assert.Contains("UIItemDetail/Title: \"Beanie\"", screen);
+		Assert.Contains("\"9800\"", screen);
+	}
+
+	[Fact]
+	public void ThePetShopShowsItsPetsAndBuysOne()
+	{
+		var screen = PlayFromRoom(Gold, new[] { "tap Room/PetShop", "wait 1", "screen", "tap Content/Item", "wait 1", "tap UIItemDetail/Buy", "wait 1", "tap UIPet/Close", "wait 1", "screen" });
+		Assert.Contains("UIPet/Scroll/Content/Item/Pet: skeleton SlimePet", screen);
+		Assert.Contains("UIPet/Scroll/Content/Item/Name: \"Crow Pet\"", screen);
+		Assert.Contains("UIMain/Room/Player/Pet: skeleton SlimePet", After(screen, "=="));
+	}
+
+	[Fact]
+	public void SellingTakesTwoTapsThenPaysAndEmptiesTheSlot()
+	{
+		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "tap UIItemDetail/Sell", "wait 0.5", "screen", "tap UIItemDetail/Sell", "wait 1", "screen" });
+		var first = screen.Substring(0, screen.LastIndexOf("=="));
+		Assert.Contains("UIItemDetail/Sell/Price: \"100\"", first);
+		Assert.Contains("\"9800\"", first);
+		var sold = After(screen, "==");
+		Assert.DoesNotContain("UIItemDetail", sold);
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9900\"", sold);
+		Assert.DoesNotContain("Equip/Helmet/Item", sold);
+	}
+
+	[Fact]
+	public void UpgradeTakesTwoTapsPreviewsThenPaysAndRolls()
+	{
+		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "tap Upgrade/Button", "wait 0.5", "screen", "tap Upgrade/Button", "wait 4", "screen" });
+		var preview = screen.Substring(0, screen.LastIndexOf("=="));
+		Assert.Contains("UIItemDetail/Upgrade/Button/Chance: \"90 %\"", preview);
+		Assert.Contains("UIItemDetail/Upgrade/Button/Price: \"100\"", preview);
+		Assert.Contains("UIItemDetail/Options/Option/Anchor/Next/Text: \"+15\"", preview);
+		var rolled = After(screen, "==");
+		Assert.Contains("\"9700\"", rolled);
+		Assert.Contains("Upgrade", rolled.Substring(rolled.IndexOf("sounds:")));
+	}
+}
+
+// What the screen can't show (colours), what no quick play reaches (a dropped Epic ring, a locked shop, a full bag)
+// and the older item window that nothing opens: the start program's part in this process.
+public class ShopWindowTests : GameTest
+{
+	public ShopWindowTests()
+	{
+		Game.Start();
+		Init.init();
+		Item.ClearChaced();
+		while (Character.Count > 0) Character.Remove(0);
+		Character.CreateCharacter(Unit.Species.Human, Unit.Class.Gunner);
+		Run("wait 3", "tap Content/0", "wait 1");
+	}
+
+	static string Run(params string[] commands)
+	{
+		foreach (var command in commands) { var r = Game.Run(command); Assert.True(r == null, r + "\n" + Game.Screen()); }
+		return Game.Screen();
+	}
+
+	[Fact]
+	public void AnOwnedItemShowsGradeLevelOptionsSkillsAndState()
+	{
+		Inventory.Add((int)Item.Code.FireRing_E, 3, false);
+		var screen = Run("tap Room/Inventory", "wait 1", "tap Bag/Content/Slot", "wait 1");
+		var detail = UI.Find<UIItemDetail>();
+		Assert.Equal(Item.GradeColor.Epic, detail.transform.Find("Title").GetComponent<TMPro.TextMeshPro>().color);
+		Assert.Contains("UIItemDetail/Title: \"Fire Ring<#FFC6C6> +2\"", screen);
+		Assert.Contains("UIItemDetail/CurrentItem/Skills/Skill/Icon: sprite FireMastery", screen);
+		Assert.Contains("UIItemDetail/Options/Option/Anchor/Current: \"Fire Damage  +40.0 %\"", screen);
+		Assert.Contains("UIItemDetail/CurrentItem/RequireLV/Text: \"5\"", screen);
+		Assert.Contains("UIItemDetail/Sell/Text: \"SELL\"", screen);
+		Assert.Contains("UIItemDetail/Upgrade/Button/Text: \"UPGRADE\"", screen);
+	}
+
+	[Fact]
+	public void TheOldItemWindowUpgradesOnItsBoardAndSells()
+	{
+		Inventory.Gold = 1000;
+		var usp = Character.Current.getSlot((int)Item.Slot.Weapon);
+		UI.Show<UIItemDetailOld>().setItem(usp);
+		var screen = Run("wait 1");
+		Assert.Contains("UIItemDetailOld/Detail/Title: \"USP\"", screen);
+		Assert.Contains("UIItemDetailOld/Detail/Options/Option/Name: \"DAMAGE\"", screen);
+		Assert.Contains("UIItemDetailOld/Detail/Options/Option/Upgrade: \"12\"", screen);
+		Assert.Contains("UIItemDetailOld/Detail/CurrentLevel: \"LV 1\"", screen);
+		screen = Run("tap Detail/Upgrade", "wait 0.5");
+		Assert.Contains("UIItemDetailOld/UpgradeBoard/Progress/Cancel", screen);
+		Assert.DoesNotContain("UIItemDetailOld/Detail/Title", screen);
+		screen = Run("wait 1");
+		Assert.Contains("UIItemDetailOld/UpgradeBoard/Result/Result/Sprite: sprite USP", screen);
+		Assert.Equal(900, Inventory.Gold);
+		screen = Run("tap Result/OK", "wait 1");
+		int level = usp.Level;
+		Assert.Contains("UIItemDetailOld/Detail/CurrentLevel: \"LV " + level + "\"", screen);
+		screen = Run("tap Detail/Sell", "wait 1");
+		Assert.DoesNotContain("UIItemDetailOld", screen);
+		Assert.Equal(900 + 50 * level, Inventory.Gold);
+		Assert.Equal(0, Character.Current.getSlot((int)Item.Slot.Weapon).Code);
+	}
+
+	[Fact]
+	public void AShopWithoutItemsOfASlotGreysItsTabAndToasts()
+	{
+		LevelManager.SetScore(2, 1);
+		var screen = Run("tap Room/Dungeon", "wait 1", "tap Map/Camp", "wait 1", "tap Tabs/Boots", "wait 1");
+		Assert.Contains("UIShop/Tabs/Boots/Disable: sprite Disable", screen);
+		Assert.DoesNotContain("UIShop/Tabs/Weapon/Disable", screen);
+		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"AWP\"", screen);
+		Assert.Equal("This shop does not sell Boots.", UIMessage.History.Last());
+	}
+
+	[Fact]
+	public void BuyingOrUpgradingWithoutGoldOrBagRoomToasts()
+	{
+		Run("tap Room/Shop", "wait 1", "tap Content/Item", "wait 1", "tap UIItemDetail/Buy", "wait 1");
+		Assert.Equal("Not enough gold.", UIMessage.History.Last());
+		Inventory.Gold = 10000;
+		for (int i = 0; i < Inventory.Size; i++) Inventory.Add((int)Item.Code.USP, 1, false);
+		Run("tap UIItemDetail/Buy", "wait 1");
+		Assert.Equal("The inventory is full.", UIMessage.History.Last());
+		Assert.Equal(10000, Inventory.Gold);
+		Inventory.Gold = 50;
+		Run("tap UIItemDetail/Close", "wait 1", "tap UIShop/Close", "wait 1", "tap Room/Inventory", "wait 1", "tap Equip/Weapon", "wait 1",
+			"tap Upgrade/Button", "wait 1", "tap Upgrade/Button", "wait 1");
+		Assert.Equal(3, UIMessage.History.Count);
+		Assert.Equal("Not enough gold.", UIMessage.History.Last());
+		Assert.Equal(50, Inventory.Gold);
+		Assert.Equal(1, Character.Current.getSlot((int)Item.Slot.Weapon).Level);
+	}
+}
