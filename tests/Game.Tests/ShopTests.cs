@@ -1,4 +1,4 @@
-// J7-J13: the shop, the pet shop and the item windows, played from a new Gunner's room (gold from the gold ad, J40).
+// J7-J13: the shop, the pet shop and the item windows, played from a new Gunner's room (gold from the gold ad, J40; owned items in the bag window of play, J14).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,38 +6,41 @@ using Xunit;
 public class ShopTests : PlayTest
 {
 	static readonly string[] Room = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 2",
-		"tap UIChooseJoystick/A", "wait 1", "tap UITop/Pause", "wait 1", "tap ExitMap", "wait 2" };
+		"tap UIChooseJoystick/A", "wait 1", "tap Status/Pause", "wait 1", "tap ExitMap", "wait 2" };
 	static readonly string[] Gold = { "tap UIADButton/AD", "wait 1" };
-	static readonly string[] Helmet = { "tap Room/Shop", "wait 1", "tap Tabs/Helmet", "wait 1", "tap Content/Item", "wait 1",
-		"tap UIItemDetail/Buy", "wait 1", "tap UIShop/Close", "wait 1", "tap Room/Inventory", "wait 1" };
+	static readonly string[] Helmet = { "tap Room/Shop", "wait 1", "tap Tabs/Helmet", "wait 1", "tap Content/Item", "wait 1", "tap UIItemDetail/Buy", "wait 1", "tap UIShop/Close", "wait 1" };
+	static readonly string[] Bag = { "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap LeftAnchor/Inventory", "wait 1" };
+
+	static readonly string[] Again = new[] { "wait 3", "tap Content/0", "wait 1" }.Concat(Bag).ToArray();
 
 	string PlayFromRoom(params string[][] steps) { return Play(Room.Concat(steps.SelectMany(s => s)).ToArray()); }
 
+	static string Before(string screen, string mark) { return screen.Substring(0, screen.LastIndexOf(mark)); }
 	static string After(string screen, string mark) { return screen.Substring(screen.LastIndexOf(mark)); }
 
 	[Fact]
 	public void TheShopListsTheClassItemsOneTabPerSlot()
 	{
 		var screen = PlayFromRoom(new[] { "tap Room/Shop", "wait 1", "screen", "tap Tabs/Boots", "wait 1", "screen" });
-		var weapons = screen.Substring(0, screen.LastIndexOf("=="));
+		var weapons = Before(screen, "==");
 		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"USP\"", weapons);
-		Assert.Contains("\"Flame Shot\"", weapons);
+		Assert.Contains("UIShop/Scroll/Content/Item/Price: \"$ 800\"", weapons);
 		Assert.DoesNotContain("Wooden Bow", weapons);
 		var boots = After(screen, "==");
 		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"Leather Boots\"", boots);
 		Assert.DoesNotContain("\"USP\"", boots);
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
 	public void BuyingTakesTheGoldEquipsTheItemAndIsSaved()
 	{
-		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "screen" });
+		var screen = PlayFromRoom(Gold, Helmet, Bag, new[] { "tap Equip/Helmet", "wait 1", "screen" });
 		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9800\"", screen);
 		Assert.Contains("UIItemDetail/Title: \"Beanie\"", screen);
-		Assert.Contains("sounds: ", screen);
-		screen = Play("wait 3", "tap Content/0", "wait 1", "tap Room/Inventory", "wait 1", "tap Equip/Helmet", "wait 1", "screen");
+		screen = Play(Again.Concat(new[] { "tap Equip/Helmet", "wait 1", "screen" }).ToArray());
 		Assert.Contains("UIItemDetail/Title: \"Beanie\"", screen);
-		Assert.Contains("\"9800\"", screen);
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9800\"", screen);
 	}
 
 	[Fact]
@@ -47,37 +50,43 @@ public class ShopTests : PlayTest
 		Assert.Contains("UIPet/Scroll/Content/Item/Pet: skeleton SlimePet", screen);
 		Assert.Contains("UIPet/Scroll/Content/Item/Name: \"Crow Pet\"", screen);
 		Assert.Contains("UIMain/Room/Player/Pet: skeleton SlimePet", After(screen, "=="));
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
 	public void SellingTakesTwoTapsThenPaysAndEmptiesTheSlot()
 	{
-		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "tap UIItemDetail/Sell", "wait 0.5", "screen", "tap UIItemDetail/Sell", "wait 1", "screen" });
-		var first = screen.Substring(0, screen.LastIndexOf("=="));
+		var screen = PlayFromRoom(Gold, Helmet, Bag, new[] { "tap Equip/Helmet", "wait 1", "tap UIItemDetail/Sell", "wait 0.5", "screen", "tap UIItemDetail/Sell", "wait 1", "screen" });
+		var first = Before(screen, "==");
 		Assert.Contains("UIItemDetail/Sell/Price: \"100\"", first);
-		Assert.Contains("\"9800\"", first);
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9800\"", first);
 		var sold = After(screen, "==");
 		Assert.DoesNotContain("UIItemDetail", sold);
 		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9900\"", sold);
 		Assert.DoesNotContain("Equip/Helmet/Item", sold);
+		screen = Play(Again.Concat(new[] { "screen" }).ToArray());
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9900\"", screen);
 	}
 
 	[Fact]
-	public void UpgradeTakesTwoTapsPreviewsThenPaysAndRolls()
+	public void UpgradeTakesTwoTapsPreviewsThenPaysRollsAndIsSaved()
 	{
-		var screen = PlayFromRoom(Gold, Helmet, new[] { "tap Equip/Helmet", "wait 1", "tap Upgrade/Button", "wait 0.5", "screen", "tap Upgrade/Button", "wait 4", "screen" });
-		var preview = screen.Substring(0, screen.LastIndexOf("=="));
+		var screen = PlayFromRoom(Gold, Helmet, Bag, new[] { "tap Equip/Helmet", "wait 1", "tap Upgrade/Button", "wait 0.5", "screen", "tap Upgrade/Button", "wait 4", "screen" });
+		var preview = Before(screen, "==");
 		Assert.Contains("UIItemDetail/Upgrade/Button/Chance: \"90 %\"", preview);
 		Assert.Contains("UIItemDetail/Upgrade/Button/Price: \"100\"", preview);
 		Assert.Contains("UIItemDetail/Options/Option/Anchor/Next/Text: \"+15\"", preview);
 		var rolled = After(screen, "==");
-		Assert.Contains("\"9700\"", rolled);
+		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9700\"", rolled);
 		Assert.Contains("Upgrade", rolled.Substring(rolled.IndexOf("sounds:")));
+		var title = rolled.Split('\n').Single(l => l.Contains("UIItemDetail/Title: "));
+		screen = Play(Again.Concat(new[] { "tap Equip/Helmet", "wait 1", "screen" }).ToArray());
+		Assert.Contains(title, screen);
 	}
 }
 
-// What the screen can't show (colours), what no quick play reaches (a dropped Epic ring, a locked shop, a full bag)
-// and the older item window that nothing opens: the start program's part in this process.
+// What the screen can't show (colours), what no quick play reaches (a dropped Epic ring, the Camp shop, a full bag) and the older
+// item window that nothing opens: the start program's part in this process; item windows opened by the calls the bag's slots make.
 public class ShopWindowTests : GameTest
 {
 	public ShopWindowTests()
@@ -100,7 +109,8 @@ public class ShopWindowTests : GameTest
 	public void AnOwnedItemShowsGradeLevelOptionsSkillsAndState()
 	{
 		Inventory.Add((int)Item.Code.FireRing_E, 3, false);
-		var screen = Run("tap Room/Inventory", "wait 1", "tap Bag/Content/Slot", "wait 1");
+		UI.Show<UIItemDetail>(true).setItem(Inventory.Get(0));
+		var screen = Run("wait 1");
 		var detail = UI.Find<UIItemDetail>();
 		Assert.Equal(Item.GradeColor.Epic, detail.transform.Find("Title").GetComponent<TMPro.TextMeshPro>().color);
 		Assert.Contains("UIItemDetail/Title: \"Fire Ring<#FFC6C6> +2\"", screen);
@@ -159,8 +169,9 @@ public class ShopWindowTests : GameTest
 		Assert.Equal("The inventory is full.", UIMessage.History.Last());
 		Assert.Equal(10000, Inventory.Gold);
 		Inventory.Gold = 50;
-		Run("tap UIItemDetail/Close", "wait 1", "tap UIShop/Close", "wait 1", "tap Room/Inventory", "wait 1", "tap Equip/Weapon", "wait 1",
-			"tap Upgrade/Button", "wait 1", "tap Upgrade/Button", "wait 1");
+		Run("tap UIItemDetail/Close", "wait 1");
+		UI.Show<UIItemDetail>(true).setItem(Character.Current.getSlot((int)Item.Slot.Weapon));
+		Run("wait 1", "tap Upgrade/Button", "wait 1", "tap Upgrade/Button", "wait 1");
 		Assert.Equal(3, UIMessage.History.Count);
 		Assert.Equal("Not enough gold.", UIMessage.History.Last());
 		Assert.Equal(50, Inventory.Gold);
