@@ -41,6 +41,7 @@ public class ShopTests : PlayTest
 		screen = Play(Again.Concat(new[] { "tap Equip/Helmet", "wait 1", "screen" }).ToArray());
 		Assert.Contains("UIItemDetail/Title: \"Beanie\"", screen);
 		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9800\"", screen);
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
@@ -66,6 +67,7 @@ public class ShopTests : PlayTest
 		Assert.DoesNotContain("Equip/Helmet/Item", sold);
 		screen = Play(Again.Concat(new[] { "screen" }).ToArray());
 		Assert.Contains("UICharacterDetail/Bag/Gold/Text: \"9900\"", screen);
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
@@ -82,6 +84,7 @@ public class ShopTests : PlayTest
 		var title = rolled.Split('\n').Single(l => l.Contains("UIItemDetail/Title: "));
 		screen = Play(Again.Concat(new[] { "tap Equip/Helmet", "wait 1", "screen" }).ToArray());
 		Assert.Contains(title, screen);
+		Assert.Equal("", Errors);
 	}
 }
 
