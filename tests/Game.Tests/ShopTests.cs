@@ -10,7 +10,6 @@ public class ShopTests : PlayTest
 	static readonly string[] Gold = { "tap UIADButton/AD", "wait 1" };
 	static readonly string[] Helmet = { "tap Room/Shop", "wait 1", "tap Tabs/Helmet", "wait 1", "tap Content/Item", "wait 1", "tap UIItemDetail/Buy", "wait 1", "tap UIShop/Close", "wait 1" };
 	static readonly string[] Bag = { "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap LeftAnchor/Inventory", "wait 1" };
-
 	static readonly string[] Again = new[] { "wait 3", "tap Content/0", "wait 1" }.Concat(Bag).ToArray();
 
 	string PlayFromRoom(params string[][] steps) { return Play(Room.Concat(steps.SelectMany(s => s)).ToArray()); }
