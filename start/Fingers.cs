@@ -11,10 +11,13 @@ public static class Fingers
 	// "UI/UIMain/Create": object names joined by "/".
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	// The active object whose path ends with path, one with a button first.
+	// The active object whose path ends with path, one with a button first; "PATH#N": the N-th (from 1) of those, in the screen's order (bag slots share a name).
 	static GameObject Find(string path)
 	{
+		int hash = path.LastIndexOf('#'), n = hash > 0 ? int.Parse(path.Substring(hash + 1)) : 0;
+		if (hash > 0) path = path.Substring(0, hash);
 		var found = Engine.Objects.Where(g => g.activeInHierarchy && (g.name == path && g.transform.parent == null || PathOf(g.transform).EndsWith("/" + path))).ToList();
+		if (n > 0) return Engine.Objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(found.Contains).ElementAtOrDefault(n - 1);
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
