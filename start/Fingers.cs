@@ -81,11 +81,12 @@ public static class Fingers
 		return null;
 	}
 
-	// The screen's note on an object: its sprites' names, and "button" when it can be tapped.
+	// The screen's note on an object: its sprites' and skeletons' names, and "button" when it can be tapped.
 	public static string Describe(GameObject go)
 	{
 		var sb = new StringBuilder();
 		foreach (var s in go.GetComponents<tk2dBaseSprite>()) sb.Append("sprite " + s.CurrentSprite.name + " ");
+		foreach (var s in go.GetComponents<Spine.Unity.SkeletonRenderer>()) if (s.skeletonDataAsset != null) sb.Append("skeleton " + s.skeletonDataAsset.name + " ");
 		if (Button(go) != null) sb.Append("button");
 		return sb.Length > 0 ? sb.ToString().TrimEnd() : null;
 	}
