@@ -55,7 +55,7 @@ public static class Game
 		Engine.LoadScene("Title");
 	}
 
-	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it).
+	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it), all on the UI layer.
 	static void BuildGame()
 	{
 		Scenes.Add("Game");
@@ -64,6 +64,7 @@ public static class Game
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;
+		foreach (var t in ui.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = Layer.UI; // the scene's UI layer, which a touch in play skips
 		var type = Engine.FindType("UI");
 		if (type != null) ui.AddComponent(type);
 		ui.SetActive(true);
