@@ -28,7 +28,6 @@ public static class Game
 	{
 		g => g.GetComponent<TMPro.TextMeshPro>() is TMPro.TextMeshPro t && !string.IsNullOrEmpty(t.text) ? "\"" + t.text + "\"" : null,
 		Fingers.Describe,
-		g => g.GetComponent<SkeletonAnimation>() is SkeletonAnimation a && a.skeletonDataAsset != null ? "spine " + a.skeletonDataAsset.name : null,
 	};
 	public static readonly List<Func<IEnumerable<string>>> ScreenParts = new List<Func<IEnumerable<string>>>
 	{

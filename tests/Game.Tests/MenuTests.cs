@@ -51,7 +51,7 @@ public class MenuTests : PlayTest
 		Play(FirstCharacterToRoom.Concat(new[] { "tap Room/Shop", "wait 1", "tap UIADButton/AD", "wait 1", "tap UIShop/Close", "tap Room/PetShop", "wait 1", "tap UIPet/Scroll/Content/Item", "tap UIItemDetail/Buy" }).ToArray());
 		var s = Screens(Play("wait 3", "tap Content/0", "wait 1", "screen", "key Escape", "wait 1", "screen"));
 		Assert.Contains("UIMain/Room/Player/Weapon/USP: sprite USP", s[0]);
-		Assert.Contains("UIMain/Room/Player/Pet: spine SlimePet", s[0]);
+		Assert.Contains("UIMain/Room/Player/Pet: skeleton SlimePet", s[0]);
 		Assert.Contains("UIMain/Room/Dungeon", s[0]);
 		Assert.DoesNotContain("UIMain/Room", s[1]);
 		Assert.Contains("UIMain/Main/Slots/Content/0", s[1]);
