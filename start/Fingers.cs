@@ -11,17 +11,21 @@ public static class Fingers
 	// "UI/UIMain/Create": object names joined by "/".
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	// The active object whose path ends with path, one with a button first.
+	// The active object whose path ends with path, one with a button first; "PATH#N": the N-th (from 1) of those, in the screen's order (bag slots share a name).
 	static GameObject Find(string path)
 	{
+		int hash = path.LastIndexOf('#'), n = hash > 0 ? int.Parse(path.Substring(hash + 1)) : 0;
+		if (hash > 0) path = path.Substring(0, hash);
 		var found = Engine.Objects.Where(g => g.activeInHierarchy && (g.name == path && g.transform.parent == null || PathOf(g.transform).EndsWith("/" + path))).ToList();
+		if (n > 0) return Engine.Objects.Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).Where(found.Contains).ElementAtOrDefault(n - 1);
 		return found.FirstOrDefault(g => g.GetComponent<tk2dUIItem>() != null) ?? found.FirstOrDefault();
 	}
 
 	static tk2dUIItem Button(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.enabled ? item : null;
+		var collider = go.GetComponent<Collider>();
+		return item != null && item.enabled && (collider == null || collider.enabled) ? item : null;
 	}
 
 	static Vector3 ScreenPoint(Vector3 world)
@@ -30,7 +34,8 @@ public static class Fingers
 		return cam != null ? cam.WorldToScreenPoint(world) : world;
 	}
 
-	// The mouse goes to the object; its button gets down, then up and click (an object without one is pressed where it is).
+	// The mouse goes to the object; its button gets down, then up, and clicks once the game has seen the release, as tk2d does after the scripts'
+	// Update (an object without a button, or whose collider is off, is pressed where it is).
 	public static string Tap(string path)
 	{
 		var go = Find(path);
@@ -41,7 +46,9 @@ public static class Fingers
 		if (item != null) item.down();
 		Engine.Frame();
 		Input.setMouse(at, false);
-		if (item != null) { item.up(); item.click(); }
+		if (item != null) item.up();
+		Engine.Frame();
+		if (item != null) item.click();
 		Engine.Frame();
 		return null;
 	}
@@ -74,11 +81,12 @@ public static class Fingers
 		return null;
 	}
 
-	// The screen's note on an object: its sprites' names, and "button" when it can be tapped.
+	// The screen's note on an object: its sprites' and skeletons' names, and "button" when it can be tapped.
 	public static string Describe(GameObject go)
 	{
 		var sb = new StringBuilder();
 		foreach (var s in go.GetComponents<tk2dBaseSprite>()) sb.Append("sprite " + s.CurrentSprite.name + " ");
+		foreach (var s in go.GetComponents<Spine.Unity.SkeletonRenderer>()) if (s.skeletonDataAsset != null) sb.Append("skeleton " + s.skeletonDataAsset.name + " ");
 		if (Button(go) != null) sb.Append("button");
 		return sb.Length > 0 ? sb.ToString().TrimEnd() : null;
 	}
