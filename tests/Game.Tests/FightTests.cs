@@ -91,7 +91,7 @@ public class FightTests : PlayTest
 	{
 		var s = Fight(Unit.Class.Gunner, d => { d.equip(2, Item(global::Item.Code.UZI)); Skill(d, global::Skill.Code.AutoReload, 5); },
 			Shoot(1, 1).Concat(new[] { "tap UITop/Weapons/Reload", "wait 1.5", "screen", "tap UITop/Weapons/Reload", "screen" }).Concat(Shoot(1, 1))
-			.Concat(new[] { "tap UITop/Weapons/Swap", "screen" }).Concat(Shoot(-1, 1)).Concat(new[] { "wait 10", "tap UITop/Weapons/Swap", "screen" }).ToArray());
+			.Concat(new[] { "tap UITop/Weapons/Swap", "wait 0.1", "screen" }).Concat(Shoot(-1, 1)).Concat(new[] { "wait 10", "tap UITop/Weapons/Swap", "wait 0.1", "screen" }).ToArray());
 		Assert.True(Life(s[1], 1) < Life(s[0], 1));
 		Assert.True(Text(s[1], "Durability/Text") < 12);
 		Assert.Contains("\"12 / 12\"", s[2]);
@@ -187,7 +187,7 @@ public class FightTests : PlayTest
 	[Fact]
 	public void J34_AKillGivesEXPAndALevelUp()
 	{
-		var s = Fight(Unit.Class.Gunner, d => d.Exp = 85, Shoot(1, 1.5f).Concat(new[] { "wait 0.5", "screen", "tap UITop/Pause", "tap Pause/ExitMap" }).ToArray());
+		var s = Fight(Unit.Class.Gunner, d => d.Exp = 85, Shoot(1, 1.5f).Concat(new[] { "wait 0.5", "screen", "tap UITop/Status/Pause", "tap Pause/ExitMap" }).ToArray());
 		Assert.Contains("Status/Level: \"2\"", s[1]);
 		Assert.Contains("LevelUP", s[1]);
 		Assert.True(Text(s[1], "HPText") < Text(s[2], "HPText"));
@@ -201,7 +201,7 @@ public class FightTests : PlayTest
 	public void J35_ThePetFetchesGoldAndAttacks()
 	{
 		var s = Fight(Unit.Class.Gunner, d => d.equip(8, Item(global::Item.Code.SlimePet, 3)), Shoot(1, 1.7f).Concat(new[] { "hold RightArrow", "wait 0.95",
-			"release RightArrow", "wait 2", "screen", "wait 4", "screen", "wait 10", "screen", "tap UITop/Pause", "tap Pause/ExitMap" }).ToArray());
+			"release RightArrow", "wait 2", "screen", "wait 4", "screen", "wait 10", "screen", "tap UITop/Status/Pause", "tap Pause/ExitMap" }).ToArray());
 		Assert.Single(Regex.Matches(s[0], "^Pet$", RegexOptions.Multiline));
 		Assert.InRange(Me(s[2]).X, 2.5f, 3f);
 		Assert.True(Life(s[3]) < Life(s[2]));
@@ -215,7 +215,7 @@ public class FightTests : PlayTest
 	[Fact]
 	public void AKilledMonstersGoldIsPickedUp()
 	{
-		var s = Fight(Unit.Class.Gunner, d => { }, Shoot(1, 1.5f).Concat(new[] { "hold RightArrow", "wait 2", "release RightArrow", "wait 1", "screen", "tap UITop/Pause", "tap Pause/ExitMap" }).ToArray());
+		var s = Fight(Unit.Class.Gunner, d => { }, Shoot(1, 1.5f).Concat(new[] { "hold RightArrow", "wait 2", "release RightArrow", "wait 1", "screen", "tap UITop/Status/Pause", "tap Pause/ExitMap" }).ToArray());
 		Assert.Equal(0, Monsters(s[1]).Single(m => 0 < m.X).HP);
 		Assert.Contains("Coin", s[2]);
 		Load();
