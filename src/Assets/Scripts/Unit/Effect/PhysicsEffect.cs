@@ -80,8 +80,10 @@ public class PhysicsEffect : Effect
 			OnCollision(hit.collider, hit.point);
 	}
 
+	// it sticks to what it hits (callers that fly on detach it again)
 	protected virtual void OnCollision(Collider2D collider, Vector3 point)
 	{
+		transform.SetParent(collider.transform);
 		var unit = collider.gameObject.layer == Layer.Platform ? null : collider.GetUnitComponent();
 		if (unit != null)
 		{
