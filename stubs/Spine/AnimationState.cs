@@ -22,6 +22,7 @@ namespace Spine
 		public string Name;
 		public float Duration;
 		internal readonly List<Event> events = new List<Event>();
+		internal readonly Dictionary<string, float[]> boxes = new Dictionary<string, float[]>();
 	}
 
 	public class TrackEntry

@@ -9,6 +9,8 @@
 //                                                { "name": "OnEventAnimation", "time": 0.5, "string": "DashStart", "int": 150 } ] } } }
 // Every skeleton has the skin "default". An event's name is the game's SendMessage method (OnHitAnimation, OnEventAnimation, ...);
 // "string" (default "") and "int" (default 0) are what the handlers read. Durations are in seconds.
+// An animation may show bounding boxes for a while: "boxes": { "MonsterWeapon": [0.35, 0.5] } attaches the box of the slot
+// MonsterWeapon from 0.35 s to 0.5 s (a BoundingBoxFollower of that slot has its collider on only then).
 // Bones are not listed: a bone is the child transform of that name under the skeleton's object, made there if missing.
 // An asset named after no file has no animations and only the default skin. Reset() parses it again.
 using System.Text.Json;
@@ -35,7 +37,7 @@ namespace Spine.Unity
 				return data;
 			using (var json = JsonDocument.Parse(text.text))
 			{
-				JsonElement skins, animations, events;
+				JsonElement skins, animations, events, boxes;
 				if (json.RootElement.TryGetProperty("skins", out skins))
 					foreach (var skin in skins.EnumerateArray())
 						if (data.FindSkin(skin.GetString()) == null)
@@ -47,6 +49,9 @@ namespace Spine.Unity
 						if (a.Value.TryGetProperty("events", out events))
 							foreach (var e in events.EnumerateArray())
 								animation.events.Add(ReadEvent(e));
+						if (a.Value.TryGetProperty("boxes", out boxes))
+							foreach (var b in boxes.EnumerateObject())
+								animation.boxes[b.Name] = new[] { b.Value[0].GetSingle(), b.Value[1].GetSingle() };
 						data.Animations.Add(animation);
 					}
 			}

@@ -67,7 +67,9 @@ namespace Spine.Unity
 		}
 	}
 
-	// The bounding box is the object's own collider, from the prefab data.
+	// The bounding box is the object's own collider, from the prefab data. After the skeleton is animated it is on while the
+	// current animation of track 0 shows the box of the slot slotName (or the object's name), off otherwise; a skeleton whose
+	// data gives that slot no box anywhere leaves the collider as the prefab has it.
 	public class BoundingBoxFollower : MonoBehaviour
 	{
 		public global::SkeletonRenderer skeletonRenderer;
@@ -76,6 +78,22 @@ namespace Spine.Unity
 		public void HandleReset(global::SkeletonRenderer renderer)
 		{
 			skeletonRenderer = renderer != null ? renderer : GetComponentInParent<global::SkeletonRenderer>();
+		}
+
+		public void LateUpdate()
+		{
+			if (skeletonRenderer == null)
+				HandleReset(null);
+			var animation = skeletonRenderer as SkeletonAnimation;
+			string slot = string.IsNullOrEmpty(slotName) ? name : slotName;
+			if (animation == null || animation.state == null || !animation.Skeleton.Data.Animations.Exists(a => a.boxes.ContainsKey(slot)))
+				return;
+			var entry = animation.state.GetCurrent(0);
+			float[] box = null;
+			float time = entry == null ? 0 : entry.Loop ? entry.Time % Math.Max(entry.Animation.Duration, 0.01f) : entry.Time;
+			bool attached = entry != null && entry.Animation.boxes.TryGetValue(slot, out box) && box[0] <= time && time < box[1];
+			foreach (var collider in GetComponents<Collider2D>())
+				collider.enabled = attached;
 		}
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 // The level being played. An instance is the loaded map (the map prefab, pooled by its name): its ground is a collider on the
 // Platform layer, its walls the children "LeftWall" and "RightWall", and monsters appear at its children named "SpawnPoint…"
-// (else at the walls). The rest is static: the player, pause, the waves of monsters, the time score and the level's completion.
+// (else at the walls), facing the player. The rest is static: the player, pause, the waves of monsters, the time score and the level's completion.
 public class GameMap : MonoBehaviour
 {
 	const float WaveDelay = 3f;
@@ -225,6 +225,8 @@ public class GameMap : MonoBehaviour
 
 		var monster = ObjectPool.Obtain(code.ToString()).GetComponent<Monster>();
 		monster.transform.position = new Vector3(x, getGround(x), monster.transform.position.z);
+		if (Player != null)
+			monster.Direction = x < Player.transform.position.x ? UnitPhysics.Right : UnitPhysics.Left;
 		monster.applyStat(code.GetInfo());
 		if (mode == GameMode.Multiplay)
 			monster.view.Packet.ID = ++monsterID;

@@ -1,13 +1,15 @@
 using UnityEngine;
 
 // Walks a monster toward its target player: while Enabled it turns back whenever the player gets behind it, or starts it
-// when it stands; ForcedUpdate re-aims and moves it at once (the AI calls it after attacks, dashes, runs and knock-backs).
+// when it stands; ForcedUpdate has it re-aimed and moved on the next update (the AI calls it after attacks, dashes and
+// knock-backs, and as a run starts, just before it sets the run on).
 public class FollowPlayer : MonoBehaviour
 {
 	const float Margin = 0.5f;
 
 	public bool Enabled;
 	Monster monster;
+	bool forced;
 
 	void Awake()
 	{
@@ -25,17 +27,17 @@ public class FollowPlayer : MonoBehaviour
 
 	public void ForcedUpdate()
 	{
-		if (monster.TargetPlayer != null)
-			monster.move(monster.SpeedAbility * PlayerDirection);
+		forced = true;
 	}
 
 	void Update()
 	{
-		if (!Enabled || GameMap.Pause || monster.TargetPlayer == null)
+		if (!(Enabled || forced) || GameMap.Pause || monster.TargetPlayer == null)
 			return;
 		float velocityX = monster.rigidbody2D.velocity.x;
 		float distanceX = monster.TargetPlayer.transform.position.x - transform.position.x;
-		if (velocityX == 0 || velocityX < 0 && Margin < distanceX || 0 < velocityX && distanceX < -Margin)
-			ForcedUpdate();
+		if (forced || velocityX == 0 || velocityX < 0 && Margin < distanceX || 0 < velocityX && distanceX < -Margin)
+			monster.move(monster.SpeedAbility * PlayerDirection);
+		forced = false;
 	}
 }

@@ -297,11 +297,11 @@ public static class Extensions
 
 	// Spine: track 0 plays, track 1 queues
 
-	// force restarts the animation when it is already playing
+	// force restarts the animation when it is already playing (a finished one that does not loop plays again anyway)
 	public static void Play(this Spine.Unity.SkeletonAnimation animation, string name, bool loop = false, bool force = false)
 	{
 		var current = animation.state.GetCurrent(0);
-		if (force || current == null || current.Animation.Name != name)
+		if (force || current == null || current.Animation.Name != name || !current.Loop && current.Animation.Duration <= current.Time)
 			animation.state.SetAnimation(0, name, loop);
 	}
 

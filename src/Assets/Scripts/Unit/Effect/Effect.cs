@@ -1,18 +1,22 @@
 using UnityEngine;
 
 // A pooled visual effect: shown at a point or following a transform; released when its particle stops.
+// Each use starts with the particle looping as the prefab has it (a hit may have turned the loop off).
 public class Effect : MonoBehaviour, IPoolItem
 {
 	protected ParticleSystem particle;
 	protected Transform _follow;
 	bool followRotation;
 	bool shown;
+	bool loop;
 
 	public bool IsAutoRelease = true;
 
 	protected virtual void Awake()
 	{
 		particle = GetComponentInChildren<ParticleSystem>(true);
+		if (particle != null)
+			loop = particle.loop;
 	}
 
 	protected virtual void Update()
@@ -30,6 +34,8 @@ public class Effect : MonoBehaviour, IPoolItem
 
 	public virtual void AwakePoolItem()
 	{
+		if (particle != null)
+			particle.loop = loop;
 	}
 
 	public virtual void OnReleasePoolItem()
