@@ -51,13 +51,15 @@ public static class Game
 		Engine.LoadScene("Title");
 	}
 
-	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under
-	// Resources/Windows (the prefab's "active" flag as the scene has it); a button sending to another window ("@UIPet") reaches its copy here.
+	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), the co-op room's PhotonCloudManager, and the "UI" root
+	// holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it); a button sending to another
+	// window ("@UIPet") reaches its copy here.
 	static void BuildGame()
 	{
 		Scenes.Add("Game");
 		Engine.Instantiate("Init");
 		Engine.Instantiate("Camera");
+		Engine.Instantiate("PhotonCloudManager");
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;

@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN classic (no Photon server here): PhotonNetwork, an offline room.
 // Connecting and joining succeed at once; their callbacks (OnConnectedToMaster, OnJoinedLobby, OnJoinedRoom) reach every
 // MonoBehaviour that declares them a frame later, as PUN sends them by message. This client is the only player and the master.
+// Sent (stand-in only) lists the RPCs this client has sent, by method name, oldest first.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -12,12 +13,13 @@ public static class PhotonNetwork
 	public static bool connected { get; private set; }
 	public static bool inRoom { get; private set; }
 	public static bool isMasterClient { get { return true; } }
+	public static readonly List<string> Sent = new List<string>();
 	static int lastViewID;
 	static readonly List<string> queued = new List<string>(), due = new List<string>();
 
 	static PhotonNetwork()
 	{
-		Engine.OnReset += () => { PrefabPool = null; connected = inRoom = false; lastViewID = 0; queued.Clear(); due.Clear(); };
+		Engine.OnReset += () => { PrefabPool = null; connected = inRoom = false; lastViewID = 0; Sent.Clear(); queued.Clear(); due.Clear(); };
 		Engine.OnEndFrame += () => { due.AddRange(queued); queued.Clear(); };
 		Engine.OnUpdate += () => { var now = due.ToArray(); due.Clear(); foreach (var m in now) Send(m); };
 	}

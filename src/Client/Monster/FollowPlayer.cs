@@ -1,8 +1,9 @@
 using UnityEngine;
 
 // Walks a monster toward its target player: while Enabled it turns back whenever the player gets behind it, or starts it
-// when it stands; ForcedUpdate has it re-aimed and moved on the next update (the AI calls it after attacks, dashes and
-// knock-backs, and as a run starts, just before it sets the run on).
+// when it stands; ForcedUpdate has it re-aimed and moved on the next update (the AI calls it after dashes and knock-backs,
+// while slowed, and as a run starts, just before it sets the run on). While it is not Enabled (an attack, a sync-moving
+// unit that walks by its animation) nothing moves the monster, so a knock-back does not cut an attack short.
 public class FollowPlayer : MonoBehaviour
 {
 	const float Margin = 0.5f;
@@ -27,12 +28,12 @@ public class FollowPlayer : MonoBehaviour
 
 	public void ForcedUpdate()
 	{
-		forced = true;
+		forced = Enabled;
 	}
 
 	void Update()
 	{
-		if (!(Enabled || forced) || GameMap.Pause || monster.TargetPlayer == null)
+		if (!Enabled || GameMap.Pause || monster.TargetPlayer == null)
 			return;
 		float velocityX = monster.rigidbody2D.velocity.x;
 		float distanceX = monster.TargetPlayer.transform.position.x - transform.position.x;

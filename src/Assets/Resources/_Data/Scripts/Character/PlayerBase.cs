@@ -788,7 +788,7 @@ public class PlayerBase : Unit {
 
 	public override GameObject doSkill (Skill.Code code)
 	{
-		if (GameMap.mode == GameMode.Rpg) {
+		if (GameMap.mode == GameMode.Rpg || this == GameMap.Player) {
 			float mp = skill [code] [Option.RequireMP];
 			mp = mp - (mp * skill [Skill.Code.ManaMastery].TotalValue);
 

@@ -1,0 +1,161 @@
+// J36-J38 and J41: monsters act, fall and drop loot, bosses, the co-op room.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class MonsterTests : PlayTest
+{
+	static readonly string[] FirstLevel = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 2", "tap UIChooseJoystick/A", "wait 4" };
+
+	// The save of a player whose Human Gunner has cleared levels 1 and 2; then that level, from the room's world map.
+	string[] ClearedTwoLevelsThenStart(string level)
+	{
+		Play(FirstLevel);
+		var db = Path.Combine(DataDir, "db.json");
+		File.WriteAllText(db, File.ReadAllText(db).Replace("\"LevelScore\":\"\"", "\"LevelScore\":\"1:3,2:3\""));
+		return new[] { "wait 3", "tap Content/0", "wait 1", "tap Room/Dungeon", "wait 1", "tap Map/" + level, "wait 1", "tap UIDungeonDetail/Start", "wait 1", "tap UIChooseJoystick/A", "wait 1" };
+	}
+
+	[Fact]
+	public void AWaveFollowsRunsDashesHitsShootsAndHovers()
+	{
+		var commands = ClearedTwoLevelsThenStart("3").ToList();
+		for (int i = 0; i < 8; i++)
+			commands.AddRange(new[] { "mouse 5 -1.5 down", "wait 1.5", "mouse 5 -1.5 up", "screen", "mouse -5 -1.5 down", "wait 1.5", "mouse -5 -1.5 up", "screen" });
+		var screens = Play(commands.ToArray());
+		Assert.Matches(@"(PrettyThief|Worm) at .* Move", screens);
+		Assert.Matches(@"Zombie at .* Run", screens);
+		Assert.Matches(@"PrettyThief at .* Dash", screens);
+		Assert.Matches(@"sounds: .*MonsterAttack", screens);
+		Assert.Matches(@"Gunner at .* HP \d\d/120", screens);
+		Assert.Contains("\nMonsterMagicBall", screens);
+		Assert.Contains(Regex.Matches(screens, @"FireFairy at \([-\d.]+, ([-\d.]+)\) HP [1-9]").Cast<Match>(), m => float.Parse(m.Groups[1].Value) > -2f);
+		Assert.Equal("", Errors);
+	}
+
+	[Fact]
+	public void AKilledMonsterDropsGoldThatIsPickedUp()
+	{
+		var screens = Play(FirstLevel.Concat(new[] { "mouse 5 -1.5 down", "wait 1.5", "mouse 5 -1.5 up", "screen", "hold RightArrow", "wait 1.5",
+			"release RightArrow", "screen", "tap UITop/LeftAnchor/Inventory", "wait 1", "tap Tabs/PassiveSkill", "tap Tabs/Inventory", "wait 0.5", "screen" }).ToArray()).Split("== ");
+		Assert.Matches(@"BlueSlime at .* HP 0/30 Die", screens[1]);
+		Assert.Contains("\nGold\n", screens[1]);
+		Assert.Contains("Coin", screens[2]);
+		Assert.Matches("Bag/Gold/Text: \"[1-9]", screens[3]);
+		Assert.DoesNotMatch(@" at (Monster|Gold|FieldItem\w*|ItemPickUp|Inventory)\.", Errors);
+	}
+
+	[Fact]
+	public void TheBossBarShowsEmptiesAndGoes()
+	{
+		var commands = ClearedTwoLevelsThenStart("H1").Concat(new[] { "mouse 5 -1.5 down", "wait 2", "screen", "wait 4", "screen", "wait 16", "mouse 5 -1.5 up", "screen" });
+		var screens = Play(commands.ToArray()).Split("== ");
+		Assert.Contains("UITop/Boss/Name: \"SLIME KING\"", screens[1]);
+		Assert.Matches(@"SlimeKing at .* HP \d+/250", screens[1]);
+		var hp = Regex.Match(screens[2], "UITop/Boss/HPText: \"(\\d+) / 250\"");
+		Assert.InRange(int.Parse(hp.Groups[1].Value), 1, 249);
+		Assert.Matches(@"SlimeKing at .* HP 0/250", screens[3]);
+		Assert.Contains("\"COMPLETE\"", screens[3]);
+		Assert.DoesNotContain("UITop/Boss", screens[3]);
+		Assert.Equal("", Errors);
+	}
+}
+
+// What the screen cannot show: the damage and drop rules, slow on bosses, and the co-op room (nothing in the game opens it: only
+// GameMap.Load(level, false) does). Each starts the start program's scenes in-process with a Human Gunner.
+public class MonsterRuleTests : GameTest, IDisposable
+{
+	public MonsterRuleTests()
+	{
+		Game.Start();
+		Game.Run("wait 3");
+		Character.Choose(Character.CreateCharacter(Unit.Species.Human, Unit.Class.Gunner));
+	}
+
+	public void Dispose()
+	{
+		GameMap.Clear();
+	}
+
+	static Monster[] Load(string level, bool single = true)
+	{
+		GameMap.Load(level, single);
+		Game.Run("wait 0.1");
+		Game.Run("tap UIChooseJoystick/A");
+		Game.Run("wait 4");
+		return Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Monster>() != null).Select(g => g.GetComponent<Monster>()).ToArray();
+	}
+
+	static void Hit(Monster monster, string collider, float value)
+	{
+		monster.takeDamage(new Damage { attacker = GameMap.Player, value = value, collider = monster.transform.Find(collider).GetComponent<Collider2D>() });
+	}
+
+	[Fact]
+	public void HeadShotsHurtDoubleArmorHalfAndDefenseLess()
+	{
+		var slime = Load("1")[0];
+		Hit(slime, "Head", 5);
+		Hit(slime, "Body", 5);
+		Assert.Equal(15, slime.HP);
+		var skeleton = ObjectPool.Obtain("Skeleton").GetComponent<Monster>();
+		skeleton.applyStat(Unit.Code.Skeleton.GetInfo());
+		Hit(skeleton, "Armor", 10);
+		Assert.Equal(65.5f, skeleton.HP, 3);
+	}
+
+	[Fact]
+	public void LootGoesIntoGoldAndTheBagUntilTheBagIsFull()
+	{
+		Unit.Code.BlueSlime.GetInfo().DropItems[0] = new Item.DropChance(Item.Code.FireRing, 100);
+		var slimes = Load("1");
+		Hit(slimes[0], "Body", 100);
+		Game.Run(slimes[0].transform.position.x > 0 ? "hold RightArrow" : "hold LeftArrow");
+		Game.Run("wait 2");
+		Assert.True(Inventory.Gold > 0);
+		Assert.NotNull(Inventory.FindWithCodeInBag((int)Item.Code.FireRing, 0));
+
+		while (Inventory.HasEmptySlot)
+			Inventory.Add((int)Item.Code.USP, 1);
+		var second = Engine.Objects.First(g => g.activeInHierarchy && g.GetComponent<Monster>() is Monster m && 0 < m.HP).GetComponent<Monster>();
+		Game.Run(second.transform.position.x > GameMap.Player.transform.position.x ? "hold RightArrow" : "hold LeftArrow");
+		Game.Run("wait 1");
+		Hit(second, "Body", 100);
+		Game.Run("wait 3");
+		Assert.Contains(T.Message.InventoryFull, UIMessage.History);
+		Assert.Contains(Engine.Objects, g => g.activeInHierarchy && g.name == "FireRing");
+	}
+
+	[Fact]
+	public void BossesShrugOffSlow()
+	{
+		var slime = Load("1")[0];
+		slime.buff.add(Buff.Slow, 5f).setOption(Option.Slow, 0.5f);
+		Assert.True(slime.SpeedAbility < Unit.Code.BlueSlime.GetInfo().Speed);
+		var boss = Load("H1")[0];
+		boss.buff.add(Buff.Slow, 5f).setOption(Option.Slow, 0.5f);
+		Assert.False(boss.buff.has(Buff.Slow));
+		Assert.Equal(Unit.Code.SlimeKing.GetInfo().Speed, boss.SpeedAbility);
+	}
+
+	[Fact]
+	public void TheCoopRoomMakesThePlayerSendsWhatItDoesAndMonstersFollowTheMaster()
+	{
+		var monsters = Load("1", false);
+		var player = GameMap.Player;
+		Assert.Equal(GameMode.Multiplay, GameMap.mode);
+		Assert.True(player.GetComponent<PhotonView>().isMine);
+		Assert.Equal(player, GameMapNetwork.GetPlayer(GameMapNetwork.GetPlayerID(player)));
+		foreach (var c in new[] { "hold RightArrow", "wait 0.3", "release RightArrow", "key UpArrow", "wait 1", "mouse 5 -1.5 down", "wait 0.5", "mouse 5 -1.5 up", "tap SkillSlot/0", "wait 0.5" })
+			Game.Run(c);
+		Assert.Equal(new[] { "CreatePlayer", "onAttackRPC", "onDoSkillRPC", "onJumpRPC", "onMoveStartRPC", "onMoveStopRPC" }, PhotonNetwork.Sent.Distinct().OrderBy(s => s));
+		foreach (var monster in monsters.Where(m => 0 < m.HP))
+		{
+			Assert.Equal(GameMapNetwork.GetPlayerID(player), monster.view.Packet.TargetPlayerID);
+			Assert.InRange(monster.view.Packet.X - monster.transform.position.x, -0.1f, 0.1f);
+		}
+	}
+}
