@@ -45,19 +45,19 @@ public class MonsterTests : PlayTest
 		Assert.Contains("\nGold\n", screens[1]);
 		Assert.Contains("Coin", screens[2]);
 		Assert.Matches("Bag/Gold/Text: \"[1-9]", screens[3]);
-		Assert.DoesNotMatch(@" at (Monster|Gold|FieldItem\w*|ItemPickUp|Inventory)\.", Errors);
+		Assert.Equal("", Errors);
 	}
 
 	[Fact]
 	public void TheBossBarShowsEmptiesAndGoes()
 	{
-		var commands = ClearedTwoLevelsThenStart("H1").Concat(new[] { "mouse 5 -1.5 down", "wait 2", "screen", "wait 4", "screen", "wait 16", "mouse 5 -1.5 up", "screen" });
+		var commands = ClearedTwoLevelsThenStart("H1").Concat(new[] { "mouse 5 -1.5 down", "wait 2", "screen", "wait 4", "screen", "wait 34", "mouse 5 -1.5 up", "screen" });
 		var screens = Play(commands.ToArray()).Split("== ");
 		Assert.Contains("UITop/Boss/Name: \"SLIME KING\"", screens[1]);
-		Assert.Matches(@"SlimeKing at .* HP \d+/250", screens[1]);
-		var hp = Regex.Match(screens[2], "UITop/Boss/HPText: \"(\\d+) / 250\"");
-		Assert.InRange(int.Parse(hp.Groups[1].Value), 1, 249);
-		Assert.Matches(@"SlimeKing at .* HP 0/250", screens[3]);
+		Assert.Matches(@"SlimeKing at .* HP \d+/500", screens[1]);
+		var hp = Regex.Match(screens[2], "UITop/Boss/HPText: \"(\\d+) / 500\"");
+		Assert.InRange(int.Parse(hp.Groups[1].Value), 1, 499);
+		Assert.Matches(@"SlimeKing at .* HP 0/500", screens[3]);
 		Assert.Contains("\"COMPLETE\"", screens[3]);
 		Assert.DoesNotContain("UITop/Boss", screens[3]);
 		Assert.Equal("", Errors);

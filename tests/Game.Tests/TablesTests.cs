@@ -76,7 +76,7 @@ public class TablesTests : GameTest
 		Assert.Equal("STR", Unit.Class.Warrior.GetData().MainStat);
 		Assert.Equal(Item.Code.ShortSword, Unit.Class.Warrior.GetData().DefaultWeapon);
 		Assert.Equal(new[] { Skill.Code.Meteor }, Unit.Class.Wizard.GetData().DefaultSkills);
-		Assert.Equal(250f, UnitInfo.Get(Unit.Code.SlimeKing).MaxHP);
+		Assert.Equal(500f, UnitInfo.Get(Unit.Code.SlimeKing).MaxHP);
 		Assert.Equal(Unit.Grade.Boss, UnitInfo.Get(Unit.Code.SlimeKing).Grade);
 	}
 
