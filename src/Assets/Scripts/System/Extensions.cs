@@ -297,7 +297,7 @@ public static class Extensions
 
 	// Spine: track 0 plays, track 1 queues
 
-	// force restarts the animation when it is already playing (a finished one that does not loop plays again anyway)
+	// force restarts the animation when it is already playing; one that has played to its end starts again
 	public static void Play(this Spine.Unity.SkeletonAnimation animation, string name, bool loop = false, bool force = false)
 	{
 		var current = animation.state.GetCurrent(0);

@@ -1,14 +1,13 @@
 using UnityEngine;
 
 // A pooled visual effect: shown at a point or following a transform; released when its particle stops.
-// Each use starts with the particle looping as the prefab has it (a hit may have turned the loop off).
 public class Effect : MonoBehaviour, IPoolItem
 {
 	protected ParticleSystem particle;
+	bool loop; // as the prefab has it: each use starts so (a hit may have turned the loop off)
 	protected Transform _follow;
 	bool followRotation;
 	bool shown;
-	bool loop;
 
 	public bool IsAutoRelease = true;
 
