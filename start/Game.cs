@@ -54,14 +54,13 @@ public static class Game
 		Engine.LoadScene("Title");
 	}
 
-	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), the co-op room's PhotonCloudManager, and the "UI" root
-	// holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it).
+	// Scene "Game": Init, the camera (GameMap makes its map when a level loads), and the "UI" root holding one child per prefab under Resources/Windows (the prefab's "active" flag as the scene has it).
 	static void BuildGame()
 	{
 		Scenes.Add("Game");
 		Engine.Instantiate("Init");
 		Engine.Instantiate("Camera");
-		Engine.Instantiate("PhotonCloudManager");
+		Engine.Instantiate("PhotonCloudManager"); // the co-op room's
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;
