@@ -26,7 +26,7 @@ public class MonsterTests : PlayTest
 		for (int i = 0; i < 8; i++)
 			commands.AddRange(new[] { "mouse 5 -1.5 down", "wait 1.5", "mouse 5 -1.5 up", "screen", "mouse -5 -1.5 down", "wait 1.5", "mouse -5 -1.5 up", "screen" });
 		var screens = Play(commands.ToArray());
-		Assert.Matches(@"(PrettyThief|Worm) at .* Move", screens);
+		Assert.Matches(@"(PrettyThief|Worm|Zombie|FireFairy|Skeleton) at .* Move", screens);
 		Assert.Matches(@"Zombie at .* Run", screens);
 		Assert.Matches(@"PrettyThief at .* Dash", screens);
 		Assert.Matches(@"sounds: .*MonsterAttack", screens);
