@@ -34,7 +34,8 @@ public static class Fingers
 		return cam != null ? cam.WorldToScreenPoint(world) : world;
 	}
 
-	// The mouse goes to the object; its button gets down, then up and click (an object without one is pressed where it is).
+	// The mouse goes to the object; its button gets down, then up, and clicks once the game has seen the release, as tk2d does after the scripts'
+	// Update (an object without a button, or whose collider is off, is pressed where it is).
 	public static string Tap(string path)
 	{
 		var go = Find(path);
@@ -45,7 +46,9 @@ public static class Fingers
 		if (item != null) item.down();
 		Engine.Frame();
 		Input.setMouse(at, false);
-		if (item != null) { item.up(); item.click(); }
+		if (item != null) item.up();
+		Engine.Frame();
+		if (item != null) item.click();
 		Engine.Frame();
 		return null;
 	}
