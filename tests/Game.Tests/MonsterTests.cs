@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -70,6 +71,8 @@ public class MonsterRuleTests : GameTest, IDisposable
 {
 	public MonsterRuleTests()
 	{
+		// GameMap keeps pause listeners until a map is cleared: those of players that other tests' scenes took along are gone
+		((System.Collections.IDictionary)typeof(GameMap).GetField("pauseListeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Game.Start();
 		Game.Run("wait 3");
 		Character.Choose(Character.CreateCharacter(Unit.Species.Human, Unit.Class.Gunner));

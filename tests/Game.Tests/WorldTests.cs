@@ -136,7 +136,7 @@ public class WorldTests : PlayTest
 	[Fact]
 	public void DeathCountsDownToTownAndOneVideoRevivesOncePerRun()
 	{
-		var s = PlayFrom(NewGunner, "tap UIChooseJoystick/A", "wait 22", "screen", "tap UIGameOver/Revive", "wait 1", "screen", "wait 16", "screen", "wait 12", "screen");
+		var s = PlayFrom(NewGunner, "tap UIChooseJoystick/A", "wait 24", "screen", "tap UIGameOver/Revive", "wait 1", "screen", "wait 22", "screen", "wait 12", "screen");
 		Assert.Contains("UIGameOver/Title: \"GAME OVER\"", s[0]);
 		Assert.Contains("UIGameOver/Revive: sprite Button button", s[0]);
 		Assert.DoesNotContain("UIGameOver", s[1]);
