@@ -60,6 +60,7 @@ public static class Game
 		Scenes.Add("Game");
 		Engine.Instantiate("Init");
 		Engine.Instantiate("Camera");
+		Engine.Instantiate("PhotonCloudManager"); // the co-op room's
 		var ui = new GameObject("UI");
 		ui.SetActive(false);
 		foreach (var w in Resources.LoadAll<GameObject>("Windows")) Object.Instantiate(w, ui.transform).name = w.name;

@@ -5,6 +5,7 @@ using UnityEngine;
 public class Effect : MonoBehaviour, IPoolItem
 {
 	protected ParticleSystem particle;
+	bool loop; // as the prefab has it: each use starts so (a hit may have turned the loop off)
 	protected Transform _follow;
 	bool followRotation;
 
@@ -13,6 +14,8 @@ public class Effect : MonoBehaviour, IPoolItem
 	protected virtual void Awake()
 	{
 		particle = GetComponentInChildren<ParticleSystem>(true);
+		if (particle != null)
+			loop = particle.loop;
 	}
 
 	protected virtual void Update()
@@ -30,6 +33,8 @@ public class Effect : MonoBehaviour, IPoolItem
 
 	public virtual void AwakePoolItem()
 	{
+		if (particle != null)
+			particle.loop = loop;
 	}
 
 	public virtual void OnReleasePoolItem()
