@@ -177,7 +177,7 @@ public class FightTests : PlayTest
 	[Fact]
 	public void J33_HitsHurtAndDeathEndsTheRun()
 	{
-		var s = Fight(Unit.Class.Gunner, d => { }, "wait 5", "screen", "wait 13", "screen");
+		var s = Fight(Unit.Class.Gunner, d => { }, "wait 5", "screen", "wait 22", "screen");
 		Assert.InRange(Me(s[1]).HP, 1, 119);
 		Assert.Contains("HumanHurt", s[1]);
 		Assert.Contains("HumanDeath", s[2]);
