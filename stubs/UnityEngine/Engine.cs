@@ -164,7 +164,12 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (var g in objects.ToArray()) if (g.transform._parent == null) DestroyNow(g);
+			// again while OnDisable handlers of the dying objects make new ones (a pool's root)
+			for (bool any = true; any; )
+			{
+				any = false;
+				foreach (var g in objects.ToArray()) if (g.transform._parent == null && !g.destroyed) { DestroyNow(g); any = true; }
+			}
 			objects.Clear();
 			behaviours.Clear();
 			Coroutines.all.Clear();

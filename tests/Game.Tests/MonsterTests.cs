@@ -71,8 +71,9 @@ public class MonsterRuleTests : GameTest, IDisposable
 {
 	public MonsterRuleTests()
 	{
-		// GameMap keeps pause listeners until a map is cleared: those of players that other tests' scenes took along are gone
+		// GameMap keeps its pause and pause listeners until a map is cleared: other tests' scenes may have left them (their players gone)
 		((System.Collections.IDictionary)typeof(GameMap).GetField("pauseListeners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		GameMap.Pause = false;
 		Game.Start();
 		Game.Run("wait 3");
 		Character.Choose(Character.CreateCharacter(Unit.Species.Human, Unit.Class.Gunner));
@@ -85,6 +86,7 @@ public class MonsterRuleTests : GameTest, IDisposable
 
 	static Monster[] Load(string level, bool single = true)
 	{
+		UI.Hide<UIMain>();
 		GameMap.Load(level, single);
 		Game.Run("wait 0.1");
 		Game.Run("tap UIChooseJoystick/A");
