@@ -137,41 +137,41 @@ public class CharacterTests : PlayTest
 	public void ActiveSkillsLevelUpForGoldAndGoToQuickSlotsByDrag()
 	{
 		Seed(Unit.Species.Orc, Unit.Class.Thief, c => c.setSkillLevel((int)Skill.Code.Invisible, 1));
-		var s = Screens(PlayBag("tap Tabs/ActiveSkill", "wait 1", "tap Skills/ShadowPartner", "tap UISkillDetail/LevelUpActive", "wait 1", "screen", "key Escape",
+		var s = Screens(PlayBag("tap Tabs/ActiveSkill", "wait 1", "tap Skills/ShadowPartner", "tap UISkillDetail/LevelUpActive", "wait 1", "screen", "tap UISkillDetail/LevelUpActive", "screen", "key Escape",
 			"drag Skills/Invisible Slots/1", "drag Slots/0 Slots/1", "screen", "drag Slots/0 Slots/2", "drag Slots/1 Board", "screen",
 			"tap UICharacterDetail/Close", "wait 1", "screen", "tap LeftAnchor/Inventory", "wait 1", "screen"));
 		Assert.Contains("Skills/ShadowPartner/Level: \"1 / 20\"", s[0]);
 		Assert.Contains("UISkillDetail/LevelUpActive/Price/Text: \"500\"", s[0]);
-		Assert.Contains("Slots/0/Skill: sprite Invisible", s[1]);
-		Assert.Contains("Slots/1/Skill: sprite Haste", s[1]);
-		Assert.Contains("Slots/1/Empty: \"EMPTY\"", s[2]);
-		Assert.Contains("Slots/2/Skill: sprite Invisible", s[2]);
-		Assert.DoesNotContain("Slots/0/Skill", s[2]);
-		Assert.Contains("UIJoystick/A/SkillSlot/2: sprite Invisible button", s[3]);
-		Assert.DoesNotContain("UIJoystick/A/SkillSlot/0", s[3]);
-		Assert.Contains("Bag/Gold/Text: \"250\"", s[4]);
+		Assert.Contains("toast: Not enough gold.", s[1]);
+		Assert.Contains("Skills/ShadowPartner/Level: \"1 / 20\"", s[1]);
+		Assert.Contains("Slots/0/Skill: sprite Invisible", s[2]);
+		Assert.Contains("Slots/1/Skill: sprite Haste", s[2]);
+		Assert.Contains("Slots/1/Empty: \"EMPTY\"", s[3]);
+		Assert.Contains("Slots/2/Skill: sprite Invisible", s[3]);
+		Assert.DoesNotContain("Slots/0/Skill", s[3]);
+		Assert.Contains("UIJoystick/A/SkillSlot/2: sprite Invisible button", s[4]);
+		Assert.DoesNotContain("UIJoystick/A/SkillSlot/0", s[4]);
+		Assert.Contains("Bag/Gold/Text: \"250\"", s[5]);
 		Assert.Equal("", Errors);
 	}
 
+	// a Gunner, whose class has no active skill: its active tab offers none
 	[Fact]
-	public void ALevelUpWithoutSkillPointsOrGoldOrAtTheTopToastsAndChangesNothing()
+	public void ALevelUpWithoutSkillPointsOrAtTheTopToastsAndChangesNothing()
 	{
 		Seed(Unit.Species.Human, Unit.Class.Gunner, c =>
 		{
 			c.SkillPoint = 0;
 			c.setSkillLevel((int)Skill.Code.HP, 10);
-			Inventory.Gold = 100;
 		});
 		var s = Screens(PlayBag("tap Tabs/PassiveSkill", "tap GunnerPassiveSkill/HP", "tap UISkillDetail/LevelUpPassive", "screen", "key Escape",
-			"tap GunnerPassiveSkill/ReloadSpeed", "tap UISkillDetail/LevelUpPassive", "screen", "key Escape",
-			"tap Tabs/ActiveSkill", "tap Skills/VerticalMine", "tap UISkillDetail/LevelUpActive", "screen", "key Escape", "tap Tabs/Inventory", "screen"));
+			"tap GunnerPassiveSkill/ReloadSpeed", "tap UISkillDetail/LevelUpPassive", "screen", "key Escape", "tap Tabs/ActiveSkill", "screen"));
 		Assert.Contains("toast: This skill is already at its highest level.", s[0]);
 		Assert.Contains("GunnerPassiveSkill/HP/Level: \"<#66bbff>10/10\"", s[0]);
 		Assert.Contains("toast: Not enough skill points.", s[1]);
 		Assert.Contains("GunnerPassiveSkill/ReloadSpeed/Level: \"0 / 5\"", s[1]);
-		Assert.Contains("toast: Not enough gold.", s[2]);
-		Assert.Contains("Skills/VerticalMine/Level: \"1 / 20\"", s[2]);
-		Assert.Contains("Bag/Gold/Text: \"100\"", s[3]);
+		Assert.Contains("Slots/0/Empty", s[2]);
+		Assert.DoesNotContain("Skills/", s[2]);
 		Assert.Equal("", Errors);
 	}
 }

@@ -118,13 +118,15 @@ public class FightTests : PlayTest
 		Assert.True(Life(s[3], -1) < Life(s[2], -1));
 	}
 
+	// an Archer with Piercing at its top: one arrow through both slimes on the left, ammo falls, reload refills it
 	[Fact]
-	public void J28_ArrowsFlyHitAndReload()
+	public void J28_ArrowsFlyPierceHitAndReload()
 	{
-		var s = Fight(Unit.Class.Archer, d => { }, Shoot(1, 1).Concat(new[] { "tap UITop/Weapons/Reload", "wait 3.5", "screen" }).ToArray());
-		Assert.True(Life(s[1], 1) < Life(s[0], 1));
+		var s = Fight(Unit.Class.Archer, d => Skill(d, global::Skill.Code.Piercing, 5), new[] { "wait 2", "hold RightArrow", "wait 1", "release RightArrow" }
+			.Concat(Shoot(-1, 0.1f)).Concat(new[] { "wait 0.5", "screen", "tap UITop/Weapons/Reload", "wait 3.5", "screen" }).ToArray());
+		Assert.Equal(2, Monsters(s[2]).Count(m => m.HP < 30));
 		Assert.True(Text(s[1], "Durability/Text") < 20);
-		Assert.Contains("\"20 / 20\"", s[2]);
+		Assert.Contains("\"20 / 20\"", s[3]);
 	}
 
 	[Fact]
@@ -148,14 +150,19 @@ public class FightTests : PlayTest
 		Assert.Contains("Haste", s[4].Substring(s[4].IndexOf("sounds:")));
 		Assert.True(Me(s[5]).HP <= Me(s[6]).HP);
 		Assert.Contains("ShadowPartner at", s[7]);
+		Assert.DoesNotMatch("(?m)^(Haste|Invisible)$", s[7]);
 	}
 
+	// a level-30 Warrior: the combo hits; when charged, MagicArmor takes the slimes' next hits before HP falls
 	[Fact]
-	public void J31_TheWarriorsComboHits()
+	public void J31_TheWarriorsComboHitsAndMagicArmorGuards()
 	{
-		var s = Fight(Unit.Class.Warrior, d => { }, "mouse 5 -2.1 down", "wait 2", "screen", "wait 2", "screen", "wait 2", "screen", "mouse 0 0 up");
-		Assert.Equal(3, s.Skip(1).Select(x => Me(x).Anim).Where(a => a.StartsWith("Attack")).Distinct().Count());
+		var s = Fight(Unit.Class.Warrior, d => d.Level = 30, "mouse 5 -2.1 down", "wait 2", "screen", "wait 2", "screen", "wait 2", "screen", "mouse 0 0 up",
+			"wait 10", "screen", "tap SkillSlot/0", "wait 4", "screen", "wait 8", "screen");
+		Assert.Equal(3, s.Skip(1).Take(3).Select(x => Me(x).Anim).Where(a => a.StartsWith("Attack")).Distinct().Count());
 		Assert.True(Life(s[3], 1) < Life(s[0], 1));
+		Assert.True(Me(s[4]).HP <= Me(s[5]).HP && Me(s[6]).HP < Me(s[5]).HP);
+		Assert.DoesNotMatch("(?m)^MagicArmor$", s[5]);
 	}
 
 	// A level-30 Wizard with ThunderStorm in slot 1: when charged, Meteor on the first wave, then a ThunderStorm put on the second
@@ -172,6 +179,17 @@ public class FightTests : PlayTest
 		Assert.DoesNotContain("MeteorExplosion", s[5]);
 		Assert.Contains("ThunderStorm", s[6].Substring(s[6].IndexOf("sounds:")));
 		Assert.True(Life(s[6], 1) < Life(s[5], 1));
+
+		// an Archer with PowerShot in slot 1, when charged: a PowerArrow, then MultipleShot's three arrows hit the slimes at hand; no skill object stays
+		s = Fight(Unit.Class.Archer, d => Skill(d, global::Skill.Code.PowerShot, 1, 1), new[] { "wait 8" }.Concat(Shoot(-1, 0.1f))
+			.Concat(new[] { "wait 0.3", "screen", "tap SkillSlot/1", "wait 0.1", "screen", "wait 0.4", "tap SkillSlot/0", "wait 0.5", "screen" }).ToArray());
+		Assert.InRange(Text(s[2], "MPText") - Text(s[3], "MPText"), 14, 16);
+		Assert.Matches("(?m)^PowerArrow$", s[3]);
+		Assert.True(Life(s[3]) < Life(s[2]));
+		Assert.InRange(Text(s[3], "MPText") - Text(s[4], "MPText"), 9, 11);
+		Assert.Contains("Arrow, Arrow, Arrow", s[4]);
+		Assert.True(Life(s[4]) < Life(s[3]));
+		Assert.DoesNotMatch("(?m)^(MultipleShot|PowerShot)$", string.Concat(s));
 	}
 
 	[Fact]

@@ -146,6 +146,7 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Assert.Equal(Unit.Code.SlimeKing.GetInfo().Speed, boss.SpeedAbility);
 	}
 
+	// the co-op avatar is the Gunner that PhotonCloudManager makes, and a Gunner has no active skill to send
 	[Fact]
 	public void TheCoopRoomMakesThePlayerSendsWhatItDoesAndMonstersFollowTheMaster()
 	{
@@ -154,9 +155,9 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Assert.Equal(GameMode.Multiplay, GameMap.mode);
 		Assert.True(player.GetComponent<PhotonView>().isMine);
 		Assert.Equal(player, GameMapNetwork.GetPlayer(GameMapNetwork.GetPlayerID(player)));
-		foreach (var c in new[] { "hold RightArrow", "wait 0.3", "release RightArrow", "key UpArrow", "wait 1", "mouse 5 -1.5 down", "wait 0.5", "mouse 5 -1.5 up", "tap SkillSlot/0", "wait 0.5" })
+		foreach (var c in new[] { "hold RightArrow", "wait 0.3", "release RightArrow", "key UpArrow", "wait 1", "mouse 5 -1.5 down", "wait 0.5", "mouse 5 -1.5 up", "wait 0.5" })
 			Game.Run(c);
-		Assert.Equal(new[] { "CreatePlayer", "onAttackRPC", "onDoSkillRPC", "onJumpRPC", "onMoveStartRPC", "onMoveStopRPC" }, PhotonNetwork.Sent.Distinct().OrderBy(s => s));
+		Assert.Equal(new[] { "CreatePlayer", "onAttackRPC", "onJumpRPC", "onMoveStartRPC", "onMoveStopRPC" }, PhotonNetwork.Sent.Distinct().OrderBy(s => s));
 		foreach (var monster in monsters.Where(m => 0 < m.HP))
 		{
 			Assert.Equal(GameMapNetwork.GetPlayerID(player), monster.view.Packet.TargetPlayerID);

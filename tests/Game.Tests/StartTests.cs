@@ -39,10 +39,11 @@ public class StartTests : PlayTest
 	[Fact]
 	public void WhatARunSavesComesBackInTheNext()
 	{
-		// run 1: the first character clears level 1 (two stars), takes the video's gold and buys boots twice (worn, then in the bag)
+		// run 1: the first character clears level 1 (two stars), takes the video's gold and buys boots twice (worn, then in the bag); an Archer is made
 		Play("wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "mouse 8 -2 down", "wait 25", "mouse 8 -2 up",
 			"tap UIReward/Close", "wait 3", "tap ToTown", "wait 1", "tap UIADButton/AD", "wait 1", "tap Room/Shop", "wait 1", "tap Tabs/Boots", "wait 1",
-			"tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "wait 1");
+			"tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "wait 1",
+			"tap UIShop/Close", "tap Room/Back", "wait 1", "tap Create", "tap Elf/Button", "tap Archer/Button", "wait 1");
 		Assert.Equal("", Errors);
 		long playTime = Saved(() => DB.PlayTime);
 
@@ -58,7 +59,7 @@ public class StartTests : PlayTest
 		var gunner = Character.Get(0);
 		Assert.Equal((int)Unit.Class.Gunner, gunner.Class);
 		Assert.Equal((int)Item.Code.LeatherBoots, gunner.getSlot((int)Item.Slot.Boots).Code);
-		Assert.Equal(1, gunner.getSkillLevel((int)Skill.Code.VerticalMine));
+		Assert.Equal(1, Character.Get(1).getSkillLevel((int)Skill.Code.MultipleShot));
 	}
 
 	// the save in the data folder, read as the game reads it

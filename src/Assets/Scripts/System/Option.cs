@@ -32,6 +32,7 @@ public enum Option
 	Fly,
 	UpgradePrice,
 	Skill,
+	Arrows,
 
 	PercentDamage = 1000,
 	DodgeChance,
