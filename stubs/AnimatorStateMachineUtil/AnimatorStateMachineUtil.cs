@@ -17,7 +17,6 @@ namespace AnimatorStateMachineUtil
 		{
 			public string state;
 			public Action method;
-			public Component component;
 		}
 
 		protected List<StateMethod> updateStateMethods = new List<StateMethod>();
@@ -43,7 +42,7 @@ namespace AnimatorStateMachineUtil
 
 		protected StateMethod CreateStateMethod(string state, Action method, Component component)
 		{
-			return new StateMethod { state = state, method = method, component = component };
+			return new StateMethod { state = state, method = method };
 		}
 
 		protected void Update()

@@ -24,13 +24,12 @@ namespace DarkTonic.MasterAudio
 			Played.Add(sType);
 			if (Played.Count > 10)
 				Played.RemoveAt(0);
-			return new PlaySoundResult { SoundPlayed = true, ActingVariation = new SoundGroupVariation() };
+			return new PlaySoundResult { ActingVariation = new SoundGroupVariation() };
 		}
 	}
 
 	public class PlaySoundResult
 	{
-		public bool SoundPlayed;
 		public SoundGroupVariation ActingVariation;
 	}
 

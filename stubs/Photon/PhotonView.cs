@@ -1,6 +1,5 @@
 // Stand-in for Photon PUN classic (no Photon server here): PhotonView. RPC runs the [PunRPC] method of that name on this
-// object's components here for All, AllBuffered, AllViaServer and MasterClient (this client is the master); Others and
-// OthersBuffered reach nobody, as no other player is ever in the room. Every RPC sent is noted in PhotonNetwork.Sent.
+// object's components here for AllBuffered; Others reach nobody, as no other player is ever in the room. Every RPC sent is noted in PhotonNetwork.Sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,8 +15,8 @@ public class PhotonView : MonoBehaviour
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
 		PhotonNetwork.Sent.Add(methodName);
-		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered) return;
+		if (target == PhotonTargets.Others) return;
 		foreach (var c in GetComponents<MonoBehaviour>())
-			PhotonNetwork.RPC(c, methodName, parameters, this);
+			PhotonNetwork.RPC(c, methodName, parameters);
 	}
 }

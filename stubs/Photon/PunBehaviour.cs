@@ -5,10 +5,7 @@ namespace Photon
 	{
 		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
 
-		public virtual void OnConnectedToMaster() { }
-		public virtual void OnJoinedLobby() { }
 		public virtual void OnJoinedRoom() { }
-		public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
 		public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
 		public virtual void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer) { }
 	}

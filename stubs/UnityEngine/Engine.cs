@@ -44,7 +44,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			frameCount++;
-			Time.delta = Time.frame * Time.scale;
+			Time.delta = Time.frame;
 			Time.now += Time.delta;
 			foreach (var a in loading.ToArray())
 				if (++a.frames >= 2) { loading.Remove(a); a.onDone(); a.progress = 1f; a.isDone = true; }

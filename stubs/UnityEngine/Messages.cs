@@ -23,7 +23,6 @@ namespace UnityEngine
 			return cache[(type, name)] = found;
 		}
 
-		public static bool Has(MonoBehaviour mb, string name) { return Find(mb.GetType(), name) != null; }
 
 		// runs a message without argument; returns its result
 		public static object Invoke(MonoBehaviour mb, string name)

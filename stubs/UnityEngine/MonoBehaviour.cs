@@ -14,10 +14,7 @@ namespace UnityEngine
 			return e == null ? null : Coroutines.Start(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.byName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.stack.Count > 0 && c.stack.ToArray()[c.stack.Count - 1] == routine); }
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

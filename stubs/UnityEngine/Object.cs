@@ -33,7 +33,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Engine.QueueDestroy(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object Instantiate(Object original) { return Prefabs.Clone(original, null); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Prefabs.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Prefabs.Clone(original, parent); }
 	}

@@ -19,10 +19,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
-
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public class Collider : Component
@@ -72,7 +69,7 @@ namespace UnityEngine
 				float tin = 0, tout = float.PositiveInfinity;
 				if (Physics2D.Slab(origin.x - p.x, d.x, Math.Abs(size.x * s.x) / 2, ref tin, ref tout) && Physics2D.Slab(origin.y - p.y, d.y, Math.Abs(size.y * s.y) / 2, ref tin, ref tout)
 					&& Physics2D.Slab(origin.z - p.z, d.z, Math.Abs(size.z * s.z) / 2, ref tin, ref tout) && tin <= maxDistance)
-					hits.Add(new RaycastHit { collider = c, distance = tin, point = new Vector3(origin.x + d.x * tin, origin.y + d.y * tin, origin.z + d.z * tin) });
+					hits.Add(new RaycastHit { collider = c, distance = tin });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}

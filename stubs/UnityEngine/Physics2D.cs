@@ -8,7 +8,7 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point, normal;
+		public Vector2 point;
 		public float distance;
 
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
@@ -143,8 +143,7 @@ namespace UnityEngine
 				var q = new Vector2(Math.Clamp(p.x, cc.x - h.x, cc.x + h.x), Math.Clamp(p.y, cc.y - h.y, cc.y + h.y));
 				float vx = p.x - q.x, vy = p.y - q.y, v = (float)Math.Sqrt(vx * vx + vy * vy);
 				var point = v > r ? new Vector2(q.x + vx * r / v, q.y + vy * r / v) : p;
-				float nx = p.x - point.x, ny = p.y - point.y, n = (float)Math.Sqrt(nx * nx + ny * ny);
-				hits.Add(new RaycastHit2D { collider = c, point = point, distance = t, normal = n > 0 ? new Vector2(nx / n, ny / n) : new Vector2(-d.x, -d.y) });
+				hits.Add(new RaycastHit2D { collider = c, point = point, distance = t });
 			}
 			return hits.OrderBy(x => x.distance).ToArray();
 		}

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public class Store
 		{
 			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
 		static Store store;
@@ -28,13 +27,9 @@ namespace UnityEngine
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(S)); }
 
 		public static int GetInt(string key, int defaultValue = 0) { return S.Ints.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { return S.Floats.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return S.Strings.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { DeleteKey(key); S.Ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { DeleteKey(key); S.Floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { DeleteKey(key); S.Strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { S.Ints.Remove(key); S.Floats.Remove(key); S.Strings.Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
+		public static void DeleteKey(string key) { S.Ints.Remove(key); S.Strings.Remove(key); Save(); }
 	}
 }

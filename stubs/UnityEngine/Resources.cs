@@ -73,7 +73,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object Load(string path) { return (Object)Prefabs.Load(path) ?? Text(path); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (systemTypeInstance == typeof(TextAsset)) return Text(path);

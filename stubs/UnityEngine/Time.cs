@@ -5,15 +5,14 @@ namespace UnityEngine
 	{
 		internal const float frame = 1f / 60f;
 		internal static double now, fixedNow;
-		internal static float delta, scale = 1f, fixedDelta = 0.02f;
+		internal static float delta, fixedDelta = 0.02f;
 		internal static bool inFixed;
 
 		public static float time { get { return (float)(inFixed ? fixedNow : now); } }
 		public static float deltaTime { get { return inFixed ? fixedDelta : delta; } }
 		public static float unscaledDeltaTime { get { return frame; } }
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
-		public static float timeScale { get { return scale; } set { scale = value; } }
 
-		internal static void Reset() { now = fixedNow = 0; delta = 0f; scale = 1f; fixedDelta = 0.02f; inFixed = false; }
+		internal static void Reset() { now = fixedNow = 0; delta = 0f; fixedDelta = 0.02f; inFixed = false; }
 	}
 }

@@ -8,7 +8,6 @@ public static class WorldInfo
 {
 	public class Waves
 	{
-		public string name;
 		public string mapName;
 		public float perfectTime;
 		public List<WaveInfo> waves = new List<WaveInfo>();
@@ -42,7 +41,7 @@ public static class WorldInfo
 		foreach (var it in JSONObject.Parse(Resources.Load<TextAsset>("Jsons/World").text))
 		{
 			var data = it.Value.Obj;
-			var level = new Waves { name = it.Key, mapName = data.GetString("Map"), perfectTime = (float)data.GetNumber("PerfectTime") };
+			var level = new Waves { mapName = data.GetString("Map"), perfectTime = (float)data.GetNumber("PerfectTime") };
 			var waves = data.GetArray("Waves");
 			for (int i = 0; i < waves.Length; ++i)
 			{

@@ -24,11 +24,6 @@ public struct EncInt
 		return new EncInt(value);
 	}
 
-	public static EncInt operator ++(EncInt value)
-	{
-		return value.Value + 1;
-	}
-
 	public static EncInt operator --(EncInt value)
 	{
 		return value.Value - 1;
