@@ -34,23 +34,22 @@ public static class Fingers
 		return cam != null ? cam.WorldToScreenPoint(world) : world;
 	}
 
-	// The mouse goes to the object; its button gets down, then up, and clicks once the game has seen the release, as tk2d does after the scripts'
-	// Update (an object without a button, or whose collider is off, is pressed where it is).
+	// A finger on the object: the mouse goes down and up at its screen position, and tk2dUIManager presses the topmost button there
+	// (an object without a button is pressed where it is); a button under another object's collider is not pressed: the command says what covers it.
 	public static string Tap(string path)
 	{
 		var go = Find(path);
 		if (go == null) return "nothing to tap: " + path;
 		var at = ScreenPoint(go.transform.position);
-		var item = Button(go);
+		var hit = default(RaycastHit);
+		bool covered = Button(go) != null && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(at), out hit, float.PositiveInfinity, -1) && hit.collider.gameObject != go;
+		var cover = covered ? path + " is covered by " + PathOf(hit.transform) : null;
 		Input.setMouse(at, true);
-		if (item != null) item.down();
 		Engine.Frame();
 		Input.setMouse(at, false);
-		if (item != null) item.up();
 		Engine.Frame();
-		if (item != null) item.click();
 		Engine.Frame();
-		return null;
+		return cover;
 	}
 
 	public static string Mouse(string x, string y, string state)

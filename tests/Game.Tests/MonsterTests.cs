@@ -118,6 +118,7 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Unit.Code.BlueSlime.GetInfo().DropItems[0] = new Item.DropChance(Item.Code.FireRing, 100);
 		var slimes = Load("1");
 		Hit(slimes[0], "Body", 100);
+		Game.Run("wait 1");
 		Game.Run(slimes[0].transform.position.x > 0 ? "hold RightArrow" : "hold LeftArrow");
 		Game.Run("wait 2");
 		Assert.True(Inventory.Gold > 0);

@@ -10,7 +10,7 @@ public class WorldTests : PlayTest
 	static readonly string[] NewGunner = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 1" };
 	// level 1 from its first monster: both slimes, then the slime and the zombie of wave 2, shot along the ground
 	static readonly string[] ClearLevel1 = { "mouse 10 -2.3 down", "wait 2", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3",
-		"mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 4", "mouse -10 -2.3 up", "wait 3", "screen" };
+		"mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 3", "screen" };
 
 	string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 
