@@ -64,7 +64,7 @@ public class UIJoystick : UIBase
 	void Update()
 	{
 		var player = GameMap.Player;
-		if (GameMap.Pause || player == null)
+		if (GameMap.Pause || player == null || player.HP <= 0)
 			return;
 		if (moving != 0)
 			player.move(moving * player.SpeedAbility, true);
