@@ -70,7 +70,7 @@ public class WorldTests : PlayTest
 	public void WavesSpawnAndTheClearedLevelIsGradedSavedRetriedSkippedAndLeft()
 	{
 		var s = PlayFrom(NewGunner, new[] { "tap UIChooseJoystick/A", "wait 1", "screen", "wait 3", "screen" }.Concat(ClearLevel1).Concat(new[] {
-			"tap UIReward/Close", "wait 4", "tap WaveMessage/Retry", "wait 1", "screen", "tap WaveMessage/Skip", "wait 1", "screen", "tap UIReward/Close", "wait 14", "screen" }).ToArray());
+			"tap Chests/closed", "tap UIReward/Close", "wait 4", "tap WaveMessage/Retry", "wait 1", "screen", "tap WaveMessage/Skip", "wait 1", "screen", "tap UIReward/Close", "wait 14", "screen" }).ToArray());
 		Assert.Contains("WaveMessage/Wave: \"~WAVE 1/2~\"", s[0]);
 		Assert.Contains("WaveMessage/Level: \"LEVEL 1\"", s[0]);
 		Assert.Equal(2, s[1].Split("BlueSlime at").Length - 1);
@@ -79,6 +79,8 @@ public class WorldTests : PlayTest
 		Assert.Equal("1:3", Db("LevelScore"));
 		Assert.Contains("WaveMessage/Skip: sprite Button button", s[3]);
 		Assert.Contains("UIReward/Title", s[4]);
+		Assert.DoesNotContain("ChestOpened", s[4]);
+		Assert.DoesNotContain("Sunshine", s[4]);
 		Assert.Contains("UIMain/Room/Dungeon", s[5]);
 		Assert.DoesNotContain("Plain01", s[5]);
 		Assert.Equal("", Errors);

@@ -12,6 +12,7 @@ public class UIChest : MonoBehaviour {
 
     public void close() {
         itemParent.SetActive(false);
+        shunshine.SetActive(false);
         opened.SetActive(false);
         closed.SetActive(true);
     }
