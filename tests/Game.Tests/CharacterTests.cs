@@ -93,7 +93,8 @@ public class CharacterTests : PlayTest
 		var s = Screens(PlayBag("drag Content/Slot#1 Content/Slot#5", "screen", "drag Content/Slot#5 Equip/Amulet", "drag Content/Slot#1 Equip/Boots", "screen",
 			"drag Content/Slot#2 Equip/Weapon", "drag Content/Slot#3 Equip/Weapon", "drag Content/Slot#3 Equip/Helmet", "screen",
 			"drag Equip/Weapon Content/Slot#3", "screen", "drag Equip/Boots Content/Slot#4", "screen",
-			"drag Equip/Amulet Bags/2", "drag Content/Slot#2 Bags/3", "screen", "tap Bags/2", "screen", "tap Bags/3", "screen"));
+			"drag Equip/Amulet Bags/2", "drag Content/Slot#2 Bags/3", "screen", "tap Bags/2", "screen", "tap Bags/3", "screen",
+			"drag Equip/Weapon Equip/SecondWeapon", "tap UICharacterDetail/Close", "wait 1", "screen"));
 		Assert.Equal(new[] { "LeatherBoots", "FlameShot", "WoodenStaff", "IronBoots", "PowerAmulet" }, Icons(s[0], "Bag/Content/Slot"));
 		Assert.Equal(new[] { "USP", "LeatherBoots", "PowerAmulet" }, Icons(s[1], "Stat/Equip/\\w+"));
 		Assert.Equal(new[] { "FlameShot", "WoodenStaff", "IronBoots" }, Icons(s[1], "Bag/Content/Slot"));
@@ -106,6 +107,8 @@ public class CharacterTests : PlayTest
 		Assert.Equal(new[] { "WoodenStaff", "IronBoots" }, Icons(s[5], "Bag/Content/Slot"));
 		Assert.Equal(new[] { "PowerAmulet" }, Icons(s[6], "Bag/Content/Slot"));
 		Assert.Equal(new[] { "FlameShot" }, Icons(s[7], "Bag/Content/Slot"));
+		Assert.DoesNotContain("UICharacterDetail", s[8]);
+		Assert.Contains("UITop/Weapons/Second/USP", s[8]);
 		Assert.Equal("", Errors);
 	}
 

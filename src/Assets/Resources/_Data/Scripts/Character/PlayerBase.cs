@@ -886,6 +886,7 @@ public class PlayerBase : Unit {
 	protected virtual void onEquipWeapon(Item.Code weaponCode, ItemSlot data, bool resetValue = true){
 		if (0 == weaponCode) {
 			weaponCode = Item.Code.Hand;
+			data = new ItemSlot { Code = (int)weaponCode };
 		}
 
 		GameObject weapon = ObjectPool.Obtain(ItemExtension.GetData(weaponCode).PrefabName, weaponBone);
