@@ -92,7 +92,7 @@ public class WorldTests : PlayTest
 	{
 		Seed("1:3");
 		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 3.5", "mouse 10 -2.3 down", "wait 1.5", "mouse 10 -2.3 up",
-			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "tap WaveMessage/Skip", "wait 1", "screen");
+			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3", "mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 1", "screen");
 		Assert.Contains("WaveMessage/Wave: \"GREAT\"", s[0]);
 		Assert.Equal("1:3", Db("LevelScore"));
 		Assert.Equal("", Errors);
@@ -154,13 +154,16 @@ public class WorldTests : PlayTest
 		Assert.Equal("", Errors);
 	}
 
+	// a skipped level completes with the grade it has saved
 	[Fact]
 	public void ChestsGiveOnePickAndOneMoreByVideo()
 	{
-		Seed("1:3");
+		Seed("1:1");
 		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap WaveMessage/Skip", "wait 1", "screen",
 			"tap Chests/closed", "tap Chests/closed", "screen", "tap UIReward/OneMore", "tap Chests/closed", "screen", "tap UIReward/Close", "wait 15");
 		int Count(string screen, string what) { return screen.Split(what).Length - 1; }
+		Assert.Contains("WaveMessage/Wave: \"GOOD\"", s[0]);
+		Assert.Equal("1:1", Db("LevelScore"));
 		Assert.Equal(5, Count(s[0], "Chests/closed: button"));
 		Assert.Equal(1, Count(s[1], "Chests/opened: button"));
 		Assert.Contains("UIReward/OneMore: sprite Button button", s[1]);

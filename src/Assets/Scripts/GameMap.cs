@@ -130,7 +130,7 @@ public class GameMap : MonoBehaviour
 	{
 		Current.StopAllCoroutines();
 		releaseRun();
-		complete();
+		complete(LevelManager.GetScore(Level));
 	}
 
 	public static void Clear()
@@ -208,7 +208,7 @@ public class GameMap : MonoBehaviour
 			if (OnCompleteWave != null)
 				OnCompleteWave();
 		}
-		complete();
+		complete(PerfectTime / 2 < LeftTime ? 3 : 0 < LeftTime ? 2 : 1);
 	}
 
 	static float tick()
@@ -239,10 +239,10 @@ public class GameMap : MonoBehaviour
 		monsters.Add(monster);
 	}
 
-	static void complete()
+	static void complete(int score)
 	{
 		IsPlaying = false;
-		Score = PerfectTime / 2 < LeftTime ? 3 : 0 < LeftTime ? 2 : 1;
+		Score = score;
 		LevelManager.SetScore(Level, Score);
 		UserData.SaveAll();
 		if (OnCompleteLevel != null)
