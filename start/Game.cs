@@ -23,7 +23,7 @@ public static class Game
 		["quit"] = a => { Application.Quit(); return null; },
 	};
 
-	// The text screen's parts: notes on each active object inside an active window (label text, sprite, button...), and whole sections (toasts, sounds, units).
+	// The text screen's parts: notes on each active object inside an active window (label text, sprite, button...), and whole sections (toasts, sounds, units, the damage numbers and misses shown).
 	public static readonly List<Func<GameObject, string>> Describers = new List<Func<GameObject, string>>
 	{
 		g => g.GetComponent<TMPro.TextMeshPro>() is TMPro.TextMeshPro t && !string.IsNullOrEmpty(t.text) ? "\"" + t.text + "\"" : null,
@@ -36,6 +36,8 @@ public static class Game
 		() => Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Unit>() != null).Select(g => g.GetComponent<Unit>()).Select(u =>
 			string.Format(CultureInfo.InvariantCulture, "{0} at ({1:0.0}, {2:0.0}) HP {3:0}/{4:0} {5}", u.name, u.transform.position.x, u.transform.position.y, u.HP, u.MaxHP,
 				u.GetComponentInChildren<SkeletonAnimation>() is SkeletonAnimation a ? a.AnimationName : "")),
+		() => Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<UIHudText>() != null).Select(g => string.Format(CultureInfo.InvariantCulture,
+			"UIHudText \"{0}\" at ({1:0.0}, {2:0.0})", g.GetComponent<TMPro.TextMeshPro>().text, g.transform.position.x, g.transform.position.y)),
 	};
 
 	public static readonly List<string> Scenes = new List<string>();
