@@ -110,6 +110,12 @@ public class MonsterRuleTests : GameTest, IDisposable
 		skeleton.applyStat(Unit.Code.Skeleton.GetInfo());
 		Hit(skeleton, "Armor", 10);
 		Assert.Equal(65.5f, skeleton.HP, 3);
+		// a skeleton without a HeadShot animation falls apart, its head sent off; a monster's weapon turns with its bone only while attacking
+		Hit(skeleton, "Head", 100);
+		Game.Run("wait 0.1");
+		Assert.True(skeleton.transform.Find("Ragdoll").gameObject.activeSelf);
+		Assert.True(skeleton.transform.Find("Ragdoll/Head").localPosition.y > 1f);
+		Assert.False(slime.GetComponentInChildren<BoneFollower>().followBoneRotation);
 	}
 
 	[Fact]
