@@ -10,7 +10,7 @@ public class WorldTests : PlayTest
 	static readonly string[] NewGunner = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 1" };
 	// level 1 from its first monster: both slimes, then the slime and the zombie of wave 2, shot along the ground
 	static readonly string[] ClearLevel1 = { "mouse 10 -2.3 down", "wait 2", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3",
-		"mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 4", "mouse -10 -2.3 up", "wait 3", "screen" };
+		"mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 3", "screen" };
 
 	string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 
@@ -70,7 +70,7 @@ public class WorldTests : PlayTest
 	public void WavesSpawnAndTheClearedLevelIsGradedSavedRetriedSkippedAndLeft()
 	{
 		var s = PlayFrom(NewGunner, new[] { "tap UIChooseJoystick/A", "wait 1", "screen", "wait 3", "screen" }.Concat(ClearLevel1).Concat(new[] {
-			"tap UIReward/Close", "wait 4", "tap WaveMessage/Retry", "wait 1", "screen", "tap WaveMessage/Skip", "wait 1", "screen", "tap UIReward/Close", "wait 14", "screen" }).ToArray());
+			"tap Chests/closed", "tap UIReward/Close", "wait 4", "tap WaveMessage/Retry", "wait 1", "screen", "tap WaveMessage/Skip", "wait 1", "screen", "tap UIReward/Close", "wait 14", "screen" }).ToArray());
 		Assert.Contains("WaveMessage/Wave: \"~WAVE 1/2~\"", s[0]);
 		Assert.Contains("WaveMessage/Level: \"LEVEL 1\"", s[0]);
 		Assert.Equal(2, s[1].Split("BlueSlime at").Length - 1);
@@ -79,6 +79,8 @@ public class WorldTests : PlayTest
 		Assert.Equal("1:3", Db("LevelScore"));
 		Assert.Contains("WaveMessage/Skip: sprite Button button", s[3]);
 		Assert.Contains("UIReward/Title", s[4]);
+		Assert.DoesNotContain("ChestOpened", s[4]);
+		Assert.DoesNotContain("Sunshine", s[4]);
 		Assert.Contains("UIMain/Room/Dungeon", s[5]);
 		Assert.DoesNotContain("Plain01", s[5]);
 		Assert.Equal("", Errors);
@@ -90,7 +92,7 @@ public class WorldTests : PlayTest
 	{
 		Seed("1:3");
 		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 3.5", "mouse 10 -2.3 down", "wait 1.5", "mouse 10 -2.3 up",
-			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "tap WaveMessage/Skip", "wait 1", "screen");
+			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3", "mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 1", "screen");
 		Assert.Contains("WaveMessage/Wave: \"GREAT\"", s[0]);
 		Assert.Equal("1:3", Db("LevelScore"));
 		Assert.Equal("", Errors);
@@ -136,7 +138,12 @@ public class WorldTests : PlayTest
 	[Fact]
 	public void DeathCountsDownToTownAndOneVideoRevivesOncePerRun()
 	{
-		var s = PlayFrom(NewGunner, "tap UIChooseJoystick/A", "wait 24", "screen", "tap UIGameOver/Revive", "wait 1", "screen", "wait 22", "screen", "wait 12", "screen");
+		// the fire button is held through the death, then a quick slot is tapped: the dead player neither shoots nor spends MP
+		var output = Play(NewGunner.Concat(new[] { "tap UIChooseJoystick/A", "wait 21.8", "mouse 4.2 -2.8 down", "wait 4", "mouse 4.2 -2.8 up", "tap SkillSlot/0", "screen",
+			"tap UIGameOver/Revive", "wait 1", "screen", "wait 22", "screen", "wait 12", "screen" }).ToArray());
+		var s = Screens(output);
+		Assert.Contains("SkillSlot/0 is covered by UI/UIGameOver/Board", output);
+		Assert.Contains("UITop/Status/MPText: \"60 / 60\"", s[0]);
 		Assert.Contains("UIGameOver/Title: \"GAME OVER\"", s[0]);
 		Assert.Contains("UIGameOver/Revive: sprite Button button", s[0]);
 		Assert.DoesNotContain("UIGameOver", s[1]);
@@ -147,13 +154,16 @@ public class WorldTests : PlayTest
 		Assert.Equal("", Errors);
 	}
 
+	// a skipped level completes with the grade it has saved
 	[Fact]
 	public void ChestsGiveOnePickAndOneMoreByVideo()
 	{
-		Seed("1:3");
+		Seed("1:1");
 		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap WaveMessage/Skip", "wait 1", "screen",
 			"tap Chests/closed", "tap Chests/closed", "screen", "tap UIReward/OneMore", "tap Chests/closed", "screen", "tap UIReward/Close", "wait 15");
 		int Count(string screen, string what) { return screen.Split(what).Length - 1; }
+		Assert.Contains("WaveMessage/Wave: \"GOOD\"", s[0]);
+		Assert.Equal("1:1", Db("LevelScore"));
 		Assert.Equal(5, Count(s[0], "Chests/closed: button"));
 		Assert.Equal(1, Count(s[1], "Chests/opened: button"));
 		Assert.Contains("UIReward/OneMore: sprite Button button", s[1]);
