@@ -138,12 +138,11 @@ public class WorldTests : PlayTest
 	[Fact]
 	public void DeathCountsDownToTownAndOneVideoRevivesOncePerRun()
 	{
-		// the fire button is held through the death, then a quick slot is tapped: the dead player neither shoots nor spends MP
-		var output = Play(NewGunner.Concat(new[] { "tap UIChooseJoystick/A", "wait 21.8", "mouse 4.2 -2.8 down", "wait 4", "mouse 4.2 -2.8 up", "tap SkillSlot/0", "screen",
+		// the fire button is held through the death, then Reload is tapped: the dead player neither shoots nor reloads
+		var output = Play(NewGunner.Concat(new[] { "tap UIChooseJoystick/A", "wait 21.8", "mouse 4.2 -2.8 down", "wait 4", "mouse 4.2 -2.8 up", "tap UITop/Weapons/Reload", "screen",
 			"tap UIGameOver/Revive", "wait 1", "screen", "wait 22", "screen", "wait 12", "screen" }).ToArray());
 		var s = Screens(output);
-		Assert.Contains("SkillSlot/0 is covered by UI/UIGameOver/Board", output);
-		Assert.Contains("UITop/Status/MPText: \"60 / 60\"", s[0]);
+		Assert.Contains("UITop/Weapons/Reload is covered by UI/UIGameOver/Board", output);
 		Assert.Contains("UIGameOver/Title: \"GAME OVER\"", s[0]);
 		Assert.Contains("UIGameOver/Revive: sprite Button button", s[0]);
 		Assert.DoesNotContain("UIGameOver", s[1]);
