@@ -10,18 +10,7 @@ public class CharacterTests : PlayTest
 	// The save holds one character made by the game's own calls; the player enters level 1 with it and opens the bag.
 	void Seed(Unit.Species species, Unit.Class cls, Action<CharacterData> edit)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		Engine.Reset();
-		ItemInfo.Init();
-		UnitInfo.Init();
-		SkillInfo.Init();
-		DB.Open();
-		Inventory.Load();
-		LevelManager.Load();
-		ItemCollection.Load();
-		Character.Load();
-		while (Character.Count > 0)
-			Character.Remove(0);
+		Load();
 		var c = Character.Get(Character.CreateCharacter(species, cls));
 		c.Level = 3;
 		c.SkillPoint = 2;
@@ -32,11 +21,9 @@ public class CharacterTests : PlayTest
 
 	string PlayBag(params string[] commands)
 	{
-		return Play(new[] { "wait 3", "tap Content/0", "wait 2", "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 3", "tap UIChooseJoystick/A", "wait 1", "tap LeftAnchor/Inventory", "wait 1" }.Concat(commands).ToArray());
+		return Play(new[] { "wait 3", "tap Content/0", "wait 2" }.Concat(RoomToLevel1).Concat(new[] { "wait 1", "tap LeftAnchor/Inventory", "wait 1" }).Concat(commands).ToArray());
 	}
 
-	// the screens printed, each from its "==" line
-	static string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 	static string[] Icons(string screen, string where) { return Regex.Matches(screen, where + "/Item: sprite (\\w+)").Select(m => m.Groups[1].Value).ToArray(); }
 
 	[Fact]

@@ -18,24 +18,10 @@ public class FightTests : PlayTest
 			Character.Remove(0);
 		setup(Character.Get(Character.CreateCharacter(Unit.Species.Human, cls)));
 		UserData.SaveAll();
-		var output = Play(new[] { "wait 3", "tap Slots/Content/0", "wait 1", "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 0.5", "tap UIChooseJoystick/A", "wait 4", "screen" }
-			.Concat(commands).ToArray());
+		var output = Play(new[] { "wait 3", "tap Slots/Content/0", "wait 1" }.Concat(RoomToLevel1).Concat(new[] { "wait 4", "screen" }).Concat(commands).ToArray());
 		Assert.DoesNotContain("Exception", Errors);
 		Assert.DoesNotContain("nothing to tap", output);
-		return output.Split("== Title").Skip(1).ToArray();
-	}
-
-	void Load()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		ItemInfo.Init();
-		UnitInfo.Init();
-		SkillInfo.Init();
-		DB.Open();
-		Inventory.Load();
-		LevelManager.Load();
-		ItemCollection.Load();
-		Character.Load();
+		return Screens(output);
 	}
 
 	static void Skill(CharacterData data, Skill.Code code, int level, int slot = -1)

@@ -1,4 +1,4 @@
-// Base of the tests: they run one at a time (the game keeps static state); each starts with a fresh engine and an empty data folder.
+// Base of the tests: they run one at a time (the game keeps static state); each starts with a fresh engine and an empty data folder of its own.
 using System;
 using System.IO;
 using UnityEngine;
@@ -8,11 +8,28 @@ using Xunit;
 
 public abstract class GameTest
 {
+	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
 	protected GameTest()
 	{
-		var dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		Directory.CreateDirectory(DataDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Engine.Reset();
+	}
+
+	// the save in the data folder, loaded as Init loads it (the tables once a process), the characters in it only
+	protected void Load()
+	{
+		ItemInfo.Init();
+		UnitInfo.Init();
+		SkillInfo.Init();
+		EffectInfo.Init();
+		DB.Open();
+		Inventory.Load();
+		LevelManager.Load();
+		ItemCollection.Load();
+		while (Character.Count > 0)
+			Character.Remove(0);
+		Character.Load();
 	}
 }

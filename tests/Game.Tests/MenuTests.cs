@@ -6,9 +6,7 @@ using Xunit;
 public class MenuTests : PlayTest
 {
 	// the first character made: it goes to level "1"; pausing there and leaving the map reaches the room
-	static readonly string[] FirstCharacterToRoom = { "wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "tap Status/Pause", "tap ExitMap", "wait 1" };
-
-	static string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
+	static readonly string[] FirstCharacterToRoom = NewGunner.Concat(new[] { "wait 2", "tap UIChooseJoystick/A", "tap Status/Pause", "tap ExitMap", "wait 1" }).ToArray();
 
 	string PlayWith(string variable, string value, params string[] commands)
 	{
@@ -19,8 +17,7 @@ public class MenuTests : PlayTest
 
 	T Saved<T>(Func<T> read)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		DB.Open();
+		Load();
 		return read();
 	}
 
@@ -135,7 +132,6 @@ public class MenuTests : PlayTest
 	[Fact]
 	public void J42_PhoneStatus()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		var phone = (IPhoneStatus)Activator.CreateInstance(typeof(IPhoneStatus).Assembly.GetType("PhoneStatus"), true);
 		Assert.Equal("", phone.Account);
 		Assert.False(phone.IsRooted);

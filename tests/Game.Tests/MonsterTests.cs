@@ -9,7 +9,7 @@ using Xunit;
 
 public class MonsterTests : PlayTest
 {
-	static readonly string[] FirstLevel = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 2", "tap UIChooseJoystick/A", "wait 4" };
+	static readonly string[] FirstLevel = NewGunner.Concat(new[] { "wait 2", "tap UIChooseJoystick/A", "wait 4" }).ToArray();
 
 	// The save of a player whose Human Gunner has cleared levels 1 and 2; then that level, from the room's world map.
 	string[] ClearedTwoLevelsThenStart(string level)

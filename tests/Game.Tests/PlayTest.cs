@@ -1,12 +1,17 @@
 // Plays the game as a player does: the start program in a process of its own (the game keeps static state),
-// with a data folder of the test's own, typed commands in, the printed screens out.
+// with the test's data folder, typed commands in, the printed screens out.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
-public abstract class PlayTest
+public abstract class PlayTest : GameTest
 {
-	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	// the very first character, a Human Gunner: it goes to level "1"
+	protected static readonly string[] NewGunner = { "wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 1" };
+	// from the room to level 1, with joystick A
+	protected static readonly string[] RoomToLevel1 = { "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A" };
+
 	protected string Errors;
 
 	protected string Play(params string[] commands)
@@ -30,4 +35,7 @@ public abstract class PlayTest
 			return output.Result;
 		}
 	}
+
+	// the screens printed, each from its "==" line
+	protected static string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 }

@@ -6,15 +6,7 @@ public class SaveTests : GameTest
 {
 	public SaveTests()
 	{
-		ItemInfo.Init();
-		UnitInfo.Init();
-		SkillInfo.Init();
-		DB.Open();
-		Inventory.Load();
-		LevelManager.Load();
-		ItemCollection.Load();
-		while (Character.Count > 0)
-			Character.Remove(0);
+		Load();
 	}
 
 	[Fact]

@@ -5,11 +5,10 @@ using Xunit;
 
 public class ShopTests : PlayTest
 {
-	static readonly string[] Room = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 2",
-		"tap UIChooseJoystick/A", "wait 1", "tap Status/Pause", "wait 1", "tap ExitMap", "wait 2" };
+	static readonly string[] Room = NewGunner.Concat(new[] { "wait 2", "tap UIChooseJoystick/A", "wait 1", "tap Status/Pause", "wait 1", "tap ExitMap", "wait 2" }).ToArray();
 	static readonly string[] Gold = { "tap UIADButton/AD", "wait 1" };
 	static readonly string[] Helmet = { "tap Room/Shop", "wait 1", "tap Tabs/Helmet", "wait 1", "tap Content/Item", "wait 1", "tap UIItemDetail/Buy", "wait 1", "tap UIShop/Close", "wait 1" };
-	static readonly string[] Bag = { "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap LeftAnchor/Inventory", "wait 1" };
+	static readonly string[] Bag = RoomToLevel1.Concat(new[] { "wait 1", "tap LeftAnchor/Inventory", "wait 1" }).ToArray();
 	static readonly string[] Again = new[] { "wait 3", "tap Content/0", "wait 1" }.Concat(Bag).ToArray();
 
 	string PlayFromRoom(params string[][] steps) { return Play(Room.Concat(steps.SelectMany(s => s)).ToArray()); }

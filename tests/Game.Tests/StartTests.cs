@@ -20,7 +20,6 @@ public class StartTests : PlayTest
 		Assert.Equal("", Errors);
 
 		// the loading bar, frame by frame in-process: from 0 up to full, then the splash goes
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Game.Start();
 		var splash = GameObject.Find("Splash").GetComponent<Splash>();
 		var bar = splash.loadingBar.transform.Find("Bar").GetComponent<tk2dSlicedSprite>();
@@ -40,10 +39,9 @@ public class StartTests : PlayTest
 	public void WhatARunSavesComesBackInTheNext()
 	{
 		// run 1: the first character clears level 1 (two stars), takes the video's gold and buys boots twice (worn, then in the bag); an Archer is made
-		Play("wait 3", "tap Create", "tap Human/Button", "tap Gunner/Button", "wait 3", "tap UIChooseJoystick/A", "mouse 8 -2 down", "wait 25", "mouse 8 -2 up",
-			"tap UIReward/Close", "wait 3", "tap ToTown", "wait 1", "tap UIADButton/AD", "wait 1", "tap Room/Shop", "wait 1", "tap Tabs/Boots", "wait 1",
+		Play(NewGunner.Concat(new[] { "wait 2", "tap UIChooseJoystick/A", "mouse 8 -2 down", "wait 25", "mouse 8 -2 up", "tap UIReward/Close", "wait 3", "tap ToTown", "wait 1", "tap UIADButton/AD", "wait 1", "tap Room/Shop", "wait 1", "tap Tabs/Boots", "wait 1",
 			"tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "tap UIShop/Scroll/Content/Item", "tap UIItemDetail/Buy", "wait 1",
-			"tap UIShop/Close", "tap Room/Back", "wait 1", "tap Create", "tap Elf/Button", "tap Archer/Button", "wait 1");
+			"tap UIShop/Close", "tap Room/Back", "wait 1", "tap Create", "tap Elf/Button", "tap Archer/Button", "wait 1" }).ToArray());
 		Assert.Equal("", Errors);
 		long playTime = Saved(() => DB.PlayTime);
 
@@ -65,13 +63,7 @@ public class StartTests : PlayTest
 	// the save in the data folder, read as the game reads it
 	T Saved<T>(Func<T> read)
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		DB.Open();
-		Inventory.Load();
-		LevelManager.Load();
-		while (Character.Count > 0)
-			Character.Remove(0);
-		Character.Load();
+		Load();
 		return read();
 	}
 }

@@ -8,10 +8,7 @@ public class TablesTests : GameTest
 {
 	public TablesTests()
 	{
-		ItemInfo.Init();
-		UnitInfo.Init();
-		SkillInfo.Init();
-		EffectInfo.Init();
+		Load();
 	}
 
 	[Fact]

@@ -7,12 +7,9 @@ using Xunit;
 
 public class WorldTests : PlayTest
 {
-	static readonly string[] NewGunner = { "wait 3", "tap Create", "wait 1", "tap Human/Button", "wait 1", "tap Gunner/Button", "wait 1" };
 	// level 1 from its first monster: both slimes, then the slime and the zombie of wave 2, shot along the ground
 	static readonly string[] ClearLevel1 = { "mouse 10 -2.3 down", "wait 2", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3",
 		"mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 3", "screen" };
-
-	string[] Screens(string output) { return output.Split("== Title").Skip(1).ToArray(); }
 
 	string Db(string key) { return JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(DataDir, "db.json")))[key]; }
 
@@ -91,7 +88,7 @@ public class WorldTests : PlayTest
 	public void ASlowClearGradesGreatAndKeepsTheBestScore()
 	{
 		Seed("1:3");
-		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 3.5", "mouse 10 -2.3 down", "wait 1.5", "mouse 10 -2.3 up",
+		var s = PlayFrom(NewGunner.Concat(RoomToLevel1).ToArray(), "wait 3.5", "mouse 10 -2.3 down", "wait 1.5", "mouse 10 -2.3 up",
 			"wait 16", "mouse -10 -2.3 down", "wait 2", "mouse -10 -2.3 up", "wait 3", "mouse 10 -2.3 down", "wait 3", "mouse 10 -2.3 up", "mouse -10 -2.3 down", "wait 5", "mouse -10 -2.3 up", "wait 1", "screen");
 		Assert.Contains("WaveMessage/Wave: \"GREAT\"", s[0]);
 		Assert.Equal("1:3", Db("LevelScore"));
@@ -158,7 +155,7 @@ public class WorldTests : PlayTest
 	public void ChestsGiveOnePickAndOneMoreByVideo()
 	{
 		Seed("1:1");
-		var s = PlayFrom(NewGunner, "tap Room/Dungeon", "wait 1", "tap Map/1", "wait 1", "tap UIChooseJoystick/A", "wait 1", "tap WaveMessage/Skip", "wait 1", "screen",
+		var s = PlayFrom(NewGunner.Concat(RoomToLevel1).ToArray(), "wait 1", "tap WaveMessage/Skip", "wait 1", "screen",
 			"tap Chests/closed", "tap Chests/closed", "screen", "tap UIReward/OneMore", "tap Chests/closed", "screen", "tap UIReward/Close", "wait 15");
 		int Count(string screen, string what) { return screen.Split(what).Length - 1; }
 		Assert.Contains("WaveMessage/Wave: \"GOOD\"", s[0]);
