@@ -1,5 +1,5 @@
 // Something a unit owns, such as a weapon.
 public interface IOwner
 {
-	Unit Owner { get; set; }
+    Unit Owner { get; set; }
 }

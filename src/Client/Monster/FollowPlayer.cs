@@ -6,39 +6,39 @@ using UnityEngine;
 // unit that walks by its animation) nothing moves the monster, so a knock-back does not cut an attack short.
 public class FollowPlayer : MonoBehaviour
 {
-	const float Margin = 0.5f;
+    const float Margin = 0.5f;
 
-	public bool Enabled;
-	Monster monster;
-	bool forced;
+    public bool Enabled;
+    Monster monster;
+    bool forced;
 
-	void Awake()
-	{
-		monster = GetComponent<Monster>();
-	}
+    void Awake()
+    {
+        monster = GetComponent<Monster>();
+    }
 
-	public int PlayerDirection
-	{
-		get
-		{
-			var target = monster.TargetPlayer;
-			return target == null || transform.position.x <= target.transform.position.x ? 1 : -1;
-		}
-	}
+    public int PlayerDirection
+    {
+        get
+        {
+            var target = monster.TargetPlayer;
+            return target == null || transform.position.x <= target.transform.position.x ? 1 : -1;
+        }
+    }
 
-	public void ForcedUpdate()
-	{
-		forced = Enabled;
-	}
+    public void ForcedUpdate()
+    {
+        forced = Enabled;
+    }
 
-	void Update()
-	{
-		if (!Enabled || GameMap.Pause || monster.TargetPlayer == null)
-			return;
-		float velocityX = monster.rigidbody2D.velocity.x;
-		float distanceX = monster.TargetPlayer.transform.position.x - transform.position.x;
-		if (forced || velocityX == 0 || velocityX < 0 && Margin < distanceX || 0 < velocityX && distanceX < -Margin)
-			monster.move(monster.SpeedAbility * PlayerDirection);
-		forced = false;
-	}
+    void Update()
+    {
+        if (!Enabled || GameMap.Pause || monster.TargetPlayer == null)
+            return;
+        float velocityX = monster.rigidbody2D.velocity.x;
+        float distanceX = monster.TargetPlayer.transform.position.x - transform.position.x;
+        if (forced || velocityX == 0 || velocityX < 0 && Margin < distanceX || 0 < velocityX && distanceX < -Margin)
+            monster.move(monster.SpeedAbility * PlayerDirection);
+        forced = false;
+    }
 }

@@ -3,10 +3,10 @@ using UnityEngine;
 // A component that exists once: Instance is the live one.
 public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 {
-	public static T Instance { get; private set; }
+    public static T Instance { get; private set; }
 
-	protected virtual void Awake()
-	{
-		Instance = (T)this;
-	}
+    protected virtual void Awake()
+    {
+        Instance = (T)this;
+    }
 }

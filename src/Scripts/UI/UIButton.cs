@@ -5,30 +5,30 @@ using UnityEngine;
 [RequireComponent(typeof(tk2dUIItem))]
 public class UIButton : UIGroup
 {
-	[Serializable]
-	public class Message
-	{
-		public GameObject target;
-		public string methodName;
-	}
+    [Serializable]
+    public class Message
+    {
+        public GameObject target;
+        public string methodName;
+    }
 
-	public Message message = new Message();
+    public Message message = new Message();
 
-	protected override void Awake()
-	{
-		base.Awake();
-		var item = GetComponent<tk2dUIItem>();
-		item.OnClickUIItem += onClick;
-		item.OnDownUIItem += onDown;
-	}
+    protected override void Awake()
+    {
+        base.Awake();
+        var item = GetComponent<tk2dUIItem>();
+        item.OnClickUIItem += onClick;
+        item.OnDownUIItem += onDown;
+    }
 
-	protected virtual void onClick(tk2dUIItem item)
-	{
-		if (message.target != null && !string.IsNullOrEmpty(message.methodName))
-			message.target.SendMessage(message.methodName, item, SendMessageOptions.DontRequireReceiver);
-	}
+    protected virtual void onClick(tk2dUIItem item)
+    {
+        if (message.target != null && !string.IsNullOrEmpty(message.methodName))
+            message.target.SendMessage(message.methodName, item, SendMessageOptions.DontRequireReceiver);
+    }
 
-	protected virtual void onDown(tk2dUIItem item)
-	{
-	}
+    protected virtual void onDown(tk2dUIItem item)
+    {
+    }
 }

@@ -1,5 +1,5 @@
 // Told when a dragged slot is dropped on it.
 public interface UIDropListener
 {
-	void onDropHere(UIDraggableSlot button);
+    void onDropHere(UIDraggableSlot button);
 }

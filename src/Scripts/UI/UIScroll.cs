@@ -4,46 +4,46 @@ using UnityEngine;
 // A scrolled list: items cloned from `templete` into `contentContainer`, laid out by `uiGrid`.
 public class UIScroll : MonoBehaviour
 {
-	public UIGroup templete;
-	public GameObject contentContainer;
-	public UIGrid uiGrid;
+    public UIGroup templete;
+    public GameObject contentContainer;
+    public UIGrid uiGrid;
 
-	List<UIGroup> items = new List<UIGroup>();
+    List<UIGroup> items = new List<UIGroup>();
 
-	public int Column { set { uiGrid.column = value; } }
-	public Vector2 Space { set { uiGrid.spacing = value; } }
-	public float ContentLength { get; set; }
+    public int Column { set { uiGrid.column = value; } }
+    public Vector2 Space { set { uiGrid.spacing = value; } }
+    public float ContentLength { get; set; }
 
-	public GameObject addItem()
-	{
-		var item = templete.Clone(contentContainer.transform);
-		var scrollItem = item.GetComponent<UIScrollItem>();
-		if (scrollItem != null)
-		{
-			scrollItem.Index = items.Count;
-			scrollItem.onCustomize();
-		}
-		items.Add(item);
-		uiGrid.add(item);
-		uiGrid.updateGrid();
-		return item.gameObject;
-	}
+    public GameObject addItem()
+    {
+        var item = templete.Clone(contentContainer.transform);
+        var scrollItem = item.GetComponent<UIScrollItem>();
+        if (scrollItem != null)
+        {
+            scrollItem.Index = items.Count;
+            scrollItem.onCustomize();
+        }
+        items.Add(item);
+        uiGrid.add(item);
+        uiGrid.updateGrid();
+        return item.gameObject;
+    }
 
-	public void releaseAllItems()
-	{
-		items.ReleaseChildren();
-		uiGrid.itemList.Clear();
-	}
+    public void releaseAllItems()
+    {
+        items.ReleaseChildren();
+        uiGrid.itemList.Clear();
+    }
 
-	public virtual void updateUI()
-	{
-		uiGrid.updateGrid();
-		updateContentLength();
-	}
+    public virtual void updateUI()
+    {
+        uiGrid.updateGrid();
+        updateContentLength();
+    }
 
-	public void updateContentLength()
-	{
-		int columns = Mathf.Max(uiGrid.column, 1);
-		ContentLength = (items.Count + columns - 1) / columns * uiGrid.spacing.y;
-	}
+    public void updateContentLength()
+    {
+        int columns = Mathf.Max(uiGrid.column, 1);
+        ContentLength = (items.Count + columns - 1) / columns * uiGrid.spacing.y;
+    }
 }

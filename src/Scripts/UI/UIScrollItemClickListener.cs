@@ -1,5 +1,5 @@
 // Told when a scroll item under it is tapped.
 public interface UIScrollItemClickListener
 {
-	void onClickScrollItem(UIScrollItem item);
+    void onClickScrollItem(UIScrollItem item);
 }

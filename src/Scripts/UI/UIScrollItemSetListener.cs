@@ -1,5 +1,5 @@
 // Told when a scroll item is set up for its index.
 public interface UIScrollItemSetListener
 {
-	void onSetScrollItem(UIScrollItem item);
+    void onSetScrollItem(UIScrollItem item);
 }
