@@ -34,7 +34,9 @@ public class CharacterTests : PlayTest
 			c.Exp = 40;
 			Inventory.Add((int)Item.Code.PowerAmulet, 1);
 		});
-		var s = Screens(PlayBag("screen", "drag Content/Slot#1 Equip/Amulet", "tap Stat/DEX", "screen", "tap UICharacterDetail/Close", "wait 1", "screen"));
+		var output = PlayBag("screen", "drag Content/Slot#1 Equip/Amulet", "tap Stat/DEX", "tap UITop/Weapons/Reload", "screen", "tap UICharacterDetail/Close", "wait 1", "screen");
+		Assert.Contains("UITop/Weapons/Reload is covered by UI/UICharacterDetail/Board", output);
+		var s = Screens(output);
 		Assert.Contains("Stat/Level: \"3\"", s[0]);
 		Assert.Contains("Stat/EXP/Text: \"40\"", s[0]);
 		Assert.Contains("Stat/HP: \"116\"", s[0]);
@@ -77,7 +79,7 @@ public class CharacterTests : PlayTest
 			foreach (var code in new[] { Item.Code.PowerAmulet, Item.Code.FlameShot, Item.Code.WoodenStaff, Item.Code.IronBoots, Item.Code.LeatherBoots })
 				Inventory.Add((int)code, 1);
 		});
-		var s = Screens(PlayBag("drag Content/Slot#1 Content/Slot#5", "screen", "drag Content/Slot#5 Equip/Amulet", "drag Content/Slot#1 Equip/Boots", "screen",
+		var s = Screens(PlayBag("drag Content/Slot#1 Content/Slot#5", "screen", "tap UIItemDetail/Close", "drag Content/Slot#5 Equip/Amulet", "drag Content/Slot#1 Equip/Boots", "screen",
 			"drag Content/Slot#2 Equip/Weapon", "drag Content/Slot#3 Equip/Weapon", "drag Content/Slot#3 Equip/Helmet", "screen",
 			"drag Equip/Weapon Content/Slot#3", "screen", "drag Equip/Boots Content/Slot#4", "screen",
 			"drag Equip/Amulet Bags/2", "drag Content/Slot#2 Bags/3", "screen", "tap Bags/2", "screen", "tap Bags/3", "screen",

@@ -148,15 +148,23 @@ public class ShopWindowTests : GameTest
 		Assert.Equal(0, Character.Current.getSlot((int)Item.Slot.Weapon).Code);
 	}
 
+	// the Camp's shop stands over the world map: its items, not the map's level buttons, take the taps
 	[Fact]
-	public void AShopWithoutItemsOfASlotGreysItsTabAndToasts()
+	public void TheCampShopGreysAnEmptyTabToastsAndSells()
 	{
 		LevelManager.SetScore(2, 1);
+		Inventory.Gold = 2000;
 		var screen = Run("tap Room/Dungeon", "wait 1", "tap Map/Camp", "wait 1", "tap Tabs/Boots", "wait 1");
 		Assert.Contains("UIShop/Tabs/Boots/Disable: sprite Disable", screen);
 		Assert.DoesNotContain("UIShop/Tabs/Weapon/Disable", screen);
 		Assert.Contains("UIShop/Scroll/Content/Item/Name: \"AWP\"", screen);
 		Assert.Equal("This shop does not sell Boots.", UIMessage.History.Last());
+		Run("tap Content/Item#1", "wait 1");
+		Assert.Equal("UIShop/Close is covered by UI/UIItemDetail/Layout", Game.Run("tap UIShop/Close"));
+		Run("tap UIItemDetail/Buy", "wait 1");
+		Load();
+		Assert.Equal(800, Inventory.Gold);
+		Assert.Equal((int)Item.Code.AWP, Inventory.Get(0).Code);
 	}
 
 	[Fact]
