@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public enum RotateMode { Fast }
+	public enum RotateMode { Fast, FastBeyond360 }
 	public enum PathType { CatmullRom }
 	public enum PathMode { Sidescroller2D }
 
@@ -74,11 +74,11 @@ namespace DG.Tweening
 		}
 		public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			return Go(t, duration, () => t.eulerAngles, v => t.eulerAngles = v, s => Near(s, endValue));
+			return Go(t, duration, () => t.eulerAngles, v => t.eulerAngles = v, s => mode == RotateMode.FastBeyond360 ? endValue : Near(s, endValue));
 		}
 		public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
-			return Go(t, duration, () => t.localEulerAngles, v => t.localEulerAngles = v, s => Near(s, endValue));
+			return Go(t, duration, () => t.localEulerAngles, v => t.localEulerAngles = v, s => mode == RotateMode.FastBeyond360 ? endValue : Near(s, endValue));
 		}
 
 		// A Catmull-Rom curve from the current position through the points, at even speed along its chords.

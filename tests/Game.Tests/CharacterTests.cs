@@ -88,8 +88,8 @@ public class CharacterTests : PlayTest
 		Assert.Equal(new[] { "USP", "LeatherBoots", "PowerAmulet" }, Icons(s[1], "Stat/Equip/\\w+"));
 		Assert.Equal(new[] { "FlameShot", "WoodenStaff", "IronBoots" }, Icons(s[1], "Bag/Content/Slot"));
 		Assert.Contains("toast: Your level is too low.", s[2]);
-		Assert.Contains("toast: Your class can't equip this item.", s[3]);
-		Assert.Contains("toast: Your species can't equip this item.", s[4]);
+		// an equipped item is not dropped onto a bag slot whose item the character can't wear
+		Assert.DoesNotContain("can't equip", s[3] + s[4]);
 		foreach (var unchanged in s.Skip(2).Take(3))
 			Assert.Equal(Icons(s[1], "\\w+"), Icons(unchanged, "\\w+"));
 		Assert.Equal(new[] { "USP", "LeatherBoots" }, Icons(s[5], "Stat/Equip/\\w+"));

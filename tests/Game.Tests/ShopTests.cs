@@ -1,5 +1,6 @@
 // J7-J13: the shop, the pet shop and the item windows, played from a new Gunner's room (gold from the gold ad, J40; owned items in the bag window of play, J14).
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -120,12 +121,38 @@ public class ShopWindowTests : GameTest
 		Assert.Contains("UIItemDetail/CurrentItem/RequireLV/Text: \"5\"", screen);
 		Assert.Contains("UIItemDetail/Sell/Text: \"SELL\"", screen);
 		Assert.Contains("UIItemDetail/Upgrade/Button/Text: \"UPGRADE\"", screen);
+		// the preview moves the option row left by half the next value's width; a level up's sunshine spins
+		Inventory.Gold = 10000;
+		Run("tap Upgrade/Button", "wait 0.5");
+		var option = detail.GetComponentsInChildren<UIItemOption>().First();
+		Assert.Equal(-(option.nextOptionText.bounds.size.x / 2 + 0.2f), option.anchor.localPosition.x, 3);
+		var ring = Inventory.Get(0);
+		int level = ring.Level;
+		Run("tap Upgrade/Button", "wait 1.6");
+		while (ring.Level <= level)
+		{
+			level = ring.Level;
+			Run("wait 1.6", "tap Upgrade/Button", "tap Upgrade/Button", "wait 1.6");
+		}
+		var sunshine = detail.upgradeResult.sunshine.transform;
+		float angle = sunshine.eulerAngles.z;
+		Run("wait 0.2");
+		Assert.NotEqual(angle, sunshine.eulerAngles.z);
 	}
 
 	[Fact]
 	public void TheOldItemWindowUpgradesOnItsBoardAndSells()
 	{
 		Inventory.Gold = 1000;
+		// shown again, a ring keeps one entry per skill; a shop item shows its price after the owned item's price was shrinking
+		Inventory.Add((int)Item.Code.FireRing_E, 3, false);
+		var old = UI.Show<UIItemDetailOld>().setItem(Inventory.Get(0));
+		Run("wait 1.4");
+		old.setItem(Inventory.Get(0));
+		Run("wait 1.4");
+		old.setItem(Item.Code.FireRing_E, 1, true);
+		Assert.Single(Regex.Matches(Run("wait 0.1"), "Detail/Skills/Skill/Icon"));
+		Assert.Equal(1f, old.upgradePrice.transform.localScale.y);
 		var usp = Character.Current.getSlot((int)Item.Slot.Weapon);
 		UI.Show<UIItemDetailOld>().setItem(usp);
 		var screen = Run("wait 1");

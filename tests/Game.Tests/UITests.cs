@@ -45,6 +45,9 @@ public class UITests : GameTest
 		UI.Show<UIItemDetail>().setItem(usp);
 		var sell = UI.Find<UISellButton>();
 		Game.Run("tap UIItemDetail/Sell");
+		Game.Run("wait 4");
+		Assert.False(sell.priceText.gameObject.activeSelf);
+		Game.Run("tap UIItemDetail/Sell");
 		Assert.Equal(0, Inventory.Gold);
 		Assert.True(sell.priceText.gameObject.activeSelf);
 		Game.Run("tap UIItemDetail/Sell");

@@ -50,13 +50,15 @@ public class WorldTests : PlayTest
 	[Fact]
 	public void StartingALevelShowsTheMapPlayerAndHudAndSavesTheJoystick()
 	{
-		var s = PlayFrom(NewGunner, "screen", "tap UIChooseJoystick/B", "wait 1", "screen");
+		var s = PlayFrom(NewGunner, "screen", "tap UIChooseJoystick/B", "wait 1", "screen", "wait 3", "key UpArrow", "wait 1.5", "screen");
 		Assert.Contains("UIChooseJoystick/A: sprite JoystickA button", s[0]);
 		Assert.Contains("Plain01", s[0]);
 		Assert.Contains("Gunner at (0.0, -2.5) HP 120/120", s[0]);
 		Assert.Contains("UIJoystick/B/Move/Attack: sprite Attack button", s[1]);
 		Assert.Contains("UITop/Status/HPText: \"120 / 120\"", s[1]);
 		Assert.Contains("UITutorial/Jump/Text: \"Tap to jump\"", s[1]);
+		Assert.Contains("UITutorial/Jump/Text: \"Tap to jump\"", s[2]);
+		Assert.Contains("\"TutorialJump\":1", File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json")));
 		Assert.Contains("Plain", s[1].Substring(s[1].IndexOf("sounds:")));
 		Assert.Contains("\"JoystickType\":\"B\"", File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json")));
 		Assert.Equal("", Errors);

@@ -16,6 +16,10 @@ public class UISpineAnimation : SkeletonAnimation
         {
 			initialSkinName = skin;
 		}
+		else
+		{
+			initialSkinName = null;
+		}
 
 		Reset();
 

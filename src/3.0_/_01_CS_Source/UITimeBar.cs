@@ -11,6 +11,11 @@ public class UITimeBar : MonoBehaviour
         GameMap.OnCompleteLevel += onCompleteLevel;
     }
 
+    void OnDestroy()
+    {
+        GameMap.OnCompleteLevel -= onCompleteLevel;
+    }
+
     void OnEnable()
     {
         StartCoroutine("coUpdate");

@@ -433,7 +433,7 @@ public class UITop : UIBase
         {
             EnabledStatus = true;
 
-            DOTween.Kill(statusObject, false);
+            DOTween.Kill(statusObject.transform, false);
             statusObject.transform.DOLocalMoveY(0, 0.5f)
                 .SetEase(Ease.OutCirc);
         }
@@ -452,7 +452,7 @@ public class UITop : UIBase
         }
         else
         {
-            DOTween.Kill(statusObject, false);
+            DOTween.Kill(statusObject.transform, false);
             statusObject.transform.DOLocalMoveY(2, 0.5f)
                 .SetEase(Ease.OutCirc)
                 .OnComplete(() =>
@@ -525,6 +525,7 @@ public class UITop : UIBase
 
     public UITop showBossHP(bool immediately = false)
     {
+        DOTween.Kill(bossHPObject.gameObject, true);
         if (bossHPObject.gameObject.activeSelf == false)
         {
             bossHPObject.gameObject.SetActive(true);

@@ -6,6 +6,7 @@ public class UITutorial : UIGroup
     public UIGroup jumpTutorial;
 
     bool tutorialJumped;
+    bool jumping;
 
     protected override void Awake()
     {
@@ -60,6 +61,8 @@ public class UITutorial : UIGroup
         {
             if (GameMap.Player.rigidbody2D.velocity.y >= GameMap.Player.JumpAbility / 2)
             {
+                if (jumping) return;
+                jumping = true;
                 PlayerPrefs.SetInt("TutorialJump", PlayerPrefs.GetInt("TutorialJump", 0) + 1);
 
                 if (PlayerPrefs.GetInt("TutorialJump", 0) >= 2)
@@ -72,6 +75,10 @@ public class UITutorial : UIGroup
                             gameObject.Disable();
                         });
                 }
+            }
+            else
+            {
+                jumping = false;
             }
         }
     }

@@ -17,7 +17,7 @@ public class UIUpgradeResultSprite : UIItemSprite
         {
             case Item.UpgradeResult.LevelUp:
                 sunshine.Enable();
-                sunshine.transform.DORotate(new Vector3(0, 0, -360 * 100), 200, RotateMode.Fast)
+                sunshine.transform.DORotate(new Vector3(0, 0, -360 * 100), 200, RotateMode.FastBeyond360)
                     .SetLoops(-1)
                     .SetId(sunshine);
                 break;

@@ -43,7 +43,7 @@ public class UIScroll : MonoBehaviour
 
     public void updateContentLength()
     {
-        int columns = Mathf.Max(uiGrid.column, 1);
+        int columns = uiGrid.column <= 0 ? Mathf.Max(items.Count, 1) : uiGrid.column;
         ContentLength = (items.Count + columns - 1) / columns * uiGrid.spacing.y;
     }
 }

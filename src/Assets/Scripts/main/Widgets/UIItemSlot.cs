@@ -119,10 +119,10 @@ public class UIItemSlot : UIDraggableSlot {
 		{
 			var equipSlot = ((Item.Slot)item.userData[1]);
 
-			var canClass = code.GetData().canEquip((Unit.Class)Character.Current.Class);
-			var canSpecies = code.GetData().canEquip((Unit.Species)Character.Current.Species);
 			var currentSlot = Inventory.Get(SlotIndex);
 			var currentCode = (Item.Code)currentSlot.Code;
+			var canClass = Inventory.IsEmpty(currentSlot) || currentCode.GetData().canEquip((Unit.Class)Character.Current.Class);
+			var canSpecies = Inventory.IsEmpty(currentSlot) || currentCode.GetData().canEquip((Unit.Species)Character.Current.Species);
 			var isSlotEqual = Inventory.IsEmpty(currentSlot) || currentCode.GetData().Slot == equipSlot	;
 			var canEquip = (canClass && canSpecies && isSlotEqual) || Inventory.IsEmpty(currentSlot);
 

@@ -107,7 +107,7 @@ public class UIItemUpgradeBoard : MonoBehaviour
 			sunshineObj.SetActive(true);
 			var rot = sunshineObj.transform.localEulerAngles;
 			rot.z = -36000;
-			sunshineObj.transform.DORotate(rot, 200, RotateMode.Fast)
+			sunshineObj.transform.DORotate(rot, 200, RotateMode.FastBeyond360)
 				.SetLoops(-1)
 				.SetId(sunshineObj);
 

@@ -87,6 +87,8 @@ public class UIBagTab : UITabItem, UIDropListener {
             ItemSlot targetSlot = Inventory.FindEmptySlotInBag(BagID);
             if (targetSlot != null) {
                 Inventory.Copy(slot, targetSlot);
+            } else if (type == Item.Type.Stack) {
+                Inventory.FindWithCodeInBag((int)code, BagID).Count += slot.Count;
             }
         }
 

@@ -202,6 +202,7 @@ public class UIItemDetailOld : UIWindow
         itemSkillParent.gameObject.SetActive(itemData.HasAnySkill);
         if (itemData.HasAnySkill)
         {
+            itemSkillParent.transform.ReleaseChildrenPool();
             foreach (var skill in itemData.skills)
             {
                 var itemSkillUI = ObjectPool.Clone(itemSkillTemplete, null);
@@ -223,6 +224,7 @@ public class UIItemDetailOld : UIWindow
         equipButton.SetActive(!isShopItem);
 
         LeanTween.cancel(upgradePrice.gameObject);
+        upgradePrice.transform.SetScaleY(1);
         if (!isShopItem)
         {
             equipButton.SetActive(itemData.canEquip(Character.Current.Class, Character.Current.Species));
@@ -300,6 +302,7 @@ public class UIItemDetailOld : UIWindow
     {
         Inventory.Gold += currentItem.GetSellPrice();
         currentItem.Clear();
+        if (OnCompleteSell != null) OnCompleteSell();
         hide();
         UserData.SaveAll();
         UI.Find<UICharacterDetail>().updateUI();

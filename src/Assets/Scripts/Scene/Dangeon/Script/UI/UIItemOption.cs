@@ -31,7 +31,7 @@ public class UIItemOption : UIGroup
             nextOption.transform.SetWorldX(currentOptionText.bounds.max.x + 0.25f);
             nextOptionText.ForceMeshUpdate();
             window.Encapsulate(nextOptionText.bounds);
-            anchor.SetLocalX(anchor.position.x - nextOptionText.bounds.size.x / 2 - 0.2f);
+            anchor.SetWorldX(anchor.position.x - nextOptionText.bounds.size.x / 2 - 0.2f);
         }
     }
 

@@ -83,7 +83,7 @@ public class UIItemOptionOld : UIGroup
 
     public bool EnableUpgradeLabel
     {
-        get { return this.currentValue.gameObject.activeInHierarchy; }
+        get { return this.upgradeValue.gameObject.activeInHierarchy; }
         set
         {
             this.upgradeValue.gameObject.SetActive(value);

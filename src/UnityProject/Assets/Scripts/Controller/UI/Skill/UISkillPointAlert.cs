@@ -58,7 +58,8 @@ public class UISkillPointAlert : MonoBehaviour
 		while(true)
 		{
 			yield return new WaitForSeconds(0.1f);
-			spText.SetText(Character.Current.SkillPoint);
+			if (null != Character.Current)
+				spText.SetText(Character.Current.SkillPoint);
 		}
 	}
 }

@@ -22,6 +22,7 @@ public class UISkillTree : MonoBehaviour
 
 		skillTree = ObjectPool.Obtain(characterClass + "PassiveSkill", transform).transform;
 		skillTree.SetSiblingIndex(transform.childCount - 1);
+		DOTween.Kill(resetButton.gameObject, true);
 		originResetButtonPosition = resetButton.transform.position;
 
 		updateUI();
