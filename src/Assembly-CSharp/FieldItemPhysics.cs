@@ -117,6 +117,7 @@ public class FieldItemPhysics : MonoBehaviour
 				{
 					isUpdateTransform = true;
 
+					y = hit.point.y;
 					rigidbody2D.position = new Vector3(x, hit.point.y);
 
 					rigidbody2D.velocity = new Vector2(rigidbody2D.velocity.x, 0f);

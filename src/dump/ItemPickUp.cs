@@ -18,6 +18,8 @@ public class ItemPickUp : MonoBehaviour
     Collider2D collider2D = Physics2D.OverlapCircle((Vector2) position, 0.3f, Layer.FieldItemMask);
     if(collider2D != null) {
       FieldItemBase component = collider2D.GetComponent<FieldItemBase>();
+      if (component is Gold ? !this.canPickupCoin : !this.canPickupItem)
+        return;
       component.pickUp(collider2D);
       if(OnPickUp != null)
         OnPickUp(component);

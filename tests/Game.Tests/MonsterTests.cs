@@ -125,6 +125,8 @@ public class MonsterRuleTests : GameTest, IDisposable
 		var slimes = Load("1");
 		Hit(slimes[0], "Body", 100);
 		Game.Run("wait 1");
+		var ring = Engine.Objects.First(g => g.activeInHierarchy && g.name == "FireRing").transform;
+		Assert.Equal(GameMap.Player.transform.position.y, ring.position.y, 3);
 		Game.Run(slimes[0].transform.position.x > 0 ? "hold RightArrow" : "hold LeftArrow");
 		Game.Run("wait 2");
 		Assert.True(Inventory.Gold > 0);
@@ -139,6 +141,26 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Game.Run("wait 3");
 		Assert.Contains(T.Message.InventoryFull, UIMessage.History);
 		Assert.Contains(Engine.Objects, g => g.activeInHierarchy && g.name == "FireRing");
+	}
+
+	// a pet that picks up gold takes the coins it runs over, not the items
+	[Fact]
+	public void APetPicksUpCoinsOnly()
+	{
+		Character.Current.equip(8, new ItemSlot { Code = (int)Item.Code.SlimePet, Level = 3 });
+		Load("1");
+		var pet = Engine.Objects.First(g => g.activeInHierarchy && g.name == "Pet").transform;
+		pet.position = new Vector3(-0.8f, -2.5f, 0);
+		var ring = ObjectPool.Obtain("FieldItem").GetComponent<FieldItem>();
+		ring.Code = Item.Code.FireRing;
+		ring.transform.position = pet.position;
+		var coin = ObjectPool.Obtain("Gold").GetComponent<Gold>();
+		coin.Value = 10;
+		coin.transform.position = pet.position;
+		Game.Run("wait 0.05");
+		Assert.True(ring.gameObject.activeInHierarchy);
+		Assert.Null(Inventory.FindWithCodeInBag((int)Item.Code.FireRing, 0));
+		Assert.True(Inventory.Gold > 0);
 	}
 
 	[Fact]

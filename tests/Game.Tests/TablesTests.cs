@@ -26,7 +26,6 @@ public class TablesTests : GameTest
 		Item.ClearChaced();
 		Assert.Equal(new[] { Item.Code.USP, Item.Code.UZI, Item.Code.ShotGun, Item.Code.FlameShot }, Item.GetShopItemsForClass("Town", Unit.Class.Gunner, Item.Slot.Weapon).Select(d => d.Code));
 		Assert.Equal(new[] { Item.Code.LeatherBoots }, Item.GetShopItemsForClass("Town", Unit.Class.Wizard, Item.Slot.Boots).Select(d => d.Code));
-		Item.ClearChaced();
 		Assert.Equal(new[] { Item.Code.AWP, Item.Code.MiniGun }, Item.GetShopItemsForClass("Camp", Unit.Class.Gunner, Item.Slot.Weapon).Select(d => d.Code));
 		Assert.Empty(Item.GetShopItemsForClass("Camp", Unit.Class.Wizard, Item.Slot.Weapon));
 	}
@@ -85,6 +84,8 @@ public class TablesTests : GameTest
 		Assert.Equal(0, Skill.GetMaxLevel(Unit.Class.Gunner, Unit.Species.Elf, Skill.Code.GunDamage));
 		Assert.Equal(20, Skill.GetMaxLevel(Unit.Class.Wizard, Unit.Species.Elf, Skill.Code.Meteor));
 		Assert.Equal(500, Skill.GetPrice(Unit.Class.Wizard, Unit.Species.Elf, Skill.Code.Meteor, 2));
+		Assert.Equal(0, Skill.GetPrice(Unit.Class.Gunner, Unit.Species.Human, Skill.Code.HP));
+		Assert.Equal(0, Skill.GetPrice(Unit.Class.Gunner, Unit.Species.Elf, Skill.Code.GunDamage));
 		Assert.Equal(0.2f, Skill.GetData(Unit.Class.Wizard, Unit.Species.Elf, Skill.Code.Meteor)[Option.Meteors].valuePerLevel);
 		Assert.Equal(new[] { Skill.Code.Haste, Skill.Code.Invisible, Skill.Code.ShadowPartner }, Skill.GetSkills(Unit.Class.Thief, Unit.Species.Orc, Skill.Type.Active).Select(i => i.code));
 	}

@@ -183,6 +183,8 @@ public static class Skill
 		level = Mathf.Max(level, 1);
 
 		Info info = _characterSkill.find(Class, species, code);
+		if (info == null || info[global::Option.UpgradePrice] == null)
+			return 0;
 		int priceGrade = (int)info[global::Option.UpgradePrice].baseValue;
 
 		if(priceGrade > 0)

@@ -245,14 +245,15 @@ public class Item : MonoBehaviour
 
   public static List<Data> GetShopItemsForClass( string shopName, Unit.Class Class, Slot slotType )
   {
-    if (_cacheDataForClass.ContainsKey( Class ) && _cacheDataForClass[ Class ].ContainsKey( slotType ))
-      return _cacheDataForClass[ Class ][ slotType ];
+    var key = (shopName, Class);
+    if (_cacheDataForClass.ContainsKey( key ) && _cacheDataForClass[ key ].ContainsKey( slotType ))
+      return _cacheDataForClass[ key ][ slotType ];
 
-    if (!_cacheDataForClass.ContainsKey( Class ))
-      _cacheDataForClass.Add( Class, new Dictionary<Slot, List<Data>>() );
+    if (!_cacheDataForClass.ContainsKey( key ))
+      _cacheDataForClass.Add( key, new Dictionary<Slot, List<Data>>() );
 
     var list = new List<Data>();
-    _cacheDataForClass[ Class ].Add( slotType, list );
+    _cacheDataForClass[ key ].Add( slotType, list );
 
     foreach (var item in _datas)
     {
@@ -311,12 +312,12 @@ public class Item : MonoBehaviour
       data.UpgradePrice = json.Get<string>( Key.UpgradePrice );
       data.UpgradeChance = json.Get<string>( Key.UpgradeChance );
 
-      if (!_upgrade5Price.ContainsKey( data.UpgradePrice ) || !_upgrade9Price.ContainsKey( data.UpgradePrice ))
+      if (!string.IsNullOrEmpty( data.UpgradePrice ) && (!_upgrade5Price.ContainsKey( data.UpgradePrice ) || !_upgrade9Price.ContainsKey( data.UpgradePrice )))
       {
         Log.Error( "Could not find UpgradePrice : " + data.Code );
       }
 
-      if (!_upgrade5Chance.ContainsKey( data.UpgradeChance ) || !_upgrade9Chance.ContainsKey( data.UpgradeChance ))
+      if (!string.IsNullOrEmpty( data.UpgradeChance ) && (!_upgrade5Chance.ContainsKey( data.UpgradeChance ) || !_upgrade9Chance.ContainsKey( data.UpgradeChance )))
       {
         Log.Error( "Could not find UpgradeChance : " + data.Code );
       }
@@ -368,6 +369,8 @@ public class Item : MonoBehaviour
         var tokenElement = json.GetArray<string>( Key.DropElement );
         if (tokenElement.Length == 0)
           dropInfo.unitElement.fill<Element>();
+        else if (Array.Exists( tokenElement, token => token[0] != '!' ))
+          dropInfo.unitElement = new MaskBit();
         for (int index = 0; index < tokenElement.Length; index++)
         {
           if (tokenElement[index][0] == '!')
@@ -459,6 +462,8 @@ public class Item : MonoBehaviour
 
       int maximumLevel = 0;
       foreach (var attribute in item.Value.Obj)
+        maximumLevel = Mathf.Max(maximumLevel, attribute.Value.Array.Length);
+      foreach (var attribute in item.Value.Obj)
       {
         var property = attribute.Value.Array;
         maximumLevel = Mathf.Max(maximumLevel, property.Length);
@@ -509,7 +514,7 @@ public class Item : MonoBehaviour
   private static Dictionary<string, List<float>> _upgrade5Chance = new Dictionary<string, List<float>>();
   private static Dictionary<string, List<float>> _upgrade9Chance = new Dictionary<string, List<float>>();
   private static Dictionary<Option, bool> _hideOptionList = new Dictionary<Option, bool>();
-  private static Dictionary<Unit.Class, Dictionary<Slot, List<Data>>> _cacheDataForClass = new Dictionary<Unit.Class, Dictionary<Slot, List<Data>>>();
+  private static Dictionary<(string, Unit.Class), Dictionary<Slot, List<Data>>> _cacheDataForClass = new Dictionary<(string, Unit.Class), Dictionary<Slot, List<Data>>>();
   private static bool _inited;
 
   public enum UpgradeResult
