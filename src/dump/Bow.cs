@@ -48,8 +48,7 @@ public class Bow : WeaponBase
 
       aimArrow(arNext);
 
-      if(onHitMonster != null)
-        arNext.OnHitMonster = onHitMonster;
+      arNext.OnHitMonster = onHitMonster;
     }
 
     return arNext;
@@ -89,7 +88,8 @@ public class Bow : WeaponBase
 
     arrow.transform.SetParent(null);
 
-    arrow.OnHitMonster = onHitMonster;
+    if(arrow.OnHitMonster == null)
+      arrow.OnHitMonster = onHitMonster;
   }
 
   protected override void onHitMonster(Unit unit, Damage damage) {

@@ -39,7 +39,7 @@ public class ShotGun : Gun
     LeftDelay = AttackSpeed;
     Durability--;
 
-    Audio.Play(base.gameObject.name);
+    Audio.Play(audioName);
     Audio.Play("ShotGunReady", 0.25f);
 
     ((PlayerBase) (object) Owner).rebound(Rebound);

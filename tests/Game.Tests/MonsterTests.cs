@@ -115,6 +115,7 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Game.Run("wait 0.1");
 		Assert.True(skeleton.transform.Find("Ragdoll").gameObject.activeSelf);
 		Assert.True(skeleton.transform.Find("Ragdoll/Head").localPosition.y > 1f);
+		Assert.True(skeleton.transform.Find("Ragdoll/Bones").localPosition.y <= 0.4f);
 		Assert.False(slime.GetComponentInChildren<BoneFollower>().followBoneRotation);
 	}
 
@@ -124,6 +125,10 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Unit.Code.BlueSlime.GetInfo().DropItems[0] = new Item.DropChance(Item.Code.FireRing, 100);
 		var slimes = Load("1");
 		Hit(slimes[0], "Body", 100);
+		// a dead monster hit again dies no second time: no more gold
+		int coins = Engine.Objects.Count(g => g.activeInHierarchy && g.name == "Gold");
+		Hit(slimes[0], "Body", 100);
+		Assert.Equal(coins, Engine.Objects.Count(g => g.activeInHierarchy && g.name == "Gold"));
 		Game.Run("wait 1");
 		var ring = Engine.Objects.First(g => g.activeInHierarchy && g.name == "FireRing").transform;
 		Assert.Equal(GameMap.Player.transform.position.y, ring.position.y, 3);
@@ -161,6 +166,33 @@ public class MonsterRuleTests : GameTest, IDisposable
 		Assert.True(ring.gameObject.activeInHierarchy);
 		Assert.Null(Inventory.FindWithCodeInBag((int)Item.Code.FireRing, 0));
 		Assert.True(Inventory.Gold > 0);
+	}
+
+	// magic armor takes what it has left of a hit; a slowed player who stops stands; EXP gives every level it reaches
+	[Fact]
+	public void ArmorSlowAndEXPOfThePlayer()
+	{
+		var slime = Load("1")[0];
+		var player = GameMap.Player;
+		player.buff.add(Buff.MagicArmor, 10, 5);
+		float hp = player.HP;
+		player.takeDamage(new Damage { attacker = slime, value = 15, collider = player.GetComponentInChildren<Collider2D>() });
+		Assert.Equal(hp - 5, player.HP);
+
+		Game.Run("hold RightArrow");
+		Game.Run("wait 0.3");
+		player.buff.add(Buff.Slow, 5f).setOption(Option.Slow, 0.5f);
+		Game.Run("wait 0.1");
+		Game.Run("release RightArrow");
+		Game.Run("wait 0.1");
+		float x = player.transform.position.x;
+		Game.Run("wait 0.5");
+		Assert.Equal(x, player.transform.position.x, 3);
+
+		player.addEXP(100000);
+		Assert.True(2 < Character.Current.Level);
+		Assert.True(Character.Current.Exp < ((PlayerBase)player).NextEXP);
+		Assert.Equal(Character.Current.Level - 1, Character.Current.SkillPoint);
 	}
 
 	[Fact]

@@ -118,6 +118,7 @@ public class GameMap : MonoBehaviour
 
 	public static void ReLoad()
 	{
+		Current.StopAllCoroutines();
 		releaseRun();
 		WaveInfo = WorldInfo.Get(LevelName).Clone();
 		Player.RevivalCount = 0;

@@ -28,7 +28,7 @@ public class FollowPlayer : MonoBehaviour
 
     public void ForcedUpdate()
     {
-        forced = Enabled;
+        forced = true;
     }
 
     void Update()

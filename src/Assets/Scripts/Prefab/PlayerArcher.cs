@@ -177,7 +177,6 @@ public class PlayerArcher : PlayerBase {
                 reloadBar.transform.position = position;
             
                 var duration = 3f / (1 + skill[Skill.Code.ReloadSpeed].TotalValue);
-                duration /= 1 + ReloadSpeed;
             
                 duration -= duration * currentReloadingPercent;
                 if(duration <= 0) duration = 0.1f;

@@ -27,7 +27,9 @@ public static class Audio
 	public static void StopBGM(string name)
 	{
 		if (_bgm != null && _bgm.ActingVariation != null && name == _bgmName)
+		{
 			_bgm.ActingVariation.Stop();
-		_bgm = null;
+			_bgm = null;
+		}
 	}
 }

@@ -76,7 +76,7 @@ public class Shuriken : WeaponBase {
 				yield return new WaitForSeconds (.05f);
 			}
 
-			if (shurikenList.Count > 0) {
+			if (i < shurikenList.Count) {
 				applyVelocityToArrow (shurikenList[i]);
 
 				if (i + 1 < shurikenList.Count) {

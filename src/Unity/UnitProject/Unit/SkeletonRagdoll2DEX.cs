@@ -39,6 +39,7 @@ public class SkeletonRagdoll2DEX : MonoBehaviour
 		IsSplitHead = head && Head != null;
 		foreach (var part in parts)
 		{
+			if (IsSplitHead && part.transform != Head) continue;
 			var away = ((Vector2)part.transform.position - hit).normalized;
 			var velocity = (direction.normalized + away * 0.5f + Vector2.up) * power * Force;
 			part.velocity = IsSplitHead && part.transform == Head ? velocity * 1.5f : velocity;

@@ -298,7 +298,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		}
 		
 		HP -= hp;
-		if( HP <= 0 )
+		if( HP <= 0 && 0 < hp )
 		{
 			die();
 		}
@@ -756,6 +756,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		else
 		{
 			shadow.Alpha = 0f;
+			shadow = null;
 		}
 	}
 	

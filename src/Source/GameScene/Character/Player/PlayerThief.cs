@@ -141,7 +141,6 @@ public class PlayerThief : PlayerBase {
 				reloadBar.transform.position = gaugePosition;
 				
 				float time = 2f / (1.0f + skill[Skill.Code.ReloadSpeed].TotalValue);
-				time /= 1.0f + ReloadSpeed;
 				time -= (time * currentReloadingPercent);
 				
 				if(time <= 0) { time = 0.1f; }

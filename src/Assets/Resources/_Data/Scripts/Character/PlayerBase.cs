@@ -299,7 +299,7 @@ public class PlayerBase : Unit {
 					return 0; 
 				}
 
-				damage.value += Mathf.Abs (magicArmor.Value);
+				damage.value = Mathf.Abs (magicArmor.Value);
 
 				buff.remove (Buff.MagicArmor);
 			}
@@ -632,10 +632,11 @@ public class PlayerBase : Unit {
 			data.Exp = value;
 
 			int requireExp = NextEXP;
-			if (requireExp <= data.Exp) {
+			while (requireExp <= data.Exp) {
 				data.Exp -= requireExp;
 				data.Level++;
 				onLevelUp ();
+				requireExp = NextEXP;
 			} 
 		}
 	}
@@ -685,10 +686,10 @@ public class PlayerBase : Unit {
 				damage *= (1f + skill [Skill.Code.PistolMastery].TotalValue + skill [Skill.Code.GunDamage].TotalValue);
 				break;
 			case Item.Type.ShotGun:
-				damage *= (1f + skill [Skill.Code.RifleMastery].TotalValue + skill [Skill.Code.GunDamage].TotalValue);
+				damage *= (1f + skill [Skill.Code.RifleMastery].TotalValue + skill [Skill.Code.GunDamage].TotalValue + item [Option.ShotGunDamage]);
 				break;
 			case Item.Type.Rifle:
-				damage *= (1f + skill [Skill.Code.RifleMastery].TotalValue + skill [Skill.Code.GunDamage].TotalValue + item [Option.ShotGunDamage]);
+				damage *= (1f + skill [Skill.Code.RifleMastery].TotalValue + skill [Skill.Code.GunDamage].TotalValue);
 				break;
 			case Item.Type.Staff:
 			case Item.Type.Wand:
