@@ -176,7 +176,8 @@ public class PlayerArcher : PlayerBase {
                 position.y += hpGauge.Bounds.size.y * 1.1f;
                 reloadBar.transform.position = position;
             
-                var duration = 3f / (1 + skill[Skill.Code.ReloadSpeed].TotalValue);
+                var duration = 3f;
+                duration /= 1 + ReloadSpeed;
             
                 duration -= duration * currentReloadingPercent;
                 if(duration <= 0) duration = 0.1f;

@@ -42,7 +42,7 @@ public class SkeletonRagdoll2DEX : MonoBehaviour
 			if (IsSplitHead && part.transform != Head) continue;
 			var away = ((Vector2)part.transform.position - hit).normalized;
 			var velocity = (direction.normalized + away * 0.5f + Vector2.up) * power * Force;
-			part.velocity = IsSplitHead && part.transform == Head ? velocity * 1.5f : velocity;
+			part.velocity = IsSplitHead ? velocity * 1.5f : velocity;
 		}
 	}
 }

@@ -140,7 +140,8 @@ public class PlayerThief : PlayerBase {
 				gaugePosition.y += hpGauge.Bounds.size.y * 1.1f;
 				reloadBar.transform.position = gaugePosition;
 				
-				float time = 2f / (1.0f + skill[Skill.Code.ReloadSpeed].TotalValue);
+				float time = 2f;
+				time /= 1.0f + ReloadSpeed;
 				time -= (time * currentReloadingPercent);
 				
 				if(time <= 0) { time = 0.1f; }
