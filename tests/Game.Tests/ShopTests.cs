@@ -95,7 +95,7 @@ public class ShopWindowTests : GameTest
 	{
 		Game.Start();
 		Init.init();
-		Item.ClearChaced();
+		Item.ClearCached();
 		while (Character.Count > 0) Character.Remove(0);
 		Character.CreateCharacter(Unit.Species.Human, Unit.Class.Gunner);
 		Run("wait 3", "tap Content/0", "wait 1");

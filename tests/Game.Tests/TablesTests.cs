@@ -23,7 +23,7 @@ public class TablesTests : GameTest
 	[Fact]
 	public void ShopListsTheItemsOfAClassAndSlot()
 	{
-		Item.ClearChaced();
+		Item.ClearCached();
 		Assert.Equal(new[] { Item.Code.USP, Item.Code.UZI, Item.Code.ShotGun, Item.Code.FlameShot }, Item.GetShopItemsForClass("Town", Unit.Class.Gunner, Item.Slot.Weapon).Select(d => d.Code));
 		Assert.Equal(new[] { Item.Code.LeatherBoots }, Item.GetShopItemsForClass("Town", Unit.Class.Wizard, Item.Slot.Boots).Select(d => d.Code));
 		Assert.Equal(new[] { Item.Code.AWP, Item.Code.MiniGun }, Item.GetShopItemsForClass("Camp", Unit.Class.Gunner, Item.Slot.Weapon).Select(d => d.Code));

@@ -269,7 +269,7 @@ public class Item : MonoBehaviour
     return list;
   }
 
-  public static void ClearChaced()
+  public static void ClearCached()
   {
     _cacheDataForClass.Clear();
   }

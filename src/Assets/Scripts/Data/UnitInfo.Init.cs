@@ -120,12 +120,12 @@ public static partial class UnitInfo {
         {
             Unit.Species key = it.Key.TryParse<Unit.Species>();
             int keyVal = (int)key;
-            if (!_SpeicesInfo.ContainsKey(keyVal))
+            if (!_SpeciesInfo.ContainsKey(keyVal))
             {
-                _SpeicesInfo.Add(keyVal, new Unit.SpeciesStat());
+                _SpeciesInfo.Add(keyVal, new Unit.SpeciesStat());
             }
             JSONObject data = it.Value.Obj;
-            var stat = _SpeicesInfo[keyVal];
+            var stat = _SpeciesInfo[keyVal];
             stat.BaseHP                 = data.Get<int>(Key.BaseHP);
             stat.BaseMP                 = data.Get<int>(Key.BaseMP);
             stat.BaseEXP                = data.Get<int>(Key.BaseEXP);

@@ -7,7 +7,7 @@ using Define;
 
 public static partial class UnitInfo {
 	public static Dictionary<string, Unit.Stat> MonsterInfo = new Dictionary<string, Unit.Stat>();
-    private static Dictionary<int, Unit.SpeciesStat> _SpeicesInfo = new Dictionary<int, Unit.SpeciesStat>();
+    private static Dictionary<int, Unit.SpeciesStat> _SpeciesInfo = new Dictionary<int, Unit.SpeciesStat>();
     private static Dictionary<int, Unit.ClassStat>   _ClassInfo   = new Dictionary<int, Unit.ClassStat>();
     private static Dictionary<Unit.Class, int>       _ClassMask   = new Dictionary<Unit.Class, int>();
     private static Dictionary<Unit.Species, int>     _SpeciesMask = new Dictionary<Unit.Species, int>();
@@ -30,7 +30,7 @@ public static partial class UnitInfo {
     private static Unit.SpeciesStat GetSpeciesStat(int species)
     {
         Unit.SpeciesStat stat;
-        if (_SpeicesInfo.TryGetValue(species, out stat))
+        if (_SpeciesInfo.TryGetValue(species, out stat))
         {
             return stat;
         }

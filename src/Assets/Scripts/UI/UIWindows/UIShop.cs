@@ -75,7 +75,7 @@ public class UIShop : UIWindow, UITabClickListener
 	{
 		if (!shopName.Equals(name))
 		{
-			Item.ClearChaced();
+			Item.ClearCached();
 		}
 
 		shopName = name;
