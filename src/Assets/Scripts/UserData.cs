@@ -43,10 +43,10 @@ public static class UserData
 
         if (string.IsNullOrEmpty(data) == false)
         {
-            var s = new System.IO.MemoryStream(Convert.FromBase64String(data));
+            var stream = new System.IO.MemoryStream(Convert.FromBase64String(data));
 
-            serializer.Deserialize(s, saveData, saveData.GetType());
-            s.Close();
+            serializer.Deserialize(stream, saveData, saveData.GetType());
+            stream.Close();
 
             
         }

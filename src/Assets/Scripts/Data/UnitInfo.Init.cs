@@ -62,12 +62,12 @@ public static partial class UnitInfo {
                     try {
                         dropInfo.Code = codeStr.Replace("\n", string.Empty).Replace("\r", string.Empty).TryParse<Item.Code>();
 						if(string.IsNullOrEmpty(chanceStr)) {
-							var key = ItemExtension.GetData(dropInfo.Code);
+							var itemData = ItemExtension.GetData(dropInfo.Code);
 							if(info.Grade == Unit.Grade.Boss) {
 
-								if(key.Grade == Item.Grade.Common || key.Grade == 0) {
-									var lCode = (key.Code + "_L").TryParse<Item.Code>();
-									var eCode = (key.Code + "_E").TryParse<Item.Code>();
+								if(itemData.Grade == Item.Grade.Common || itemData.Grade == 0) {
+									var lCode = (itemData.Code + "_L").TryParse<Item.Code>();
+									var eCode = (itemData.Code + "_E").TryParse<Item.Code>();
 
 									if(lCode != 0) {
 										int idx = info.DropItems.FindIndex(0, (x) => { return x.Code == lCode; });

@@ -29,9 +29,9 @@ public class Gold : FieldItemBase
 
 				if (pet != null)
 				{
-					var distanceRight = Vector2.Distance(transform.position, player.transform.position) <= pet.PickUpRange;
+					var inRange = Vector2.Distance(transform.position, player.transform.position) <= pet.PickUpRange;
 
-					if (distanceRight)
+					if (inRange)
 					{
 						GetComponent<Collider2D>().enabled = true;
 

@@ -10,10 +10,10 @@ public class Tornado : MagicBall
 		Sleep = false;
 		velocity.x = EffectInfo.Get(this, Option.Velocity) * (Weapon.Direction.x <= 0f ? -1 : 1);
 
-		StartCoroutine(coColliderTimer(particle.duration * 0.75f));
+		StartCoroutine(coSlowDown(particle.duration * 0.75f));
 	}
 
-	IEnumerator coColliderTimer(float time)
+	IEnumerator coSlowDown(float time)
 	{
 		var originVelocity = velocity.x;
 
