@@ -98,7 +98,7 @@ public class Character {
 			int intCode = (int)code;
 			if(intCode < 10000 && data._skills.ContainsKey(intCode))
 			{
-				data._skills[intCode] = (byte)0;
+				data._skills[intCode] = 0;
 			}
 		});
 	}
@@ -107,10 +107,10 @@ public class Character {
 
 	public static void Save()
 	{
-		UserData.Update((SaveData)_data, DBKey);
+		UserData.Update(_data, DBKey);
 	}
 	public static void Load()
 	{
-		((SaveData)_data).Select(DBKey);
+		_data.Select(DBKey);
 	}
 }

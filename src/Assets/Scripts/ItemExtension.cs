@@ -45,7 +45,7 @@ public static class ItemExtension
     Item.Code code = (Item.Code)item.Code;
     Item.Data data = code.GetData();
     float price = data.Price;
-    for( int level = item.Level, cur = 1; cur< (int) level; cur++ )
+    for( int level = item.Level, cur = 1; cur< level; cur++ )
       price += data.GetUpgradePrice(cur);
     return Mathf.Max((int)(price/2), 1);
   }

@@ -15,7 +15,7 @@ public class ItemPickUp : MonoBehaviour
 
     Vector3 position = transform.position;
     position.y += 0.2f;
-    Collider2D collider2D = Physics2D.OverlapCircle((Vector2) position, 0.3f, Layer.FieldItemMask);
+    Collider2D collider2D = Physics2D.OverlapCircle(position, 0.3f, Layer.FieldItemMask);
     if(collider2D != null) {
       FieldItemBase component = collider2D.GetComponent<FieldItemBase>();
       if (component is Gold ? !this.canPickupCoin : !this.canPickupItem)

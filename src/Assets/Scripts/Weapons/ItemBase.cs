@@ -22,7 +22,7 @@ public class ItemBase : MonoBehaviour, IPoolItem, IOwner
   }
 
   protected virtual void onSetOwner() {
-    Player = (PlayerBase) (object) Owner;
+    Player = (PlayerBase) Owner;
   }
 
   public virtual void AwakePoolItem() { }
