@@ -543,8 +543,7 @@ public class Item : MonoBehaviour
       }
       public KeyValuePair Clone()
       {
-        var p = new KeyValuePair(this.key, this.value);
-        return p;
+        return new KeyValuePair(this.key, this.value);
       }
     }
 
@@ -897,8 +896,7 @@ public class Item : MonoBehaviour
         var item = datas[index];
         if (item.unitType[unitStat.Type])
         {
-          var values = datas[index];
-          if (values.unitElement[unitStat.Element])
+          if (item.unitElement[unitStat.Element])
           {
             var grade = datas[index].code.GetData().Grade;
 

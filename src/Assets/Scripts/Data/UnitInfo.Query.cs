@@ -63,7 +63,6 @@ public static partial class UnitInfo {
         {
             int maskBit = 0x0001;
             int bitOffset = -1;
-            int bit;
             foreach (Unit.Species value in System.Enum.GetValues(typeof(Unit.Species)))
             {
                 if (32 <= maskBit)
@@ -71,7 +70,7 @@ public static partial class UnitInfo {
                     Log.Error("Overflow mask bit : " + value);
                     continue;
                 }
-                _SpeciesMask.Add(value, maskBit << (bit = ++bitOffset));
+                _SpeciesMask.Add(value, maskBit << ++bitOffset);
             }
         }
         return _SpeciesMask[species];
@@ -82,7 +81,6 @@ public static partial class UnitInfo {
         {
             int maskBit = 0x0001;
             int bitOffset = -1;
-            int bit;
             foreach (Unit.Class value in System.Enum.GetValues(typeof(Unit.Class)))
             {
                 if (32 <= maskBit)
@@ -90,7 +88,7 @@ public static partial class UnitInfo {
                     Log.Error("Overflow mask bit : " + value);
                     continue;
                 }
-                _ClassMask.Add(value, maskBit << (bit = ++bitOffset));
+                _ClassMask.Add(value, maskBit << ++bitOffset);
 
             }
         }
