@@ -109,9 +109,9 @@ public class Splash : MonoBehaviour {
     }
 
     IEnumerator coLoadScene(float percent, string name) {
-        var aysnc = Application.LoadLevelAdditiveAsync("Game");
-        while (!aysnc.isDone) {
-            loadingBar.set(currentPercent + aysnc.progress * percent);
+        var async = Application.LoadLevelAdditiveAsync("Game");
+        while (!async.isDone) {
+            loadingBar.set(currentPercent + async.progress * percent);
             yield return null;
         }
         currentPercent += percent;

@@ -7,9 +7,9 @@ public class UIADButton : UIGroup {
     public TMPro.TextMeshPro goldText;
     public GameObject goldParent;
     Vector3 originResetButtonPosition;
-    bool isWaittingDelay;
+    bool isWaitingDelay;
     bool isMain;
-    Tween tweenWaitting;
+    Tween tweenWaiting;
 
     protected override void Awake() {
         base.Awake();
@@ -28,7 +28,7 @@ public class UIADButton : UIGroup {
         if (gameObject.activeSelf) {
             return;
         }
-        if (AD.IsReadyVideoAD && !isWaittingDelay) {
+        if (AD.IsReadyVideoAD && !isWaitingDelay) {
             show();
         }
     }
@@ -85,13 +85,13 @@ public class UIADButton : UIGroup {
     }
 
     void setDelay(float second) {
-        isWaittingDelay = true;
-        if (tweenWaitting != null) {
-            tweenWaitting.Kill();
+        isWaitingDelay = true;
+        if (tweenWaiting != null) {
+            tweenWaiting.Kill();
         }
-        tweenWaitting = DOVirtual.DelayedCall(second, ()=>
+        tweenWaiting = DOVirtual.DelayedCall(second, ()=>
             {
-                isWaittingDelay = false;
+                isWaitingDelay = false;
             });
     }
 }

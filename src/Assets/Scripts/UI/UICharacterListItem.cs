@@ -23,7 +23,7 @@ public class UICharacterListItem : UIScrollItem, UIScrollItemSetListener, UIScro
             character.gameObject.SetActive(false);
         }
 
-        if (isChracter(item.Index)) {
+        if (isCharacter(item.Index)) {
             DOTween.Kill(aurora);
             aurora.transform.DOScaleX(0.9f, 0.2f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.OutSine).SetId(aurora);
             aurora.transform.DOScaleY(1.2f, 0.2f).SetLoops(-1, LoopType.Yoyo).SetDelay(0.1f).SetEase(Ease.OutSine).SetId(aurora);
@@ -46,7 +46,7 @@ public class UICharacterListItem : UIScrollItem, UIScrollItemSetListener, UIScro
         transform.localScale = Vector3.one;
     }
 
-    bool isChracter(int index) {
+    bool isCharacter(int index) {
         return index < Character.Count;
     }
 

@@ -16,9 +16,9 @@ public class UIItemEquipSlot : UIItemSlot
         }
     }
 
-    public override void onDratStart()
+    public override void onDragStart()
     {
-        base.onDratStart();
+        base.onDragStart();
         var itemSlot = Character.Current.getSlot((int)slot);
         if (itemSlot != null)
         {
@@ -105,8 +105,8 @@ public class UIItemEquipSlot : UIItemSlot
     {
         var itemCode = (Item.Code)item.userData[0];
         var classCheck = itemCode.GetData().canEquip((Unit.Class)Character.Current.Class);
-        var specieCheck = itemCode.GetData().canEquip((Unit.Species)Character.Current.Species);
-        if (item == this || classCheck && specieCheck && equipableType == ItemExtension.GetData(itemCode).Slot)
+        var speciesCheck = itemCode.GetData().canEquip((Unit.Species)Character.Current.Species);
+        if (item == this || classCheck && speciesCheck && equipableType == ItemExtension.GetData(itemCode).Slot)
         {
             EnableSlot = true;
         }

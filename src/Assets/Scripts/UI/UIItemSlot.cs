@@ -48,9 +48,9 @@ public class UIItemSlot : UIDraggableSlot {
 	}
 	
 
-	public override void onDratStart()
+	public override void onDragStart()
 	{
-		base.onDratStart();
+		base.onDragStart();
 
 		var code = (Item.Code)Inventory.Get(SlotIndex).Code;
 		setValues(code, Item.Slot.None);

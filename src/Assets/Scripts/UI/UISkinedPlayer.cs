@@ -4,7 +4,7 @@ using UnityEngine;
 [RequireComponent(typeof(Spine.Unity.SkeletonAnimation))]
 public class UISkinedPlayer : MonoBehaviour
 {
-	protected Spine.Unity.SkeletonAnimation spineAniamtion;
+	protected Spine.Unity.SkeletonAnimation spineAnimation;
 	public UISpineAnimation pet;
 	public Transform weaponParent;
 	public Transform roomSlotParent;
@@ -12,7 +12,7 @@ public class UISkinedPlayer : MonoBehaviour
 
 	private void Awake()
 	{
-		spineAniamtion = GetComponent<Spine.Unity.SkeletonAnimation>();
+		spineAnimation = GetComponent<Spine.Unity.SkeletonAnimation>();
 	}
 
 	public void setCharacterIndex(CharacterData data)

@@ -12,7 +12,7 @@ public class UIUpgradeButton : UIDoubleClickButton
         chanceText.Disable();
         priceText.Disable();
 
-        UI.Find<UIItemDetail>().onCacelUpgrade();
+        UI.Find<UIItemDetail>().onCancelUpgrade();
     }
 
     protected override void onFirstClick()
