@@ -6,14 +6,14 @@ using UnityEngine.Advertisements;
 public class UIADButton : UIGroup {
     public TMPro.TextMeshPro goldText;
     public GameObject goldParent;
-    Vector3 originResetButtonPosition;
+    Vector3 originPosition;
     bool isWaitingDelay;
     bool isMain;
     Tween tweenWaiting;
 
     protected override void Awake() {
         base.Awake();
-        originResetButtonPosition = transform.position;
+        originPosition = transform.position;
         UI.Find<UIMain>().OnShow += onShowNeedGoldWindow;
         UI.Find<UIShop>().OnShow += onShowNeedGoldWindow;
     }
@@ -44,16 +44,16 @@ public class UIADButton : UIGroup {
     public void show() {
         DOTween.Kill(gameObject);
         gameObject.Enable();
-        transform.SetWorldY(originResetButtonPosition.y - 1);
+        transform.SetWorldY(originPosition.y - 1);
         Alpha = 0;
-        transform.DOMoveY(originResetButtonPosition.y, 0.5f).SetEase(Ease.OutBack).SetId(gameObject);
+        transform.DOMoveY(originPosition.y, 0.5f).SetEase(Ease.OutBack).SetId(gameObject);
         DOTween.To((value)=>{Alpha = value;}, 0, 1, 0.25f).SetId(gameObject);
         StartCoroutine("coHideTimer");
         Audio.Play("ADButton");
     }
 
     public void hide() {
-        transform.DOMoveY(originResetButtonPosition.y - 1, 0.5f).SetEase(Ease.OutBack).OnComplete(()=>{
+        transform.DOMoveY(originPosition.y - 1, 0.5f).SetEase(Ease.OutBack).OnComplete(()=>{
             gameObject.SetActive(false);
         }).SetId(gameObject);
 

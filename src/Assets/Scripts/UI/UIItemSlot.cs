@@ -13,9 +13,9 @@ public class UIItemSlot : UIDraggableSlot {
 		if(isSameParent)
 		{
 			swapTo(button);
-			int a = SlotIndex;
-			int b = button.GetComponent<UIItemSlot>().SlotIndex;
-			Inventory.Swap(a,b);
+			int sourceIndex = SlotIndex;
+			int targetIndex = button.GetComponent<UIItemSlot>().SlotIndex;
+			Inventory.Swap(sourceIndex,targetIndex);
 		}
 		else if(button is UIItemEquipSlot)
 		{
@@ -60,23 +60,23 @@ public class UIItemSlot : UIDraggableSlot {
 
 	public override void updateUI()
 	{
-		var temp = Inventory.Get(SlotIndex);
+		var itemSlot = Inventory.Get(SlotIndex);
 		if(sprite == null) sprite = transform.FindChild("Item").GetComponent<tk2dBaseSprite>();
 		if(slotSprite == null) slotSprite = transform.GetComponent<tk2dBaseSprite>();
 		
-		sprite.gameObject.SetActive(Inventory.IsEmpty(temp) == false);
-		IsLockDrag = Inventory.IsEmpty(temp);
+		sprite.gameObject.SetActive(Inventory.IsEmpty(itemSlot) == false);
+		IsLockDrag = Inventory.IsEmpty(itemSlot);
 		
 
 		level.Disable();
 
-		if(Inventory.IsEmpty(temp) == false)
+		if(Inventory.IsEmpty(itemSlot) == false)
 		{
-			var data = ((Item.Code)temp.Code).GetData();
+			var data = ((Item.Code)itemSlot.Code).GetData();
 
-			sprite.SetSprite(ItemExtension.GetSpriteID(sprite, (Item.Code)temp.Code), 60);
+			sprite.SetSprite(ItemExtension.GetSpriteID(sprite, (Item.Code)itemSlot.Code), 60);
 
-			if(temp.Level <= 1 && (data.Grade == Item.Grade.Common || data.Grade == Item.Grade.None))	
+			if(itemSlot.Level <= 1 && (data.Grade == Item.Grade.Common || data.Grade == Item.Grade.None))	
 			{
 				level.Disable();
 			}
@@ -84,13 +84,13 @@ public class UIItemSlot : UIDraggableSlot {
 			{
 				level.Enable();
 				
-				if(temp.Level <= 1 && data.Grade != Item.Grade.Common && data.Grade != Item.Grade.None)
+				if(itemSlot.Level <= 1 && data.Grade != Item.Grade.Common && data.Grade != Item.Grade.None)
 				{
 					level.SetText(data.Grade.ToString()[0]);
 				}
 				else
 				{
-					level.text = "+"+(temp.Level-1);
+					level.text = "+"+(itemSlot.Level-1);
 				}
 
 				level.color = data.Color;

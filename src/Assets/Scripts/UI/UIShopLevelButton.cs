@@ -12,9 +12,9 @@ public class UIShopLevelButton : UIButton
 	public virtual void updateUI()
 	{
 		int levelIndex = LevelManager.StringToLevel(requireLevel.name);
-		int stageIndex = LevelManager.GetScore(levelIndex);
+		int score = LevelManager.GetScore(levelIndex);
 
-		IsUnlock = (0 < stageIndex); 
+		IsUnlock = (0 < score); 
 	}
 	
 	public bool IsUnlock

@@ -8,7 +8,7 @@ public class UITop : UIBase
     [SerializeField]
     protected GameObject statusObject;
     [SerializeField]
-    protected GameObject statusObject2;
+    protected GameObject weaponsObject;
 
     [SerializeField]
     protected tk2dSprite mainWaeponSprite;
@@ -588,7 +588,7 @@ public class UITop : UIBase
         set
         {
             statusObject.SetActive(value);
-            statusObject2.SetActive(value);
+            weaponsObject.SetActive(value);
         }
     }
 }
