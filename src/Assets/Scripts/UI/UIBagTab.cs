@@ -7,7 +7,7 @@ public class UIBagTab : UITabItem, UIDropListener {
 
     int BagID {
         get {
-            return ((GameObject)gameObject).name.ToInt() - 1;
+            return gameObject.name.ToInt() - 1;
         }
     }
 

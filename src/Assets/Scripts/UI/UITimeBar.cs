@@ -43,7 +43,7 @@ public class UITimeBar : MonoBehaviour
         {
             yield return new WaitForSeconds(0.1f);
 
-            float percent = GameMap.LeftTime / (float)GameMap.PerfectTime;
+            float percent = GameMap.LeftTime / GameMap.PerfectTime;
             float barLength = percent * 200;
 
             if (barLength <= 0)

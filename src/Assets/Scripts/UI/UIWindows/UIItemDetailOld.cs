@@ -256,7 +256,7 @@ public class UIItemDetailOld : UIWindow
             bulletObject.SetActive(false);
         }
 
-        code = (EncInt)(int)itemData.Code;
+        code = (int)itemData.Code;
         this.isShopItem = isShopItem;
         transform.localScale = prevScale;
         return this;
