@@ -18,20 +18,18 @@ public class UISkillOption : UIItemOption
 	public void set(string optionFormat, float currentValue, float nextValue)
 	{
 		anchor.SetLocalX(0f);
-		TextMeshPro value;
 
 		bool isPercent = optionFormat.Contains("%");
 
-		value = currentOptionText;
 		int underPointValue = (int)(currentValue * 10000 % 100.0f);
 
 		if(isPercent)
 		{
-			value.text = string.Format(optionFormat, ((underPointValue == 0 ? currentValue.ToString("P0") : currentValue.ToString("P1")).Replace("%", string.Empty)));
+			currentOptionText.text = string.Format(optionFormat, ((underPointValue == 0 ? currentValue.ToString("P0") : currentValue.ToString("P1")).Replace("%", string.Empty)));
 		}
 		else
 		{
-			value.text = string.Format(optionFormat, currentValue);
+			currentOptionText.text = string.Format(optionFormat, currentValue);
 		}
 
 		underPointValue = (int)(nextValue * 10000 % 100.0f);

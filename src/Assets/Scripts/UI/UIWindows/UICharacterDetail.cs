@@ -139,7 +139,6 @@ public class UICharacterDetail : UIWindow, UITabClickListener {
     }
 
     string getCharacterMainStat() {
-        Unit.Class c = (Unit.Class)Character.Current.Class;
-        return UnitInfo.GetData(c).MainStat;
+        return UnitInfo.GetData((Unit.Class)Character.Current.Class).MainStat;
     }
 }
