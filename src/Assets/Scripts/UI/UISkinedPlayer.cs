@@ -25,14 +25,14 @@ public class UISkinedPlayer : MonoBehaviour
 		if(data.Class == (int)Unit.Class.Thief)
 		{
 			Weapon = Item.Code.Shuriken;
-			weaponParent.GetChild(0).gameObject.GetComponent<Shuriken>().setShuriken((Item.Code)data.getSlot(1).Code);
+			weaponParent.GetChild(0).gameObject.GetComponent<Shuriken>().setShuriken((Item.Code)data.getSlot((int)Item.Slot.Weapon).Code);
 		}
 		else
 		{
-			Weapon = (Item.Code)data.getSlot(1).Code;
+			Weapon = (Item.Code)data.getSlot((int)Item.Slot.Weapon).Code;
 		}
 
-		int petCode = data.getSlot(8).Code;
+		int petCode = data.getSlot((int)Item.Slot.Pet).Code;
 
 		if (0 != petCode)
 		{

@@ -409,8 +409,8 @@ public class UITop : UIBase
 
     private void refreshWeaponBox()
     {
-        MainWeapon = (Item.Code)Character.Current.getSlot(1).Code;
-        SecondWeapon = (Item.Code)Character.Current.getSlot(2).Code;
+        MainWeapon = (Item.Code)Character.Current.getSlot((int)Item.Slot.Weapon).Code;
+        SecondWeapon = (Item.Code)Character.Current.getSlot((int)Item.Slot.SecondWeapon).Code;
 
         if (GameMap.Player.Class == Unit.Class.Wizard)
         {

@@ -11,7 +11,7 @@ public class UICharacterRemove : UIWindow {
         this.data = data;
         skin.Class = (Unit.Class)data.Class;
         skin.Species = (Unit.Species)data.Species;
-        skin.Weapon = (Item.Code)data.getSlot(1).Code;
+        skin.Weapon = (Item.Code)data.getSlot((int)Item.Slot.Weapon).Code;
         levelText.text = "LV " + data.Level;
     }
 
