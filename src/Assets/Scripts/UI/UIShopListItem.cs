@@ -37,7 +37,7 @@ public class UIShopListItem : UIScrollItem
 			}
 		}
 
-		if (code.GetData().Grade == Item.Grade.Common || code.GetData().Grade == 0)
+		if (code.GetData().Grade == Item.Grade.Common || code.GetData().Grade == Item.Grade.None)
 		{
 			titleBorder.SetColor(80, 166, 255, 255);
 		}

@@ -16,7 +16,7 @@ public class UISkillDetail : UIWindow
 	public UISkillOption optionTemplete;
 
 	Skill.Type skillType;
-	Skill.Code currentCode = 0;
+	Skill.Code currentCode = Skill.Code.None;
 	bool isChanged = false;
 	EncInt maxLevel;
 	EncInt price;
