@@ -42,7 +42,7 @@ public class UISkillDetail : UIWindow
 		currentCode = code;
 
 		level = Character.Current.getSkillLevel((int)currentCode);
-		int itemOption = Character.Current.GetItemSkillLevel(currentCode);
+		int itemSkillLevel = Character.Current.GetItemSkillLevel(currentCode);
 		maxLevel = Skill.GetMaxLevel(Character.Current.Class, Character.Current.Species, code);
 		title.SetText(code.ToLocalize("SkillName"));
 
@@ -57,8 +57,8 @@ public class UISkillDetail : UIWindow
 				levelUpButtonPassive.Enable();
 				var newOption = ObjectPool.Clone(optionTemplete, optionParent.transform);
 				newOption.transform.localScale = Vector3.one;
-				float currentValue = Skill.GetValue(Character.Current.Class, Character.Current.Species, code, level + itemOption);
-				float nextValue = Skill.GetValue(Character.Current.Class, Character.Current.Species, code, level + itemOption + 1);
+				float currentValue = Skill.GetValue(Character.Current.Class, Character.Current.Species, code, level + itemSkillLevel);
+				float nextValue = Skill.GetValue(Character.Current.Class, Character.Current.Species, code, level + itemSkillLevel + 1);
 				newOption.set(code.ToLocalize("SkillContent"), currentValue, nextValue);
 			}
 			else
@@ -82,8 +82,8 @@ public class UISkillDetail : UIWindow
 
 					var newOption = ObjectPool.Clone(optionTemplete, optionParent.transform);
 					newOption.transform.localScale = Vector3.one;
-					float currentValue = data.options[index].baseValue + (level + itemOption) * data.options[index].valuePerLevel;
-					float nextValue = data.options[index].baseValue + (level + itemOption + 1) * data.options[index].valuePerLevel;
+					float currentValue = data.options[index].baseValue + (level + itemSkillLevel) * data.options[index].valuePerLevel;
+					float nextValue = data.options[index].baseValue + (level + itemSkillLevel + 1) * data.options[index].valuePerLevel;
 					newOption.set(data.options[index].option, currentValue, nextValue);
 				}
 			}
@@ -92,10 +92,10 @@ public class UISkillDetail : UIWindow
 			StringBuild.Append("<#ffffff>");
 			StringBuild.Append(level);
 
-			if (0 < itemOption)
+			if (0 < itemSkillLevel)
 			{
 				StringBuild.Append("<#55ff44>+");
-				StringBuild.Append(itemOption);
+				StringBuild.Append(itemSkillLevel);
 				StringBuild.Append("</color>");
 				StringBuild.Append("/");
 			}
