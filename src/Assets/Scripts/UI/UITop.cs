@@ -8,7 +8,7 @@ public class UITop : UIBase
     [SerializeField]
     protected GameObject statusObject;
     [SerializeField]
-    protected GameObject statusObject2;
+    protected GameObject weaponsObject;
 
     [SerializeField]
     protected tk2dSprite mainWaeponSprite;
@@ -409,8 +409,8 @@ public class UITop : UIBase
 
     private void refreshWeaponBox()
     {
-        MainWeapon = (Item.Code)Character.Current.getSlot(1).Code;
-        SecondWeapon = (Item.Code)Character.Current.getSlot(2).Code;
+        MainWeapon = (Item.Code)Character.Current.getSlot((int)Item.Slot.Weapon).Code;
+        SecondWeapon = (Item.Code)Character.Current.getSlot((int)Item.Slot.SecondWeapon).Code;
 
         if (GameMap.Player.Class == Unit.Class.Wizard)
         {
@@ -588,7 +588,7 @@ public class UITop : UIBase
         set
         {
             statusObject.SetActive(value);
-            statusObject2.SetActive(value);
+            weaponsObject.SetActive(value);
         }
     }
 }
