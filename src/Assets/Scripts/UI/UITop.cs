@@ -159,7 +159,7 @@ public class UITop : UIBase
                 switch ((Unit.Class)Character.Current.Class)
                 {
                     case Unit.Class.Gunner:
-                        var gun = GameMap.Player.EquiptedWeapon;
+                        var gun = GameMap.Player.EquippedWeapon;
 
                         if (gun != null)
                         {
@@ -176,7 +176,7 @@ public class UITop : UIBase
                     case Unit.Class.Thief:
                         var thief = GameMap.Player as PlayerThief;
 
-                        setDurability(thief.MaxShurikenCount, thief.EquiptedWeapon.Durability);
+                        setDurability(thief.MaxShurikenCount, thief.EquippedWeapon.Durability);
                         break;
                 }
 

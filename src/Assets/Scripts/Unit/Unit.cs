@@ -51,7 +51,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		spineAnimation.state.CallBack.Set( "Die" ).OnComplete( OnCompleteDieAnimation ).OnStart( OnStartDieAnimation );
 		spineAnimation.state.CallBack.Set( "HeadShot" ).OnComplete( OnCompleteDieAnimation ).OnStart( OnStartDieAnimation );
 		DOTween.Kill( gameObject , false );
-		onResetSpineAniamtion( null );
+		onResetSpineAnimation( null );
 
 		init( );
 		reset( );
@@ -93,7 +93,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		}
 	}
 	
-	private void onResetSpineAniamtion( SkeletonRenderer skeletonRenderer )
+	private void onResetSpineAnimation( SkeletonRenderer skeletonRenderer )
 	{
 		spineAnimation.state.Event -= onSpineEvent;
 		spineAnimation.state.Event += onSpineEvent;
@@ -379,7 +379,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 	{
 		releaseHPBar();
 		
-		spineAnimation.OnReset -= onResetSpineAniamtion;
+		spineAnimation.OnReset -= onResetSpineAnimation;
 		if( ragdoll2D != null )
 		{
 			ragdoll2D.reset( );
@@ -691,7 +691,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		}
 		if(! headShot )
 		{
-			dieAniamtion( );
+			dieAnimation( );
 			Audio.Play( "MonsterDie" );
 		}
 		releaseHPBar();
@@ -760,7 +760,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		}
 	}
 	
-	protected virtual void dieAniamtion( )
+	protected virtual void dieAnimation( )
 	{
 		if( spineAnimation != null && spineAnimation.Skeleton.Data.FindAnimation("Die") != null )
 		{

@@ -40,7 +40,7 @@ public class Bow : WeaponBase
     for(int i = 0; i < arrowCount; i++) {
       arNext = ObjectPool.Obtain(arrowName, AimTransform).GetComponent<Arrow>();
       arNext.Owner = this.Player;
-      arNext.Weapon = Player.EquiptedWeapon;
+      arNext.Weapon = Player.EquippedWeapon;
 
       // 조준점
       arNext.transform.SetLocalY( ((i+(isFit?1:0))/2 + (isFit?0:1)) * posYPic * (i%2 ==  0?1:-1));
@@ -63,7 +63,7 @@ public class Bow : WeaponBase
     arrow.Sleep = true;
     arrow.transform.SetParent(AimTransform);
     arrow.transform.SetLocalX(0.05f);
-    arrow.transform.localScale = new Vector3(1, Player.EquiptedWeapon.Direction.x <= 0 ? 1 : -1, 1);
+    arrow.transform.localScale = new Vector3(1, Player.EquippedWeapon.Direction.x <= 0 ? 1 : -1, 1);
     arrow.transform.DOLocalMoveX(arrow.transform.localPosition.x-0.15f, TweenTime)
               .SetId(base.gameObject);
     rightHand.localPosition = RightHandAimPosition;

@@ -7,7 +7,7 @@ public class Sword : WeaponBase {
 
 	Collider2D hitCollider;
 
-	List<Monster> hitedList = new List<Monster>();
+	List<Monster> hitList = new List<Monster>();
 
 	protected override void Awake()
 	{
@@ -24,7 +24,7 @@ public class Sword : WeaponBase {
 	
 	public void ready()
 	{
-		hitedList.Clear ();
+		hitList.Clear ();
 	}
 
 	public void hit()
@@ -44,10 +44,10 @@ public class Sword : WeaponBase {
 	{
 		var enemy = other.GetComponentInParent<Monster>();
 
-		if(enemy != null && hitedList.Find(delegate(Monster x) {
+		if(enemy != null && hitList.Find(delegate(Monster x) {
 			return x == enemy;
 		}) == null) {
-			hitedList.Add(enemy);
+			hitList.Add(enemy);
 			enemy.takeDamage(new Damage{ value = 1, collider = other, attacker=Owner});
 		}
 	}

@@ -97,19 +97,19 @@ public class WeaponBase : ItemBase
 
   public float LeftDelay {
     get {
-      return _leftDealy;
+      return _leftDelay;
     }
     set {
       if(tweenLeftDelay != null)
         tweenLeftDelay.Kill(false);
-      _leftDealy = value;
+      _leftDelay = value;
       tweenLeftDelay = DOTween.To((float time)=> {
-        _leftDealy = time;
+        _leftDelay = time;
       }, value, 0, value);
     }
   }
 
-  float _leftDealy;
+  float _leftDelay;
 
   public float DPS {
     get {
@@ -186,11 +186,11 @@ public struct MonsterHit
     damage.direction = Vector2.zero;
   }
 
-  public void set(Unit attacker, RaycastHit2D hit2D, Vector2 rayPosision, float damage = 0) {
+  public void set(Unit attacker, RaycastHit2D hit2D, Vector2 rayPosition, float damage = 0) {
     clear();
     unit = UnitExtension.GetUnitComponent(hit2D.collider);
     collider = hit2D.collider;
-    distance = Vector2.Distance(rayPosision, hit2D.point);
+    distance = Vector2.Distance(rayPosition, hit2D.point);
     this.damage.value = damage;
     this.damage.attacker = attacker;
     this.damage.hitPoint = hit2D.point;
@@ -202,7 +202,7 @@ public struct MonsterHit
       this.damage.networkDamage = !(GameMapNetwork.GetPlayerID(plyAttacker) == GameMapNetwork.GetPlayerID(GameMap.Player));
     }
 
-    this.damage.direction = (hit2D.point - rayPosision).normalized;
+    this.damage.direction = (hit2D.point - rayPosition).normalized;
   }
 }
 #endregion

@@ -37,8 +37,8 @@ public class PlayerArcher : PlayerBase {
     {
         base.onLinkData(data, reset);
 
-        if(bow == null || EquiptedWeapon.name.Equals(bow.name) == false)
-            bow = EquiptedWeapon.GetComponent<Bow>();
+        if(bow == null || EquippedWeapon.name.Equals(bow.name) == false)
+            bow = EquippedWeapon.GetComponent<Bow>();
 
         var oldWeapon = data.getSlot(1).Code;
         if(GameMap.IsPlaying && oldWeapon != 0 && oldWeapon != 1)
@@ -72,7 +72,7 @@ public class PlayerArcher : PlayerBase {
         base.attack (direction, callOnAttack);
         state.Aiming = true;
 
-        if(0 < ArrowCount || waittingActiveSkill != null)
+        if(0 < ArrowCount || waitingActiveSkill != null)
         {
             if(bow.LeftDelay <= 0)
             {
@@ -86,9 +86,9 @@ public class PlayerArcher : PlayerBase {
                 if(callOnAttack)
                     onAttackEvent(direction);
                 
-                if(waittingActiveSkill != null)
+                if(waitingActiveSkill != null)
                 {
-                    doWaittingActiveSkill();
+                    doWaitingActiveSkill();
                     return;
                 }
 

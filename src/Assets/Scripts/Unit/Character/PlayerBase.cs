@@ -18,7 +18,7 @@ public class PlayerBase : Unit {
 
 	protected Transform meleeSlot = null;
 
-	public SkeletonUtilityBone meeleBoneUtility;
+	public SkeletonUtilityBone meleeBoneUtility;
 	protected SkeletonUtilityBone bodyBoneUtility;
 	protected SkeletonUtilityBone weaponBoneUtility;
 	protected SkeletonUtilityBone pelvisBoneUtility;
@@ -31,13 +31,13 @@ public class PlayerBase : Unit {
 
 	protected DarkTonic.MasterAudio.PlaySoundResult walkSound = null;
 
-	protected IActiveSkill waittingActiveSkill = null;
+	protected IActiveSkill waitingActiveSkill = null;
 
 	public int RevivalCount = 0;
 
 	protected Tweener tweenReload;
 
-	protected List<Monster> collisionedMonsterList = new List<Monster>();
+	protected List<Monster> collidedMonsterList = new List<Monster>();
 
 	protected PhotonView photonView = null;
 
@@ -47,7 +47,7 @@ public class PlayerBase : Unit {
 	private Tweener bodyPositionTween = null;
 
 	protected float _idleAnimationTime;
-	protected WeaponBase _equiptedWeapon;
+	protected WeaponBase _equippedWeapon;
 	private Unit.Species _cachedSpecies;
 	private Unit.Class _cachedClass;
 
@@ -97,11 +97,11 @@ public class PlayerBase : Unit {
 			.OnStart(OnStartDieAnimation)
 			.OnEvent(onEventAnimation);
 
-		collisionedMonsterList.Clear ();
+		collidedMonsterList.Clear ();
 
 		DOTween.Kill(gameObject);
 
-		waittingActiveSkill = null;
+		waitingActiveSkill = null;
 
 		OnDoSkill = null;
 
@@ -132,13 +132,13 @@ public class PlayerBase : Unit {
 	public override void onPause(){
 		base.onPause();
 		DOTween.Pause(gameObject);
-		DOTween.Pause(EquiptedWeapon.gameObject);
+		DOTween.Pause(EquippedWeapon.gameObject);
 	}
 
 	public override void onResume(){
 		base.onResume();
 		DOTween.Play (gameObject);
-		DOTween.Play(EquiptedWeapon.gameObject);
+		DOTween.Play(EquippedWeapon.gameObject);
 	}
 
 	public void revival() {
@@ -161,7 +161,7 @@ public class PlayerBase : Unit {
     }
 
 	public void attackOrPunch(Vector2 direction){
-		if (EquiptedWeapon.IsHand) {
+		if (EquippedWeapon.IsHand) {
 		} else {
 			attack(direction);
 		}
@@ -169,9 +169,9 @@ public class PlayerBase : Unit {
 
 	public void punch(Vector2 direction){
 		lookAtDirection(direction);
-		if (EquiptedWeapon.LeftDelay <= 0) {
+		if (EquippedWeapon.LeftDelay <= 0) {
 			spineAnimation.Play("Punch", false, true);
-			EquiptedWeapon.LeftDelay = EquiptedWeapon.AttackSpeed;
+			EquippedWeapon.LeftDelay = EquippedWeapon.AttackSpeed;
 		}
 	}
 
@@ -200,7 +200,7 @@ public class PlayerBase : Unit {
 
 
 		base.lookAtDirection(dir);
-		if (null != EquiptedWeapon && !DOTween.IsTweening(EquiptedWeapon.gameObject)) {
+		if (null != EquippedWeapon && !DOTween.IsTweening(EquippedWeapon.gameObject)) {
 			lookAtDirectionWeapon(dir);
 		}
 
@@ -271,10 +271,10 @@ public class PlayerBase : Unit {
 	private void OnTriggerStay2D(Collider2D other) {
 		if (GameMap.Pause) { return; }
 		var monster = other.GetComponentInParent<Monster>();
-		if (null != monster && other.gameObject.layer != Layer.MonsterWeapon && null == collisionedMonsterList.Find((Monster x) => { return x == monster; } ) ) {
-			collisionedMonsterList.Add(monster);
+		if (null != monster && other.gameObject.layer != Layer.MonsterWeapon && null == collidedMonsterList.Find((Monster x) => { return x == monster; } ) ) {
+			collidedMonsterList.Add(monster);
 			DOVirtual.DelayedCall(1, () => {
-				collisionedMonsterList.Remove(monster);
+				collidedMonsterList.Remove(monster);
 			})
 			.SetId(gameObject);
 
@@ -339,11 +339,11 @@ public class PlayerBase : Unit {
 
     }
 	protected virtual void onStartAttackAnimation(){
-		EquiptedWeapon.gameObject.SendMessage("ready", SendMessageOptions.DontRequireReceiver);
+		EquippedWeapon.gameObject.SendMessage("ready", SendMessageOptions.DontRequireReceiver);
 	}
 
 	protected virtual void onHitAnimation(){
-		EquiptedWeapon.gameObject.SendMessage("hit", SendMessageOptions.DontRequireReceiver);
+		EquippedWeapon.gameObject.SendMessage("hit", SendMessageOptions.DontRequireReceiver);
 	}
 
 	protected virtual void onCompleteAttackAnimation(){
@@ -360,7 +360,7 @@ public class PlayerBase : Unit {
 		}
     }
 
-	protected override void dieAniamtion(){
+	protected override void dieAnimation(){
 		bodyBoneUtility.SetMode(SkeletonUtilityBone.Mode.Follow, true, true, true, true, true);
 		pelvisBoneUtility.SetMode(SkeletonUtilityBone.Mode.Follow, true, true, true, true, true);
 		weaponBoneUtility.SetMode(SkeletonUtilityBone.Mode.Override, false, false, false, false, false);
@@ -421,9 +421,9 @@ public class PlayerBase : Unit {
 		return jumped;
 	}
 
-	protected virtual void doWaittingActiveSkill(){
-		waittingActiveSkill.play();
-		waittingActiveSkill = null;
+	protected virtual void doWaitingActiveSkill(){
+		waitingActiveSkill.play();
+		waitingActiveSkill = null;
 	}
 
 	protected override void onAttackStateEnter ()
@@ -505,12 +505,12 @@ public class PlayerBase : Unit {
 		}
 	}
 
-	public WeaponBase EquiptedWeapon { 
+	public WeaponBase EquippedWeapon { 
 		get { 
-			if (null == _equiptedWeapon || !_equiptedWeapon.gameObject.activeSelf) {
-				_equiptedWeapon = weaponBone.FindInChildren<WeaponBase> (); 
+			if (null == _equippedWeapon || !_equippedWeapon.gameObject.activeSelf) {
+				_equippedWeapon = weaponBone.FindInChildren<WeaponBase> (); 
 			}
-			return _equiptedWeapon;
+			return _equippedWeapon;
 		}
 	}
 
@@ -657,8 +657,8 @@ public class PlayerBase : Unit {
 
 	public virtual Vector3 Aim { 
 		get { 
-			if (null != EquiptedWeapon && null != EquiptedWeapon.AimTransform) {
-				Vector3 position = EquiptedWeapon.AimTransform.TransformPoint(-EquiptedWeapon.AimTransform.localPosition.x, 0, 0);
+			if (null != EquippedWeapon && null != EquippedWeapon.AimTransform) {
+				Vector3 position = EquippedWeapon.AimTransform.TransformPoint(-EquippedWeapon.AimTransform.localPosition.x, 0, 0);
 				return position;
 			}
 			return weaponBone.position; 
@@ -667,18 +667,18 @@ public class PlayerBase : Unit {
 
 	public virtual float Damage { get {
 			return DamageMasteryItem 
-				* (1f + getBonusElementDamage(ItemExtension.GetData(EquiptedWeapon.Code).Element))
+				* (1f + getBonusElementDamage(ItemExtension.GetData(EquippedWeapon.Code).Element))
 					* (1f + StatDamage)
 					* (1f + skill[Skill.Code.Damage].TotalValue);
 		}
 	}
 
 	private float DamageMasteryItem { get { 
-			if (null == EquiptedWeapon) {
+			if (null == EquippedWeapon) {
 				return 1;
 			}
-			float damage = EquiptedWeapon.Damage * (1f + BonusStat.Damage + item[Option.PercentDamage] + buff[Option.Damage]);
-			switch (ItemExtension.GetData (EquiptedWeapon.Code).Type) {
+			float damage = EquippedWeapon.Damage * (1f + BonusStat.Damage + item[Option.PercentDamage] + buff[Option.Damage]);
+			switch (ItemExtension.GetData (EquippedWeapon.Code).Type) {
 			case Item.Type.Bow:
 				damage *= (1f + skill [Skill.Code.BowMastery].TotalValue + item [Option.BowDamage]);
 				break;
@@ -721,10 +721,10 @@ public class PlayerBase : Unit {
 	}
 
 	public float AttackSpeed { get { 
-			if (null == EquiptedWeapon) {
+			if (null == EquippedWeapon) {
 				return 0.5f;
 			}
-			return EquiptedWeapon.AttackSpeed / (1f + BonusStat.AttackSpeed + ( item [Option.AttackSpeed] - EquiptedWeapon.AttackSpeed ));
+			return EquippedWeapon.AttackSpeed / (1f + BonusStat.AttackSpeed + ( item [Option.AttackSpeed] - EquippedWeapon.AttackSpeed ));
 		}
 	}
 
@@ -764,8 +764,8 @@ public class PlayerBase : Unit {
 		return MathUtil.Chance (DodgeChance * 100);
 	}
 
-	public void setWaittingActiveSkill(IActiveSkill skill){
-		waittingActiveSkill = skill;
+	public void setWaitingActiveSkill(IActiveSkill skill){
+		waitingActiveSkill = skill;
 	}
 
 	protected float calcNextEXP(int level){
@@ -862,9 +862,9 @@ public class PlayerBase : Unit {
 		if (null == meleeSlot) {
 			meleeSlot = new GameObject ("Melee").transform;
 			meleeSlot.transform.SetParent (weaponBone);
-			meeleBoneUtility = meleeSlot.gameObject.AttachComponent<SkeletonUtilityBone> ();
-			meeleBoneUtility.boneName = "Melee";
-			meeleBoneUtility.position = meeleBoneUtility.scale = meeleBoneUtility.zPosition = meeleBoneUtility.rotation = true;
+			meleeBoneUtility = meleeSlot.gameObject.AttachComponent<SkeletonUtilityBone> ();
+			meleeBoneUtility.boneName = "Melee";
+			meleeBoneUtility.position = meleeBoneUtility.scale = meleeBoneUtility.zPosition = meleeBoneUtility.rotation = true;
 		
 			var followbone = meleeSlot.gameObject.AttachComponent<BoneFollower> ();
 			followbone.boneName = "Melee";
@@ -893,8 +893,8 @@ public class PlayerBase : Unit {
 		GameObject weapon = ObjectPool.Obtain(ItemExtension.GetData(weaponCode).PrefabName, weaponBone);
 		weapon.transform.localScale = Vector3.one;
 
-		EquiptedWeapon.Owner = this;
-		EquiptedWeapon.linkData(data);
+		EquippedWeapon.Owner = this;
+		EquippedWeapon.linkData(data);
 		bool melee = ItemExtension.IsMeleeWeapon(ItemExtension.GetData(weaponCode).Type);
 
 		if(melee) {
@@ -906,7 +906,7 @@ public class PlayerBase : Unit {
 		} 
 
 		if(resetValue){
-			EquiptedWeapon.Durability = EquiptedWeapon.MaxDurability;
+			EquippedWeapon.Durability = EquippedWeapon.MaxDurability;
 		}
 	}
 
@@ -926,8 +926,8 @@ public class PlayerBase : Unit {
 			MP = MaxMP;
 		}
 
-		if (null != EquiptedWeapon) {
-			ObjectPool.Release(EquiptedWeapon.gameObject);
+		if (null != EquippedWeapon) {
+			ObjectPool.Release(EquippedWeapon.gameObject);
 		}
 
 		ItemSlot weaponSlot = data.getSlot (1);

@@ -25,29 +25,29 @@ public class PlayerController : MonoBehaviour {
 	void OnDisable() {
 		LockController = true;
 
-		_IsMouseDown = IsLeftKeyDown = IsRightKeyhDown = false;
+		_IsMouseDown = IsLeftKeyDown = IsRightKeyDown = false;
 	}
 	// Update is called once per frame
 	void Update () {
 		if(LockController || GameMap.Pause) { return; }
 		bool isMoveKeyUp = false;
 		if(Input.GetKeyDown(KeyCode.RightArrow)) {
-			IsRightKeyhDown = true;
+			IsRightKeyDown = true;
 			IsLeftKeyDown = false; 
 		} else if(Input.GetKeyUp(KeyCode.RightArrow)) {
-			IsRightKeyhDown = false;
+			IsRightKeyDown = false;
 			isMoveKeyUp = true;
 		}
 
 		if(Input.GetKeyDown(KeyCode.LeftArrow)) {
-			IsRightKeyhDown = false;
+			IsRightKeyDown = false;
 			IsLeftKeyDown = true;
 		} else if(Input.GetKeyUp(KeyCode.LeftArrow)) {
 			IsLeftKeyDown = false;
 			isMoveKeyUp = true;
 		}
 
-		if(IsRightKeyhDown) {
+		if(IsRightKeyDown) {
 			player.move(player.SpeedAbility, true);
 		} else if(IsLeftKeyDown) {
 			player.move(-player.SpeedAbility, true);
@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour {
 		}
 	}
 
-	public bool IsRightKeyhDown {
+	public bool IsRightKeyDown {
 		get;
 		set;
 	}

@@ -102,8 +102,8 @@ public class PlayerGunner : PlayerBase {
 				DOTween.To(onUpdateTweenReboundRotation, toValue, 0.0f, 0.1245f).
 					OnComplete(onCompleteTweenReboundRotation).
 						SetEase(Ease.OutCirc).
-						SetId(EquiptedWeapon.gameObject);
-		}).SetId(EquiptedWeapon.gameObject);
+						SetId(EquippedWeapon.gameObject);
+		}).SetId(EquippedWeapon.gameObject);
 	}
 	
 	void onUpdateTweenReboundRotation(float value) {
@@ -118,8 +118,8 @@ public class PlayerGunner : PlayerBase {
 	
 	public override void cancelRebound ()
 	{
-		if(DOTween.IsTweening(EquiptedWeapon.gameObject)) {
-			DOTween.Kill(EquiptedWeapon.gameObject, false);
+		if(DOTween.IsTweening(EquippedWeapon.gameObject)) {
+			DOTween.Kill(EquippedWeapon.gameObject, false);
 			
 			weaponBone.localEulerAngles = weaponRotationBeforeRebound;
 			
@@ -203,7 +203,7 @@ public class PlayerGunner : PlayerBase {
 				gaugePosition.y += hpGauge.Bounds.size.y * 1.1f;
 				reloadBar.transform.position = gaugePosition;
 				
-				float time = EquiptedWeapon.getValue(Option.ReloadSpeed, 0.0f);
+				float time = EquippedWeapon.getValue(Option.ReloadSpeed, 0.0f);
 				time /= 1.0f + ReloadSpeed;
 				if(time <= 0) { time = 0.1f; }
 				tweenReload = DOTween.To((value) => {
@@ -234,7 +234,7 @@ public class PlayerGunner : PlayerBase {
 	protected virtual void onCompleteReload() {
 		Audio.Play("ReloadComplete");
 		releaseReloadBar();
-		EquiptedWeapon.Durability = EquiptedWeapon.MaxDurability;
+		EquippedWeapon.Durability = EquippedWeapon.MaxDurability;
 		_isReloading = false;
 	}
 
@@ -278,8 +278,8 @@ public class PlayerGunner : PlayerBase {
 	{
 		base.onLinkData (data, reset);
 
-		if(gun == null || !EquiptedWeapon.name.Equals(gun.name)) {
-			gun = EquiptedWeapon.GetComponent<Gun>();
+		if(gun == null || !EquippedWeapon.name.Equals(gun.name)) {
+			gun = EquippedWeapon.GetComponent<Gun>();
 		}
 
 		if(reset) {
@@ -303,11 +303,11 @@ public class PlayerGunner : PlayerBase {
 
 	protected float AttackSpeedWithReload {
 		get {
-			float bullets = EquiptedWeapon.getValue(Option.Bullets, 0.0f);
-			float time = (bullets * EquiptedWeapon.AttackSpeed) + 
-				EquiptedWeapon.getValue(Option.ReloadSpeed, 0.0f);
+			float bullets = EquippedWeapon.getValue(Option.Bullets, 0.0f);
+			float time = (bullets * EquippedWeapon.AttackSpeed) + 
+				EquippedWeapon.getValue(Option.ReloadSpeed, 0.0f);
 
-			float attackSpeedWithReload = time / EquiptedWeapon.getValue(Option.Bullets, 0.0f);
+			float attackSpeedWithReload = time / EquippedWeapon.getValue(Option.Bullets, 0.0f);
 			
 			return attackSpeedWithReload;
 		}

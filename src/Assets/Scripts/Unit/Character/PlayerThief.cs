@@ -24,7 +24,7 @@ public class PlayerThief : PlayerBase {
 	{
 		bool isAttack = false;
 		if(0 < shuriken.Durability) {
-			if(shuriken.LeftDelay <= 0.0f && !state.Attacking && !DOTween.IsTweening(EquiptedWeapon.gameObject)) {
+			if(shuriken.LeftDelay <= 0.0f && !state.Attacking && !DOTween.IsTweening(EquippedWeapon.gameObject)) {
 				lookAtDirection(direction);
 				if(state != null) {
 					state.Attacking = true;
@@ -44,7 +44,7 @@ public class PlayerThief : PlayerBase {
 				
 				isAttack = true;
 				
-				EquiptedWeapon.Durability -= 1;
+				EquippedWeapon.Durability -= 1;
 
 				if(callOnAttack) {
 					onAttackEvent(direction);
@@ -55,7 +55,7 @@ public class PlayerThief : PlayerBase {
 			lookAtDirection(direction);
 		}
 
-		if(EquiptedWeapon.Durability <= 0) {
+		if(EquippedWeapon.Durability <= 0) {
 			reload();
 		}
 		
@@ -80,11 +80,11 @@ public class PlayerThief : PlayerBase {
 	protected override void onIdleStateEnter ()
 	{
 		base.onIdleStateEnter ();
-		EquiptedWeapon.transform.SetRotationZ (0);
+		EquippedWeapon.transform.SetRotationZ (0);
 	}
 
 	private void swingMotion() {
-		EquiptedWeapon.transform.SetRotationZ(0);
+		EquippedWeapon.transform.SetRotationZ(0);
 		Vector3 originWeaponRotation = weaponBoneUtility.transform.localEulerAngles;
 		Vector3 moveEnd = originWeaponRotation;
 		moveEnd.z += 170 * ((TopDirection == UnitPhysics.Left) ? -1 : 1);
@@ -94,25 +94,25 @@ public class PlayerThief : PlayerBase {
 			Audio.Play("Staff");
 			weaponBoneUtility.transform.DOLocalRotate(moveStart, 0.2f).SetEase(Ease.OutExpo).OnComplete(() => {
 				if(state != null) { state.Attacking = false; }
-			}).SetId(EquiptedWeapon.gameObject);
-		}).SetId(EquiptedWeapon.gameObject);
+			}).SetId(EquippedWeapon.gameObject);
+		}).SetId(EquippedWeapon.gameObject);
 	}
 	
 	private void zapMotion() {
-		EquiptedWeapon.transform.localPosition = ZapToPosition / 2.0f;
-		EquiptedWeapon.transform.SetRotationZ(85.0f);
+		EquippedWeapon.transform.localPosition = ZapToPosition / 2.0f;
+		EquippedWeapon.transform.SetRotationZ(85.0f);
 		
-		EquiptedWeapon.transform.DOLocalMove(ZapFromPosition, 0.03f, false).OnComplete(() => {
-			EquiptedWeapon.transform.DOScaleY(1.0f, 0.2f).SetEase(Ease.InSine).SetId(EquiptedWeapon.gameObject);
-			EquiptedWeapon.transform.DOLocalRotate(new Vector3(0.0f, 0.0f, 260.0f), 0.2f).SetEase(Ease.OutExpo).SetId(EquiptedWeapon.gameObject);
+		EquippedWeapon.transform.DOLocalMove(ZapFromPosition, 0.03f, false).OnComplete(() => {
+			EquippedWeapon.transform.DOScaleY(1.0f, 0.2f).SetEase(Ease.InSine).SetId(EquippedWeapon.gameObject);
+			EquippedWeapon.transform.DOLocalRotate(new Vector3(0.0f, 0.0f, 260.0f), 0.2f).SetEase(Ease.OutExpo).SetId(EquippedWeapon.gameObject);
 			Audio.Play("Staff");
-			EquiptedWeapon.transform.DOLocalMove(ZapToPosition, 0.2f).SetEase(Ease.OutExpo).OnComplete(() => {
+			EquippedWeapon.transform.DOLocalMove(ZapToPosition, 0.2f).SetEase(Ease.OutExpo).OnComplete(() => {
 				if(state != null) { state.Attacking = false; }
-				EquiptedWeapon.transform.SetRotationZ(260.0f);
-				EquiptedWeapon.transform.localPosition = Vector3.zero;
+				EquippedWeapon.transform.SetRotationZ(260.0f);
+				EquippedWeapon.transform.localPosition = Vector3.zero;
 				spineAnimation.LateUpdate();
-			}).SetId(EquiptedWeapon.gameObject);
-		}).SetId(EquiptedWeapon.gameObject);
+			}).SetId(EquippedWeapon.gameObject);
+		}).SetId(EquippedWeapon.gameObject);
 	}
 
 	static Vector3 ZapFromPosition = new Vector3(-0.104f, -0.054f, 0.0f);
@@ -121,14 +121,14 @@ public class PlayerThief : PlayerBase {
 
 	#region Reload
 	private void checkReload() {
-		if(EquiptedWeapon.Durability <= 0) {
+		if(EquippedWeapon.Durability <= 0) {
 			cancelReload();
 			reload();
 		}
 	}
 
 	public virtual void reload() {
-		if(EquiptedWeapon.Durability >= MaxShurikenCount) { return; }
+		if(EquippedWeapon.Durability >= MaxShurikenCount) { return; }
 		if(tweenReload == null || !tweenReload.IsPlaying()) {
 			if(!_isReloading) {
 				if(reloadBar == null) {
@@ -180,7 +180,7 @@ public class PlayerThief : PlayerBase {
 	protected virtual void onCompleteReload() {
 		Audio.Play("ReloadComplete");
 		releaseReloadBar();
-		EquiptedWeapon.Durability = MaxShurikenCount;
+		EquippedWeapon.Durability = MaxShurikenCount;
 		_isReloading = false;
 	}
 	
@@ -202,8 +202,8 @@ public class PlayerThief : PlayerBase {
 	{
 		base.onLinkData (data, reset);
 
-		if(shuriken == null || !EquiptedWeapon.name.Equals(shuriken.name)) {
-			shuriken = EquiptedWeapon.GetComponent<Shuriken>();
+		if(shuriken == null || !EquippedWeapon.name.Equals(shuriken.name)) {
+			shuriken = EquippedWeapon.GetComponent<Shuriken>();
 		}
 
 		if(reset) {

@@ -60,7 +60,7 @@ public class PlayerWarrior : PlayerBase
 
 			trailBoneUtility.flipX = TopDirection == UnitPhysics.Right ? true : false;
 			weaponBoneUtility.flip = weaponBoneUtility.flipX = TopDirection == UnitPhysics.Right ? true : false;
-			meeleBoneUtility.flip = meeleBoneUtility.flipX   = TopDirection == UnitPhysics.Right ? true : false;
+			meleeBoneUtility.flip = meleeBoneUtility.flipX   = TopDirection == UnitPhysics.Right ? true : false;
 
 		}
 	}
@@ -126,9 +126,9 @@ public class PlayerWarrior : PlayerBase
 		base.onLinkData (data, reset);
 
 
-		if( sword == null || EquiptedWeapon.name.Equals(sword.name)==false )
+		if( sword == null || EquippedWeapon.name.Equals(sword.name)==false )
 		{
-			sword = EquiptedWeapon.GetComponent<Sword>();
+			sword = EquippedWeapon.GetComponent<Sword>();
 		}
 	
 

@@ -19,9 +19,9 @@ public class PlayerWizard : PlayerBase
 	{
 		state.Aiming = true;
 
-		if(staff.LeftDelay <=0 && state.Attacking==false && DOTween.IsTweening(EquiptedWeapon.gameObject)==false)
+		if(staff.LeftDelay <=0 && state.Attacking==false && DOTween.IsTweening(EquippedWeapon.gameObject)==false)
 		{
-			float amount = Mathf.Max(1, EquiptedWeapon.getValue(Option.RequireMP) / ( 1+ skill[Skill.Code.ManaMastery].TotalValue) );
+			float amount = Mathf.Max(1, EquippedWeapon.getValue(Option.RequireMP) / ( 1+ skill[Skill.Code.ManaMastery].TotalValue) );
 
 			if( amount <= MP ) 
 			{
@@ -85,28 +85,28 @@ public class PlayerWizard : PlayerBase
 			weaponBoneUtility.transform.DOLocalRotate(attackedRotation, AttackTweenTime).SetEase(Ease.OutExpo).OnComplete(delegate(){
 				if(state!=null)
 					state.Attacking = false; 
-			}).SetId(EquiptedWeapon.gameObject);
+			}).SetId(EquippedWeapon.gameObject);
 			
-		}).SetId(EquiptedWeapon.gameObject);
+		}).SetId(EquippedWeapon.gameObject);
 	}
 
 	// 간지 모션 #1
 	void zapMotion()
 	{
 	
-		EquiptedWeapon.transform.localPosition = ZapToPosition / 2f;
-		EquiptedWeapon.transform.SetRotationZ(100);
+		EquippedWeapon.transform.localPosition = ZapToPosition / 2f;
+		EquippedWeapon.transform.SetRotationZ(100);
 
-		EquiptedWeapon.transform.DOLocalMove(ZapFromPosition, AttackReadyTweenTime, false).OnComplete(()=>{
+		EquippedWeapon.transform.DOLocalMove(ZapFromPosition, AttackReadyTweenTime, false).OnComplete(()=>{
 			Audio.Play("Staff");
-			EquiptedWeapon.transform.DOLocalMove(ZapToPosition, AttackTweenTime, false).SetEase(Ease.OutExpo).OnComplete(()=>{
+			EquippedWeapon.transform.DOLocalMove(ZapToPosition, AttackTweenTime, false).SetEase(Ease.OutExpo).OnComplete(()=>{
 				if(state!=null)
 					state.Attacking = false; 
-				EquiptedWeapon.transform.SetRotationZ(0);
-				EquiptedWeapon.transform.localPosition = Vector3.zero;
+				EquippedWeapon.transform.SetRotationZ(0);
+				EquippedWeapon.transform.localPosition = Vector3.zero;
 				spineAnimation.LateUpdate();
-			}).SetId(EquiptedWeapon.gameObject);
-		}).SetId(EquiptedWeapon.gameObject);
+			}).SetId(EquippedWeapon.gameObject);
+		}).SetId(EquippedWeapon.gameObject);
 	}
 
 	protected override void crookBody()
@@ -125,7 +125,7 @@ public class PlayerWizard : PlayerBase
 	protected override void onLinkData(CharacterData data, bool reset)
 	{
 		base.onLinkData (data, reset);
-		staff = EquiptedWeapon.GetComponent<Staff>();
+		staff = EquippedWeapon.GetComponent<Staff>();
 	}
 
 

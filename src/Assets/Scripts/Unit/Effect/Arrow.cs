@@ -11,7 +11,7 @@ public class Arrow : MagicBall {
 
     protected override void updateCollision() {
         UnityEngine.RaycastHit2D hit = UnityEngine.Physics2D.Raycast(transform.position, velocity.normalized, 0.2f, Layer.MonsterPlatformMasks);
-        if (hit.collider != null && !isHited(hit.collider)) {
+        if (hit.collider != null && !isHit(hit.collider)) {
             OnCollision(hit.collider, hit.point);
             if ((hit.collider.gameObject.layer != Layer.Platform) && Owner != null && MathUtil.Chance((Owner.skill[Skill.Code.Piercing].TotalValue + Owner.item[Option.Piercing]) * 100f)) {
                 transform.SetParent(null);

@@ -31,7 +31,7 @@ public class ChickenArrow : Arrow {
         } else if (boxCollider2D != null) {
             hit = Extensions.Cast(boxCollider2D, Layer.MonsterPlatformMasks);
         }
-        if (hit.collider != null && !isHited(hit.collider)) {
+        if (hit.collider != null && !isHit(hit.collider)) {
             OnCollision(hit.collider, hit.point);
             transform.SetParent(null);
             velocity = new Vector3(velocity.x, 0f, 0f);
@@ -45,20 +45,20 @@ public class ChickenArrow : Arrow {
     protected override void onExplosion() {
         Effect explosion = ObjectPool.Clone(explosionEffect, null).GetComponent<Effect>();
         explosion.show(transform.position);
-        float splahRadius = EffectInfo.Get(this, Option.Radius, 0f);
-        if (splahRadius > 0f) {
+        float splashRadius = EffectInfo.Get(this, Option.Radius, 0f);
+        if (splashRadius > 0f) {
             float splashDamage = EffectInfo.Get(this, Option.SplashDamage, 0f);
             Damage damage = default(Damage);
             damage.attacker = Owner;
             damage.element = element;
-            RaycastHit2D[] hits = Physics2D.CircleCastAll(transform.position, splahRadius, Vector2.zero, 0f, Layer.MonsterMasks);
+            RaycastHit2D[] hits = Physics2D.CircleCastAll(transform.position, splashRadius, Vector2.zero, 0f, Layer.MonsterMasks);
             if (hits != null) {
                 for (int j = 0; j < hits.Length; j++) {
                     RaycastHit2D hit = hits[j];
                     Unit unit2 = UnitExtension.GetUnitComponent(hit.collider);
                     if (addHitList(unit2, 9.999999E+06f)) {
                         damage.value = Owner.Damage;
-                        damage.value = UnitExtension.CalcSplashDamage(transform.position, hit.point, damage.value, splahRadius, splashDamage);
+                        damage.value = UnitExtension.CalcSplashDamage(transform.position, hit.point, damage.value, splashRadius, splashDamage);
                         damage.hitPoint = hit.point;
                         damage.direction = (hit.point - (Vector2)transform.position).normalized;
                         damage.collider = hit.collider;

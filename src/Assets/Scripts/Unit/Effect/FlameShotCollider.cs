@@ -4,13 +4,13 @@ using UnityEngine;
 
 public class FlameShotCollider : MonoBehaviour {
 
-    private List<Unit> collisionedList = new List<Unit>();
+    private List<Unit> collidedList = new List<Unit>();
 
     public System.Action<Unit, Collider2D, Vector3> OnTriggerEnter2DCallBack;
 	public FlameShotCollider() {
 	}
     private void OnDisable() {
-        collisionedList.Clear();
+        collidedList.Clear();
     }
 
     private void OnEnable() {
@@ -22,9 +22,9 @@ public class FlameShotCollider : MonoBehaviour {
         if(OnTriggerEnter2DCallBack != null) {
             if(other.gameObject.layer == Layer.MonsterArmor || other.gameObject.layer == Layer.MonsterHead || other.gameObject.layer == Layer.MonsterBody) {
                 Unit u = UnitExtension.GetUnitComponent(other);
-                if(collisionedList.Find(x => x == u) == null) {
+                if(collidedList.Find(x => x == u) == null) {
                     OnTriggerEnter2DCallBack(u, other, transform.position);
-                    this.collisionedList.Add(u);
+                    this.collidedList.Add(u);
                 }
                 
             }

@@ -76,7 +76,7 @@ public class PhysicsEffect : Effect
         if (collider2D == null)
             return;
         var hit = collider2D.Cast(Layer.MonsterPlatformMasks);
-        if (hit.collider != null && !isHited(hit.collider))
+        if (hit.collider != null && !isHit(hit.collider))
             OnCollision(hit.collider, hit.point);
     }
 
@@ -107,7 +107,7 @@ public class PhysicsEffect : Effect
     {
     }
 
-    protected bool isHited(Collider2D collider)
+    protected bool isHit(Collider2D collider)
     {
         var unit = collider.gameObject.layer == Layer.Platform ? null : collider.GetUnitComponent();
         return unit != null && hitList.ContainsKey(unit);

@@ -1,7 +1,7 @@
 public class ThunderStorm : ActiveSkill {
     public Effect effect;
     private UnityEngine.BoxCollider2D collider2D;
-    private System.Collections.Generic.List<Unit> hitedList = new System.Collections.Generic.List<Unit>();
+    private System.Collections.Generic.List<Unit> hitList = new System.Collections.Generic.List<Unit>();
 
     public ThunderStorm() {
     }
@@ -30,13 +30,13 @@ public class ThunderStorm : ActiveSkill {
         int i = 0;
         while (i < Get(Option.HitCount)) {
             yield return new UnityEngine.WaitForSeconds(0.05f);
-            hitedList.Clear();
+            hitList.Clear();
             UnityEngine.RaycastHit2D[] hits = Extensions.CastAll(collider2D, Layer.MonsterMasks);
             if (hits != null) {
                 for (int j = 0; j < hits.Length; j++) {
                     Unit monsterUnit = UnitExtension.GetUnitComponent(hits[j].collider);
-                    if (hitedList.Find(x => x == monsterUnit) == null) {
-                        hitedList.Add(monsterUnit);
+                    if (hitList.Find(x => x == monsterUnit) == null) {
+                        hitList.Add(monsterUnit);
                         damage.collider = hits[j].collider;
                         damage.hitPoint = hits[j].point;
                         damage.direction = new UnityEngine.Vector2(MathUtil.random(-1f, 1f), MathUtil.random(-1f, 1f)).normalized;

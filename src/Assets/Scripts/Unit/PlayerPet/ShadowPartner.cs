@@ -52,7 +52,7 @@ public class ShadowPartner : PlayerBase {
     }
 
     protected virtual void onAttackOwner(Vector3 direction) {
-        shuriken.linkData(follow.EquiptedWeapon.getData());
+        shuriken.linkData(follow.EquippedWeapon.getData());
         lookAtDirection(direction);
         shuriken.readyFire();
         DOVirtual.DelayedCall(0.25f, () => {
@@ -118,7 +118,7 @@ public class ShadowPartner : PlayerBase {
     }
 
     private void swingMotion() {
-        Extensions.SetRotationZ(EquiptedWeapon.transform, 0f);
+        Extensions.SetRotationZ(EquippedWeapon.transform, 0f);
         Vector3 startRotation = weaponBoneUtility.transform.localEulerAngles;
         Vector3 swingRotation = startRotation;
         swingRotation.z += 170 * (TopDirection == UnitPhysics.Left ? -1 : 1);
