@@ -52,12 +52,12 @@ public class GameMap : MonoBehaviour
 		}
 	}
 
-	public static void RegistPauseListener(Action onPause, Action onResume)
+	public static void RegisterPauseListener(Action onPause, Action onResume)
 	{
 		pauseListeners[onPause] = onResume;
 	}
 
-	public static void RegistObject(Transform obj)
+	public static void RegisterObject(Transform obj)
 	{
 		if (!objects.Contains(obj))
 			objects.Add(obj);

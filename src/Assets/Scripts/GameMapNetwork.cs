@@ -5,7 +5,7 @@ public static class GameMapNetwork
 {
 	static Dictionary<int, PlayerBase> players = new Dictionary<int, PlayerBase>();
 
-	public static void Regist(PlayerBase player, int viewId)
+	public static void Register(PlayerBase player, int viewId)
 	{
 		players[viewId] = player;
 	}

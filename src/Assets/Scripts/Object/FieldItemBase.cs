@@ -20,7 +20,7 @@ public class FieldItemBase : FieldItemPhysics, IPoolItem
 
 	public virtual void AwakePoolItem()
 	{
-		GameMap.RegistObject(transform);
+		GameMap.RegisterObject(transform);
 
 		ate = false;
 		if (GetComponent<Collider2D>() != null)
@@ -38,7 +38,7 @@ public class FieldItemBase : FieldItemPhysics, IPoolItem
 
 		DOTween.Kill(gameObject);
 
-		GameMap.RegistPauseListener(onPause, onResume);
+		GameMap.RegisterPauseListener(onPause, onResume);
 	}
 
 	void onPause()

@@ -61,7 +61,7 @@ public partial class Unit : UnitPhysics , IUnit , IUnitAttackable , IPoolItem , 
 		StartCoroutine( "coCoolDownUpdate" );
 		
 		
-		GameMap.RegistPauseListener( onPause , onResume );
+		GameMap.RegisterPauseListener( onPause , onResume );
 		
 		createHPBar( );
 		createShadow( );

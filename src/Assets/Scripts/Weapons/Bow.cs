@@ -15,7 +15,7 @@ public class Bow : WeaponBase
   public override void AwakePoolItem() {
     base.AwakePoolItem();
 
-    GameMap.RegistPauseListener(()=> DOTween.Pause(base.gameObject),
+    GameMap.RegisterPauseListener(()=> DOTween.Pause(base.gameObject),
                                 ()=> DOTween.Play(base.gameObject));
   }
 

@@ -109,6 +109,6 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         newPlayer.linkData(characterData, true);
 
 
-        GameMapNetwork.Regist(newPlayer, id);
+        GameMapNetwork.Register(newPlayer, id);
     }
 }

@@ -16,7 +16,7 @@ public class EmptyBullet : FieldItemPhysics, IPoolItem {
         this.UseGravity = true;
         this.EnableRigidBody = true;
         DOTween.Kill(gameObject, false);
-        GameMap.RegistPauseListener(onPause, onResume);
+        GameMap.RegisterPauseListener(onPause, onResume);
     }
     public void OnReleasePoolItem() {
     }

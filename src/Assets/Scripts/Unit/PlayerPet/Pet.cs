@@ -72,7 +72,7 @@ public class Pet : UnitPhysics, IPoolItem
         UseGravity = true;
 
         createShadow();
-        GameMap.RegistPauseListener(onPause, onResume);
+        GameMap.RegisterPauseListener(onPause, onResume);
 
         IsAttacking = false;
         targetGold = null;
