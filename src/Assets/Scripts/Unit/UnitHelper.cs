@@ -19,14 +19,14 @@ public class CachedItemOption
             }
 
             var slotList = data.getAllEquippedItem();
-            var heart = data.getSlot(2);
+            var secondWeapon = data.getSlot(2);
             if (!_cachedOptions.ContainsKey(key))
             {
                 _cachedOptions.Add(key, 0);
             }
             for (int i = 0; i < slotList.Count; ++i)
             {
-                if(slotList[i].UniqueID == heart.UniqueID)
+                if(slotList[i].UniqueID == secondWeapon.UniqueID)
                     continue;
 
                 Item.Code itemCode = (Item.Code)slotList[i].Code;
@@ -235,13 +235,13 @@ public class CachedSkill
             if (code <= 0)
                 continue;
 
-            var code_num = (Skill.Code)code;  
+            var skillCode = (Skill.Code)code;  
 
-            var item = activeSkillCoolDown.Find(x => x.code == code_num);
+            var item = activeSkillCoolDown.Find(x => x.code == skillCode);
             if (item != null)
                 continue;
             else
-                fillLeftCoolDown(code_num);
+                fillLeftCoolDown(skillCode);
         }
     }
 }

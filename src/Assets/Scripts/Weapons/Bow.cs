@@ -31,27 +31,27 @@ public class Bow : WeaponBase
     LeftDelay = AttackSpeed/(1+Owner.skill[Skill.Code.AttackSpeed].TotalValue);
     Durability--;
 
-    bool isFit = arrowCount%2 == 1;
-    float posYPic = Mathf.Min(1f/arrowCount, isFit ? 0.2f : 0.25f);
+    bool isOdd = arrowCount%2 == 1;
+    float spacingY = Mathf.Min(1f/arrowCount, isOdd ? 0.2f : 0.25f);
     if(arrowCount == 1)
-      posYPic = 0;
+      spacingY = 0;
 
-    Arrow arNext = null;
+    Arrow arrow = null;
     for(int i = 0; i < arrowCount; i++) {
-      arNext = ObjectPool.Obtain(arrowName, AimTransform).GetComponent<Arrow>();
-      arNext.Owner = this.Player;
-      arNext.Weapon = Player.EquippedWeapon;
+      arrow = ObjectPool.Obtain(arrowName, AimTransform).GetComponent<Arrow>();
+      arrow.Owner = this.Player;
+      arrow.Weapon = Player.EquippedWeapon;
 
       // 조준점
-      arNext.transform.SetLocalY( ((i+(isFit?1:0))/2 + (isFit?0:1)) * posYPic * (i%2 ==  0?1:-1));
-      if(!isFit) arNext.transform.SetLocalY(arNext.transform.localPosition.y + posYPic/2 * (i%2 ==  0?-1:1));
+      arrow.transform.SetLocalY( ((i+(isOdd?1:0))/2 + (isOdd?0:1)) * spacingY * (i%2 ==  0?1:-1));
+      if(!isOdd) arrow.transform.SetLocalY(arrow.transform.localPosition.y + spacingY/2 * (i%2 ==  0?-1:1));
 
-      aimArrow(arNext);
+      aimArrow(arrow);
 
-      arNext.OnHitMonster = onHitMonster;
+      arrow.OnHitMonster = onHitMonster;
     }
 
-    return arNext;
+    return arrow;
   }
 
 

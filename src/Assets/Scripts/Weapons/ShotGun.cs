@@ -14,12 +14,12 @@ public class ShotGun : Gun
     Vector3 directionV3 = movement - aim.position;
     Vector3 directionNormal = directionV3/directionV3.magnitude;
     directionNormal.y += MathUtil.random(-0.1f, 0.1f) * Rebound;
-    float reb = 2.5f * Rebound;
+    float rebound = 2.5f * Rebound;
 
     for(int i = 0; i < BallCount; i++) {
       RaycastHit2D hit2D = Bullet.Fire(aim, 
                                        4, 
-                                       i + (i * reb / (BallCount+1)),
+                                       i + (i * rebound / (BallCount+1)),
                                        Layer.MonsterMasks, 
                                        false);
       if(hit2D.collider != null) {

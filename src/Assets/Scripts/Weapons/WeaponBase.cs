@@ -198,8 +198,8 @@ public struct MonsterHit
     point = hit2D.point;
     this.damage.networkDamage = false;
     if(GameMap.mode == GameMode.Multiplay && attacker is PlayerBase) {
-      PlayerBase plyAttacker = (PlayerBase) attacker;
-      this.damage.networkDamage = !(GameMapNetwork.GetPlayerID(plyAttacker) == GameMapNetwork.GetPlayerID(GameMap.Player));
+      PlayerBase playerAttacker = (PlayerBase) attacker;
+      this.damage.networkDamage = !(GameMapNetwork.GetPlayerID(playerAttacker) == GameMapNetwork.GetPlayerID(GameMap.Player));
     }
 
     this.damage.direction = (hit2D.point - rayPosition).normalized;

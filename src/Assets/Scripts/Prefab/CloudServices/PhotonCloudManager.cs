@@ -68,7 +68,7 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         photonView.RPC ("CreatePlayer", PhotonTargets.AllBuffered, new object[]{viewId, PhotonNetwork.player, createPlayer});
     }
 
-    [PunRPC] void CreatePlayer (int id, PhotonPlayer np, Packet.CreatePlayer createPlayer)
+    [PunRPC] void CreatePlayer (int id, PhotonPlayer photonPlayer, Packet.CreatePlayer createPlayer)
     {
         var localPlayer = GameMap.Player;
         var newPlayer = ObjectPool.Obtain("Gunner").GetComponent<PlayerBase>();
@@ -82,9 +82,9 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         photonView.ObservedComponents.Add(photonView.gameObject.AttachComponent<PlayerView>());
         photonView.synchronization = ViewSynchronization.Unreliable;
         
-        var pcs = newPlayer.GetComponentsInChildren<PhotonView>();
-        pcs[0].viewID = id;
-        pcs[0].instantiationId = id;
+        var photonViews = newPlayer.GetComponentsInChildren<PhotonView>();
+        photonViews[0].viewID = id;
+        photonViews[0].instantiationId = id;
         
         var skin = newPlayer.GetComponent<PlayerSkin>();
         skin.Species = (Unit.Species) createPlayer.Species;
@@ -92,7 +92,7 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         skin.Weapon = (Item.Code) createPlayer.Weapon;
 
 
-        if(np.isLocal == false)
+        if(photonPlayer.isLocal == false)
         {
             GameMap.OtherPlayer = newPlayer;
             GameMap.Player = localPlayer;
@@ -102,10 +102,10 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         characterData.Class = createPlayer.Class;
         characterData.Species = createPlayer.Species;
         characterData.HP = 1f;
-        var wS = new ItemSlot();
-        wS.Code = createPlayer.Weapon;
-        wS.Durability = (int) ((Item.Code) createPlayer.Weapon).GetData()[1, Option.Bullets];
-        characterData.equip(1, wS);
+        var weaponSlot = new ItemSlot();
+        weaponSlot.Code = createPlayer.Weapon;
+        weaponSlot.Durability = (int) ((Item.Code) createPlayer.Weapon).GetData()[1, Option.Bullets];
+        characterData.equip(1, weaponSlot);
         newPlayer.linkData(characterData, true);
 
 

@@ -85,7 +85,7 @@ public class PlayerView : MonoBehaviour {
     {
         view.RPC ("onJumpRPC", PhotonTargets.Others, new object[]{transform.position, rigidbody2D.velocity, view.viewID, PhotonNetwork.player});
     }
-    [PunRPC] void onJumpRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer np)
+    [PunRPC] void onJumpRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer photonPlayer)
     {
         player.jump(velocity.y, false);
         rigidbody2D.velocity = velocity;
@@ -96,7 +96,7 @@ public class PlayerView : MonoBehaviour {
     {
         view.RPC ("onMoveStartRPC", PhotonTargets.Others, new object[]{transform.position, rigidbody2D.velocity, view.viewID, PhotonNetwork.player});
     }
-    [PunRPC] void onMoveStartRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer np)
+    [PunRPC] void onMoveStartRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer photonPlayer)
     {
         player.move(velocity.x, false);
         isMoving = true;
@@ -106,7 +106,7 @@ public class PlayerView : MonoBehaviour {
     {
         view.RPC ("onMoveStopRPC", PhotonTargets.Others, new object[]{transform.position, rigidbody2D.velocity, view.viewID, PhotonNetwork.player});
     }
-    [PunRPC] void onMoveStopRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer np)
+    [PunRPC] void onMoveStopRPC (Vector3 position, Vector2 velocity, int id, PhotonPlayer photonPlayer)
     {
         latestCorrectPos = position;
         onUpdatePos = transform.position;

@@ -221,10 +221,10 @@ public class PlayerThief : PlayerBase {
 			return;
 		}
 		
-		var obj = ObjectPool.Obtain("Shuriken", weaponBone);
-		obj.transform.localScale = Vector3.one;
+		var weapon = ObjectPool.Obtain("Shuriken", weaponBone);
+		weapon.transform.localScale = Vector3.one;
 
-		Shuriken shuriken = obj.GetComponent<Shuriken>();
+		Shuriken shuriken = weapon.GetComponent<Shuriken>();
 		shuriken.setShuriken(code);
 
 		shuriken.linkData(data);

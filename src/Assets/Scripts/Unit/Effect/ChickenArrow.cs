@@ -55,14 +55,14 @@ public class ChickenArrow : Arrow {
             if (hits != null) {
                 for (int j = 0; j < hits.Length; j++) {
                     RaycastHit2D hit = hits[j];
-                    Unit unit2 = UnitExtension.GetUnitComponent(hit.collider);
-                    if (addHitList(unit2, 9.999999E+06f)) {
+                    Unit unit = UnitExtension.GetUnitComponent(hit.collider);
+                    if (addHitList(unit, 9.999999E+06f)) {
                         damage.value = Owner.Damage;
                         damage.value = UnitExtension.CalcSplashDamage(transform.position, hit.point, damage.value, splashRadius, splashDamage);
                         damage.hitPoint = hit.point;
                         damage.direction = (hit.point - (Vector2)transform.position).normalized;
                         damage.collider = hit.collider;
-                        OnHitMonster(unit2, damage);
+                        OnHitMonster(unit, damage);
                     }
                 }
             }
