@@ -102,7 +102,7 @@ public class CachedSkill
                 newData.Level = data.getSkillLevel((int)code);
                 newData.AdditionalLevel = data.GetItemSkillLevel(code);
                 newData.Value = info.baseValue + info.valuePerLevel * newData.Level;
-                newData.AdditionalValue = (float)newData.AdditionalLevel * info.valuePerLevel;
+                newData.AdditionalValue = newData.AdditionalLevel * info.valuePerLevel;
                 newData.MaxLevel = info.maxLevel;
                
             }

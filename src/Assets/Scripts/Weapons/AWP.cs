@@ -45,7 +45,7 @@ public class AWP : Gun
 
     MasterAudio.PlaySound(base.gameObject.name);
 
-    ((PlayerBase) (object) Owner).rebound(Rebound);
+    ((PlayerBase) Owner).rebound(Rebound);
 
     return new WeaponBase.NetworkHit2D(hits);
   }

@@ -42,7 +42,7 @@ public class ShotGun : Gun
     Audio.Play(audioName);
     Audio.Play("ShotGunReady", 0.25f);
 
-    ((PlayerBase) (object) Owner).rebound(Rebound);
+    ((PlayerBase) Owner).rebound(Rebound);
     ObjectPool.Obtain("ShotGunEffect", AimTransform).transform.SetParent(null);
 
     return new WeaponBase.NetworkHit2D();

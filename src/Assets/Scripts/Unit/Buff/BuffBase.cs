@@ -11,8 +11,8 @@ public class BuffBase : UnityEngine.MonoBehaviour, IPoolItem {
     }
 
     public void AwakePoolItem() {
-        leftTime = (EncFloat)0f;
-        value = (EncFloat)0f;
+        leftTime = 0f;
+        value = 0f;
         code = Buff.None;
         tickTime = 1f;
         base.StopCoroutine("coUpdate");
@@ -49,8 +49,8 @@ public class BuffBase : UnityEngine.MonoBehaviour, IPoolItem {
             while (GameMap.Pause) {
                 yield return null;
             }
-            leftTime = (EncFloat)UnityEngine.Mathf.Max(0f, (float)leftTime - 0.05f);
-            if ((float)leftTime <= 0f) {
+            leftTime = UnityEngine.Mathf.Max(0f, leftTime - 0.05f);
+            if (leftTime <= 0f) {
                 onComplete();
                 break;
             }
@@ -77,16 +77,16 @@ public class BuffBase : UnityEngine.MonoBehaviour, IPoolItem {
     public void @set(Unit target, Buff code, float value, float time) {
         this.target = target;
         this.code = code;
-        this.value = (EncFloat)value;
-        leftTime = (EncFloat)time;
+        this.value = value;
+        leftTime = time;
     }
 
     public float Value {
         get {
-            return (float)value;
+            return value;
         }
         set {
-            this.value = (EncFloat)value;
+            this.value = value;
         }
     }
     

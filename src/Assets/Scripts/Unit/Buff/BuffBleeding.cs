@@ -14,7 +14,7 @@ public class BuffBleeding : BuffBase {
 
     protected override void onUpdateTick() {
         base.onUpdateTick();
-        float damage = (float)value * 0.1f;
+        float damage = value * 0.1f;
         if (damage < target.HP) {
             target.HP -= damage;
         } else {
@@ -23,7 +23,7 @@ public class BuffBleeding : BuffBase {
         if (MathUtil.Chance(10f)) {
             UnityEngine.Vector3 position = target.transform.position;
             position.y += 0.5f;
-            ObjectPool.Obtain("BleedingEffect", (UnityEngine.Transform)null).transform.position = position;
+            ObjectPool.Obtain("BleedingEffect", null).transform.position = position;
         }
     }
 }

@@ -32,7 +32,7 @@ public class PlayerThief : PlayerBase {
 				}
 				
 				shuriken.readyFire();
-				shuriken.PlayersDamage = (EncFloat)Damage;
+				shuriken.PlayersDamage = Damage;
 				DOVirtual.DelayedCall(0.05f, () => {
 					onFire();
 				}, true).SetId(gameObject);
@@ -67,7 +67,7 @@ public class PlayerThief : PlayerBase {
 
 	private IEnumerator coFire() {
 		shuriken.readyFire();
-		shuriken.PlayersDamage = (EncFloat)Damage;
+		shuriken.PlayersDamage = Damage;
 		yield return new WaitForSeconds(0.05f);
 
 		onFire();

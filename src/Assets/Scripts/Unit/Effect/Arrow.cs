@@ -25,12 +25,12 @@ public class Arrow : MagicBall {
     protected void stuck() {
         velocity = new UnityEngine.Vector3(velocity.x, 0f, 0f);
         moving = false;
-        DG.Tweening.DOVirtual.DelayedCall(0.25f, new DG.Tweening.TweenCallback(() => {
-            Extensions.PingPongAlpha(sprite, 4, new System.Action(() => {
+        DG.Tweening.DOVirtual.DelayedCall(0.25f, () => {
+            Extensions.PingPongAlpha(sprite, 4, () => {
                 ObjectPool.Release(base.gameObject);
                 return;
-            } ), 0.1f, 0f);
+            }, 0.1f, 0f);
             return;
-        } ), true);
+        }, true);
     }
 }

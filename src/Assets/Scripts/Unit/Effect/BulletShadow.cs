@@ -16,9 +16,9 @@ public class BulletShadow : Effect {
 
     protected override void onParams(params object[] objects) {
         if (objects.Length >= 2) {
-            from = (UnityEngine.Vector2)(UnityEngine.Vector3)objects[0];
-            to = (UnityEngine.Vector2)(UnityEngine.Vector3)objects[1];
-            transform.position = (UnityEngine.Vector3)from;
+            from = (UnityEngine.Vector3)objects[0];
+            to = (UnityEngine.Vector3)objects[1];
+            transform.position = from;
             UnityEngine.Vector2 direction = to - from;
             float angle = UnityEngine.Mathf.Atan2(direction.y, direction.x) * 57.29578f;
             transform.rotation = UnityEngine.Quaternion.AngleAxis(angle, UnityEngine.Vector3.forward);

@@ -11,7 +11,7 @@ public class ThunderStorm : ActiveSkill {
     }
     protected override void onSetOwner(Unit owner) {
         base.onSetOwner(owner);
-        MagicCircle.Spell(new System.Action<UnityEngine.Vector3>(storm));
+        MagicCircle.Spell(storm);
     }
 
     private void storm(UnityEngine.Vector3 pos) {

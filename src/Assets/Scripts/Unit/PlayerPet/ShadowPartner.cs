@@ -30,7 +30,7 @@ public class ShadowPartner : PlayerBase {
         shuriken = ObjectPool.Obtain("Shuriken", weaponBone).GetComponent<Shuriken>();
         shuriken.Owner = this;
         leftTime = follow.skill[Skill.Code.ShadowPartner][Option.Duration];
-        ObjectPool.Obtain("ShadowPartnerEffect", (Transform)null).transform.position = follow.transform.position;
+        ObjectPool.Obtain("ShadowPartnerEffect", null).transform.position = follow.transform.position;
         StartCoroutine("coTimer");
         Audio.Play("ShadowPartnet", 0f);
     }
@@ -56,7 +56,7 @@ public class ShadowPartner : PlayerBase {
         lookAtDirection(direction);
         shuriken.readyFire();
         DOVirtual.DelayedCall(0.25f, () => {
-            shuriken.PlayersDamage = (EncFloat)this.Damage;
+            shuriken.PlayersDamage = this.Damage;
             shuriken.fire();
             Audio.Play("Shuriken", 0f);
         }, true).SetId(gameObject);
@@ -76,7 +76,7 @@ public class ShadowPartner : PlayerBase {
             yield return null;
         }
         ObjectPool.Release(gameObject);
-        ObjectPool.Obtain("ShadowPartnerEffect", (Transform)null).transform.position = transform.position;
+        ObjectPool.Obtain("ShadowPartnerEffect", null).transform.position = transform.position;
     }
 
     protected override void FixedUpdate() {
