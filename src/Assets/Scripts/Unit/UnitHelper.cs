@@ -307,8 +307,7 @@ public class CachedBuff
     }
     public BuffBase get(Buff buff)
     {
-        BuffBase ret = findBuff(buff);
-        return ret;
+        return findBuff(buff);
     }
     private BuffBase findBuff(Buff buff)
     {

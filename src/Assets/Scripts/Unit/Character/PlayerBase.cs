@@ -658,8 +658,7 @@ public class PlayerBase : Unit {
 	public virtual Vector3 Aim { 
 		get { 
 			if (null != EquippedWeapon && null != EquippedWeapon.AimTransform) {
-				Vector3 position = EquippedWeapon.AimTransform.TransformPoint(-EquippedWeapon.AimTransform.localPosition.x, 0, 0);
-				return position;
+				return EquippedWeapon.AimTransform.TransformPoint(-EquippedWeapon.AimTransform.localPosition.x, 0, 0);
 			}
 			return weaponBone.position; 
 		}

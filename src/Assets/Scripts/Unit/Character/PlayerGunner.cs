@@ -307,9 +307,7 @@ public class PlayerGunner : PlayerBase {
 			float time = (bullets * EquippedWeapon.AttackSpeed) + 
 				EquippedWeapon.getValue(Option.ReloadSpeed, 0.0f);
 
-			float attackSpeedWithReload = time / EquippedWeapon.getValue(Option.Bullets, 0.0f);
-			
-			return attackSpeedWithReload;
+			return time / EquippedWeapon.getValue(Option.Bullets, 0.0f);
 		}
 	}
 }
