@@ -19,7 +19,7 @@ public class CachedItemOption
             }
 
             var slotList = data.getAllEquippedItem();
-            var secondWeapon = data.getSlot(2);
+            var secondWeapon = data.getSlot((int)Item.Slot.SecondWeapon);
             if (!_cachedOptions.ContainsKey(key))
             {
                 _cachedOptions.Add(key, 0);

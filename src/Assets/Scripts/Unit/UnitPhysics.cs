@@ -78,7 +78,7 @@ public class UnitPhysics : MonoBehaviour
         bool isApplyRaycast = false;
         if (new_velo_y < 0)
         {
-            var result = Physics2D.Raycast(new Vector3(newPos_x, oldPos_y + 0.1f), -Vector2.up, 0.2f, 2048);
+            var result = Physics2D.Raycast(new Vector3(newPos_x, oldPos_y + 0.1f), -Vector2.up, 0.2f, Layer.PlatformMask);
             if (result.collider != null)
             {
                 isApplyRaycast = true;

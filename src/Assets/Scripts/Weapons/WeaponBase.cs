@@ -152,7 +152,7 @@ public class WeaponBase : ItemBase
 
   public bool IsHand {
     get {
-      return data.Code == 0 || data.Code == 1;
+      return data.Code == (int)Item.Code.None || data.Code == (int)Item.Code.Hand;
     }
   }
 

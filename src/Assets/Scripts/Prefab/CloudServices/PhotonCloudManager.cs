@@ -60,7 +60,7 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         var createPlayer = new Packet.CreatePlayer();
         createPlayer.Class = (int) Unit.Class.Gunner;
         createPlayer.Species = (int) Unit.Species.Orc;
-        createPlayer.Weapon = 105;
+        createPlayer.Weapon = (int) Item.Code.P90;
         createPlayer.Pet = 0;
         createPlayer.Level = 1;
         
@@ -105,7 +105,7 @@ public class PhotonCloudManager : Photon.PunBehaviour, IPunPrefabPool
         var weaponSlot = new ItemSlot();
         weaponSlot.Code = createPlayer.Weapon;
         weaponSlot.Durability = (int) ((Item.Code) createPlayer.Weapon).GetData()[1, Option.Bullets];
-        characterData.equip(1, weaponSlot);
+        characterData.equip((int) Item.Slot.Weapon, weaponSlot);
         newPlayer.linkData(characterData, true);
 
 

@@ -40,8 +40,8 @@ public class PlayerArcher : PlayerBase {
         if(bow == null || EquippedWeapon.name.Equals(bow.name) == false)
             bow = EquippedWeapon.GetComponent<Bow>();
 
-        var oldWeapon = data.getSlot(1).Code;
-        if(GameMap.IsPlaying && oldWeapon != 0 && oldWeapon != 1)
+        var oldWeapon = data.getSlot((int)Item.Slot.Weapon).Code;
+        if(GameMap.IsPlaying && oldWeapon != (int)Item.Code.None && oldWeapon != (int)Item.Code.Hand)
             checkReload();
 
         _maxArrowCount = (int) (20 + skill[Skill.Code.Quiver].TotalValue);

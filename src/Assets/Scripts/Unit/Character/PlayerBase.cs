@@ -516,13 +516,13 @@ public class PlayerBase : Unit {
 
 	public ItemSlot MainWeapon {
 		get {
-			return data.getSlot (1);
+			return data.getSlot ((int)Item.Slot.Weapon);
 		}
 	}
 
 	public ItemSlot SecondWeapon {
 		get {
-			return data.getSlot (2);
+			return data.getSlot ((int)Item.Slot.SecondWeapon);
 		}
 	}
 
@@ -845,9 +845,9 @@ public class PlayerBase : Unit {
 	}
 
 	public virtual bool trySwapWeapon() {
-		int secondSlot = 2;
-		int mainSlot = 1;
-		if (Character.Current.getSlot(secondSlot).Code != 0) {
+		int secondSlot = (int)Item.Slot.SecondWeapon;
+		int mainSlot = (int)Item.Slot.Weapon;
+		if (Character.Current.getSlot(secondSlot).Code != (int)Item.Code.None) {
 			var secondWeapon = Character.Current.dequip(secondSlot);
 			var previousWeapon = Character.Current.equip(mainSlot, secondWeapon);
 			Character.Current.equip(secondSlot, previousWeapon);
@@ -884,7 +884,7 @@ public class PlayerBase : Unit {
 	}
 
 	protected virtual void onEquipWeapon(Item.Code weaponCode, ItemSlot data, bool resetValue = true){
-		if (0 == weaponCode) {
+		if (Item.Code.None == weaponCode) {
 			weaponCode = Item.Code.Hand;
 			data = new ItemSlot { Code = (int)weaponCode };
 		}
@@ -929,16 +929,16 @@ public class PlayerBase : Unit {
 			ObjectPool.Release(EquippedWeapon.gameObject);
 		}
 
-		ItemSlot weaponSlot = data.getSlot (1);
+		ItemSlot weaponSlot = data.getSlot ((int)Item.Slot.Weapon);
 		if (null != weaponSlot) {
 			Item.Code weaponCode = (Item.Code)weaponSlot.Code;
 			onEquipWeapon (weaponCode, weaponSlot, resetValues);
 		}
 
 		releasePet ();
-		ItemSlot petSlot = data.getSlot (8);
+		ItemSlot petSlot = data.getSlot ((int)Item.Slot.Pet);
 		Item.Code petCode = (Item.Code)petSlot.Code;
-		if (0 != petCode) {
+		if (Item.Code.None != petCode) {
 			pet = ObjectPool.Obtain ("Pet").GetComponent<Pet> ().set (petCode, transform);
 			pet.PickUpRange = ItemExtension.GetData (petCode) [petSlot.Level, Option.PickUpRange];
 			pet.PickUpGold = ItemExtension.GetData (petCode) [petSlot.Level, Option.PickUpGold];

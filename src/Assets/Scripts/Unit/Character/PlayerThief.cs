@@ -207,7 +207,7 @@ public class PlayerThief : PlayerBase {
 		}
 
 		if(reset) {
-			var slot = data.getSlot(2);
+			var slot = data.getSlot((int)Item.Slot.SecondWeapon);
 			if(slot != null && slot.Code != (int)Item.Code.None) {
 				slot.Durability = MaxShurikenCount;
 			}

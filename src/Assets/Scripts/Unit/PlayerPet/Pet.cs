@@ -49,7 +49,7 @@ public class Pet : UnitPhysics, IPoolItem
     {
         get
         {
-            var itemSlot = Character.Current.getSlot(8);
+            var itemSlot = Character.Current.getSlot((int)Item.Slot.Pet);
             var code = (Item.Code) itemSlot.Code;
             return code.GetData()[itemSlot.Level, option];
         }
