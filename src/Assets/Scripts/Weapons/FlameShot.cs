@@ -26,7 +26,7 @@ public class FlameShot : Gun
     return new WeaponBase.NetworkHit2D();
   }
 
-  private void onHitMonster(Unit unit, Collider2D other, float temperature) {
+  private void onHitMonster(Unit unit, Collider2D other, float damagePercent) {
     hitInfo.unit = unit;
     hitInfo.damage.attacker = Owner;
     hitInfo.damage.value = Player.Damage;
