@@ -84,7 +84,7 @@ public class Bow : WeaponBase
 
     arrow.transform.SetParent(AimTransform);
     arrow.transform.localEulerAngles = Vector2.zero;
-    arrow.velocity = (Vector3) Direction * 15;
+    arrow.velocity = Direction * 15;
 
     arrow.transform.SetParent(null);
 
